@@ -1,0 +1,8 @@
+using SolteTo; using UnityEngine;
+
+/// <summary>
+/// Empty component; it only marks an object.
+/// </summary>
+public class BakeLights : MonoBehaviour
+{
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Roles of a dialog term.
+/// </summary>
+public enum DialogTermType
+{
+    MessageFromPlayer,
+    MessageToPlayer,
+    FirstVariant,
+    SecondVariant
+}

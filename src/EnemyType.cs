@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public enum EnemyType
+{
+    SlowZombie,
+    ArmoredZombie,
+    FastZombie,
+    ExplosiveZombie,
+    StrongZombie,
+
+    /// <summary>
+    /// None sits last, so adding a kind above it shifts its numeric value.
+    /// </summary>
+    None
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+
+[TaskCategory("Level Logic")]
+
+public class PlayAnimation : Action
+{
+    public SharedGameObject GOWithAnimator;
+    public string AnimationName;
+
+    private AnimationListener _animator;
+
+    public override void OnAwake()
+    {       
+    }
+
+
+    public override TaskStatus OnUpdate()
+    {
+        // Looked up on every update, so the target may change between runs; a missing listener
+        // throws here.
+        _animator = GOWithAnimator.Value.GetComponentInChildren<AnimationListener>();
+        _animator.PlayAnimation(AnimationName);
+        return TaskStatus.Success;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum PlayerSortingLayer
+{
+    /// <summary>
+    /// The order runs from below Default to above it.
+    /// </summary>
+    MiddleMinus,
+    Default,
+    MiddlePlus
+}

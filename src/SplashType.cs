@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum SplashType
+{
+    /// <summary>
+    /// SplashWall is 0, the default splash.
+    /// </summary>
+    SplashWall,
+    SplashEnemy
+}
