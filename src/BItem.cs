@@ -61,7 +61,7 @@ public class BItem : MonoBehaviour
         var scene = Singleton<Scene>.Instance;
         // Outside gameplay a non-repeated item is placed once in Initialize and only moves
         // afterwards.
-        if (scene.Type != Levels.SceneType.Gameplay && !Repeated)
+        if (scene.Type != SceneType.Road && !Repeated)
         {
             return;
         }
@@ -221,7 +221,7 @@ public class BItem : MonoBehaviour
         get
         {
             // In gameplay a non-repeated item spawns at most once.
-            if (GameManager.CurrentScene.Type == Levels.SceneType.Gameplay && !Repeated && _spawnedOnce)
+            if (GameManager.CurrentScene.Type == SceneType.Road && !Repeated && _spawnedOnce)
             {
                 return false;
             }
@@ -407,7 +407,7 @@ public class BItem : MonoBehaviour
             _spawnLineLength += (int)(PercentsToPosition(RepeatTo - StartFrom) / (_spriteExtent * 2));
         }
 
-        if (GameManager.CurrentScene.Type != Levels.SceneType.Gameplay && !Repeated || _layer.GroupTransmitter)
+        if (GameManager.CurrentScene.Type != SceneType.Road && !Repeated || _layer.GroupTransmitter)
         {
             SpawnAt(SpriteSpawnPoint);
         }

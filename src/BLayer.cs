@@ -187,7 +187,7 @@ public class BLayer : MonoBehaviour, ICHi
     private void InitYOffsetProperties()
     {
         // Gameplay scenes always keep the layer's y fixed, whatever the inspector says.
-        if (Singleton<Scene>.Instance.Type == Levels.SceneType.Gameplay)
+        if (Singleton<Scene>.Instance.Type == SceneType.Road)
         {
             _staticY = true;
         }

@@ -104,7 +104,7 @@ public class BatteryPanel : MonoBehaviour, IInteractive
         // The short wait keeps the same click that opened the popup from closing it.
         yield return new WaitForSeconds(0.2f);
 
-        while (!GameManager.Input.CloseModal(clickControlInMouseDevices: true))
+        while (!GameManager.Input.CloseModal(attackWillCloseModal: true))
         {
             yield return null;
         }

@@ -61,7 +61,7 @@ public partial class CameraManager:MonoBehaviour
 
         var factor = height/collider;
 
-        if (GameManager.CurrentScene.Type == SceneType.Level)
+        if (GameManager.CurrentScene.Type == SceneType.Hostile)
         {
             factor -= 1.5f;
         }

@@ -39,7 +39,7 @@ public class Container : MonoBehaviour, IInteractive
    void AsInteractive()
    {
       var type = RemoveOnInteracted? InteractiveTriggerType.DestroyOnInteract 
-                                   : InteractiveTriggerType.Multi;
+                                   : InteractiveTriggerType.DisableOnInteract;
 
       var trigger = gameObject.EnableInteractiveTrigger(type);
 

@@ -276,7 +276,7 @@ public class Creature : MonoBehaviour, IDamagable
 
         var damageRate = 1f;
 
-	    if (damage.Type == DamageType.Shoot)
+	    if (damage.Type == DamageType.Bullet)
 	        damageRate *= ShootDamageRate;
 	    else if (damage.Type == DamageType.Mlee)
 	        damageRate *= MleeDamageRate;

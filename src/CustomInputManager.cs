@@ -229,7 +229,7 @@ public class CustomInputManager : MonoBehaviour {
     /// and interact buttons can share a press. With mouse and keyboard, Interact or Cancel always
     /// closes it.
     /// </summary>
-    public bool CloseModal(bool movementWillCloseModal, bool attackWillCloseModal) {
+    public bool CloseModal(bool movementWillCloseModal = false, bool attackWillCloseModal = false) {
         if (movementWillCloseModal && Player.AnyMoveButtonPressed) return true;
         if (attackWillCloseModal) {
             if (Player.Attack) return true;

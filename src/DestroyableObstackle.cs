@@ -68,7 +68,7 @@ public class DestroyableObstackle : MonoBehaviour, IDamagable
          gameObject.layer = LayerMask.NameToLayer("BulletCollision");
          _explodable.IsBarrel = true;
       }
-      else if(item != null && item.ItemType == ItemType.Proof1)
+      else if(item != null && item.ItemType == ItemType.Cooler)
       {
          gameObject.layer = LayerMask.NameToLayer("NoCharsAndBulletsCollision");
          _renderer.gameObject.layer = LayerMask.NameToLayer("NoCharsAndBulletsCollision");

@@ -6,13 +6,6 @@ using UnityEngine;
 using UnityQuery;
 using Random = UnityEngine.Random;
 
-public enum SightOrientation
-{
-    Random,
-    Left,
-    Right
-}
-
 public class Enemy : Creature
 {
     public const string Tag = "Enemy";

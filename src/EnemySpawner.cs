@@ -112,7 +112,7 @@ public class EnemySpawner : MonoBehaviour, IInteractive
                 spawnedEnemy = Enemy.Spawn (EnemyType.FastZombie);
             }
 
-            spawnedEnemy.SightOrientation = _enemyMoveDirection == BController.Direction.Right ? SightOrientation.ToRight : SightOrientation.ToLeft;
+            spawnedEnemy.SightOrientation = _enemyMoveDirection == BController.Direction.Right ? SightOrientation.Right : SightOrientation.Left;
             spawnedEnemy.transform.position = _spawnPoint.position;
             var sr = spawnedEnemy.GetComponent<SpriteRenderer>();
             // Each enemy starts on a back layer so it appears to come out from behind the scene.

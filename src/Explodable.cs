@@ -118,7 +118,7 @@ public class Explodable : MonoBehaviour
                 {
                     var damage = new DamageIndo(curve*_blowDamage, explodePos, forceToAdd, DamageType.Explosion, affected);
                     damagable.TakeDamage(damage);
-                    GameManager.Player.LatestKillType = IsBarrel ? Player.MultiKillType.Barrel : Player.MultiKillType.Crate;
+                    GameManager.Player.LatestKillType = IsBarrel ? Player.MultiKillType.Barrel : Player.MultiKillType.Zombie;
                 }
             }
         }

@@ -31,7 +31,7 @@ public class GlobalFader : MonoBehaviour
 
 	public bool IsFading => _currentFader != null;
 
-	public float GetTimeToFade(float fadeTo, bool fastFade = false)
+	public float GetTimeToFade(float fadeTo = 1f, bool fastFade = false)
 	{
 		// Duration is proportional to the distance: from 0 to 1 takes 2.5 s, or 0.3 s with
 		// fastFade.

@@ -6,7 +6,7 @@ public static class InteractiveTriggerExtension
    /// Reuses an existing listener component, so the flag passed last overwrites any earlier
    /// setting.
    /// </summary>
-   public static InteractiveTriggerListener InteractiveTriggerListener(this UnityEngine.GameObject gameObject, bool saveNotifiedStateOnCP)
+   public static InteractiveTriggerListener InteractiveTriggerListener(this UnityEngine.GameObject gameObject, bool saveNotifiedStateOnCP = true)
    {
       var comp = gameObject.GetOrAddComponent<InteractiveTriggerListener>();
       comp.SaveNotificationState = saveNotifiedStateOnCP;

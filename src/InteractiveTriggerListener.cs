@@ -19,7 +19,7 @@ public class InteractiveTriggerListener : MonoBehaviour
    /// Subscribers run before the state is recorded; the key is kept only when SaveNotificationState
    /// is set.
    /// </summary>
-   public void Notify(int key, bool loadedState = false)
+   public void Notify(int key = 0, bool loadedState = false)
    {
       if(Notified != null)
          Notified(key, loadedState);

@@ -81,12 +81,12 @@ public class Item : MonoBehaviour, IInteractive
         State = state;
         ToggleSelection(state == ItemState.OnGround);
 
-        // Sorting is reset first so only the Inventory branch overrides it; any other state always
+        // Sorting is reset first so only the InHand branch overrides it; any other state always
         // returns to the cached defaults.
         SpriteRenderer.sortingOrder = _defaultSortingOrder;
         SpriteRenderer.sortingLayerID = _defaultSortingLayer;
 
-        if (state == ItemState.Inventory)
+        if (state == ItemState.InHand)
         {
             _trigger.Paused = true;
             this.gameObject.SetActive(true);

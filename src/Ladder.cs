@@ -2,11 +2,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Serialization;
 
-public enum LadderOrientation
-{
-    NoPlayer, PlayerAtLeft, PlayerAtRight, Central
-}
-
 /// <summary>
 /// Ladder metadata read by climbing code: vertical range from _ground to _top, horizontal centre
 /// from the transform.
@@ -71,7 +66,7 @@ public class Ladder : MonoBehaviour
     void OnDrawGizmos()
     {
         // The icon name is built from orientation, edge flag and lid, then replaced outright for
-        // Central and NoPlayer, e.g. PlayerAtLeft on the edge with a lid gives "llel.png".
+        // Central and SetOne, e.g. PlayerAtLeft on the edge with a lid gives "llel.png".
         var iconName = "l";
 
         float shiftX;
@@ -96,7 +91,7 @@ public class Ladder : MonoBehaviour
             iconName += "l";
         if (Orientation == LadderOrientation.Central)
             iconName = "lc";
-        if (Orientation == LadderOrientation.NoPlayer)
+        if (Orientation == LadderOrientation.SetOne)
             iconName = "ln";
         iconName += ".png";
         Gizmos.DrawIcon(transform.position.OffsetX(shiftX), iconName);

@@ -11,6 +11,6 @@ public class LoadLevel : Action
     public override void OnStart()
     {
         // Lets not reset pass booleans or anything during possible CPReloading
-        GameManager.SceneManager.LoadScene(SceneToLoad, includeCurrentScene: false, additive:true);
+        GameManager.SceneManager.LoadScene(SceneToLoad, loadCPIfAny: false, saveGame: true);
     }
 }

@@ -43,7 +43,7 @@ public class PassangersResultEntry : MonoBehaviour
             this.SpawnRewardGO().SetReward(survived, null, passanger.Reward.MoneyReward);
 
         // Passengers whose item reward is None get only the money tile, or no tile at all.
-        if (passanger.Reward.Type != ProfileReward.Item.None)
+        if (passanger.Reward.Type != ItemType.None)
         {
             this.SpawnRewardGO().SetReward(survived, passanger.Reward.ItemImage, passanger.Reward.Amount);
         }

@@ -48,7 +48,7 @@ public class PauseMenu : MonoBehaviour
             _paused = value;
             AudioListener.pause = value;
             GameManager.Interface.TriggerCursor(_paused);
-            GameManager.Instance.CurrentState = value ? GameState.Paused : GameState.Playing;
+            GameManager.Instance.CurrentState = value ? GameState.Pause : GameState.Gameplay;
         }
     }
 
@@ -220,7 +220,7 @@ public class PauseMenu : MonoBehaviour
 
     void ReloadScene(bool loadCP)
     {
-        GameManager.SceneManager.LoadScene(SceneToLoad.Same, loadCP);
+        GameManager.SceneManager.LoadScene(SceneToLoad.Same, loadCP, false);
         FadeOut();
     }
     public void SaveGame()

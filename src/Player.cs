@@ -82,7 +82,7 @@ public class Player : Creature {
     }
 
     private void Update() {
-        if(GameManager.Instance.CurrentState != AppState.Game) return;
+        if(GameManager.Instance.CurrentState != GameState.Gameplay) return;
         OnUpdate();
         // Unless NotDropSpeed is set, speed is rebuilt from zero every frame and only held keys
         // add to it.

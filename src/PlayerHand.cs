@@ -62,7 +62,7 @@ public class PlayerHand : MonoBehaviour {
                 _carriedItem.ChangeState(ItemState.InHand);
         }
     }
-    public ItemType ItemType { get { return CarriedItem == null ? ItemType.ID : CarriedItem.ItemType; } }
+    public ItemType ItemType { get { return CarriedItem == null ? ItemType.None : CarriedItem.ItemType; } }
     public ItemType RequiredAmmo { get; private set; }
     public Weapon AsWeapon { get; private set; }
     public DestroyableObstackle AsThrowable { get; private set; }
@@ -90,7 +90,7 @@ public class PlayerHand : MonoBehaviour {
     }
 
     private void Update() {
-        var playerCanMove = GameManager.Instance.CurrentState == AppState.Game && RotationEnabled;
+        var playerCanMove = GameManager.Instance.CurrentState == GameState.Gameplay && RotationEnabled;
         if(playerCanMove)
             SetAimAngle();
     }
@@ -155,7 +155,7 @@ public class PlayerHand : MonoBehaviour {
             Debug.LogError("Use SetWeapon instead", this);
             return false;
         }
-        if(item.BaseType == BaseItemType.Progress)
+        if(item.BaseType == BaseItemType.QuestItem)
             showPopup = false;
         // A weapon in hand is hidden and brought back by RestoreWeapon when the item is dropped or
         // removed.

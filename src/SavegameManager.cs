@@ -17,7 +17,7 @@ public class SavegameManager : MonoBehaviour
     /// </summary>
     public bool CPExists => ES2.Exists(SceneCPDataFile);
 
-    public void SaveGame(bool saveAsCP, bool nextScene=false)
+    public void SaveGame(bool saveAsCP = false, bool nextScene=false)
     {
         // Checkpoints are skipped while the player is dead, so a reload never restores a dead
         // state; global saves still go through.

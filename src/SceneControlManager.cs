@@ -88,17 +88,17 @@ public class SceneControlManager : MonoBehaviour
         SceneManager.LoadScene(0);
     }
 
-    public void LoadScene(SceneToLoad scene, bool loadCPIfAny, bool saveGame)
+    public void LoadScene(SceneToLoad scene, bool loadCPIfAny = false, bool saveGame = true)
     {
         // Checkpoints belong to a level, so restoring one is only allowed when reloading the
         // current level or starting from the first.
-        if (loadCPIfAny && scene != SceneToLoad.Current && scene != SceneToLoad.First)
+        if (loadCPIfAny && scene != SceneToLoad.Same && scene != SceneToLoad.First)
         {
             Debug.LogError("Attempt to load CP, but loaded scene is not the same");
             return;
         }
 
-        // The enum value is used as an offset from the active build index, so Current must equal 0
+        // The enum value is used as an offset from the active build index, so Same must equal 0
         // and a negative value moves back; First always jumps to build index 1.
         int sceneIndex = scene == SceneToLoad.First ? 1 : CurrentSceneIndex + (int)scene;
 
@@ -191,7 +191,7 @@ public class SceneControlManager : MonoBehaviour
 
         yield return StartCoroutine(GameManager.Interface.Fader.ScreenFade(0, 1.0f, false, false));
 
-        if (cpLoaded && CurrentSceneType != SceneType.MainMenu)
+        if (cpLoaded)
         {
             GameManager.Interface.LevelInfoPanel.Show();
         }

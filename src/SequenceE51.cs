@@ -155,7 +155,7 @@ public class SequenceE51 : MonoBehaviour
 
 	private void Awake()
 	{
-		_listener = base.gameObject.InteractiveTriggerListener(remote: false);
+		_listener = base.gameObject.InteractiveTriggerListener(saveNotifiedStateOnCP: false);
 		_finalMusic.volume = 0f;
 		_cigarett.SetActive(value: false);
 		_titlesHeader.color = _titlesHeader.color.WithAlphaSetTo(0f);
@@ -250,7 +250,7 @@ public class SequenceE51 : MonoBehaviour
 		GameManager.Interface.ScreenEffects(0.7f, 4f);
 		// GoToX drives the walk animation while the tween moves the transform the same 2.5 units;
 		// the walk is stopped once the tween finishes after 1.5 seconds.
-		Coroutine move = StartCoroutine(GameManager.Player.GoToX(GameManager.Player.transform.position.x + 2.5f, bumpToFloor: true));
+		Coroutine move = StartCoroutine(GameManager.Player.GoToX(GameManager.Player.transform.position.x + 2.5f, keepInputDisabled: true));
 		yield return GameManager.Player.transform.DOMoveX(GameManager.Player.transform.position.x + 2.5f, 1.5f).WaitForCompletion();
 		StopCoroutine(move);
 		// Zeroed so the stopped walk leaves no speed behind before the cough animation plays.

@@ -74,11 +74,11 @@ public class ShopItem : MonoBehaviour, IPointerEnterHandler, IEventSystemHandler
     {
         // The EventTrigger shows this row's header when a button gains gamepad or keyboard
         // selection, matching the hover behaviour of OnPointerEnter.
-        var buyTrigger = BuyButton.gameObject.AddComponent<EventTrigger>();
-        MyUI.OnEvent(buyTrigger, EventTriggerType.Select, data => ShowItemHeader());
+        var buyTrigger = BuyButton.gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>();
+        MyUI.OnEvent(buyTrigger, UnityEngine.EventSystems.EventTriggerType.Select, data => ShowItemHeader());
 
-        var sellTrigger = SellButton.gameObject.AddComponent<EventTrigger>();
-        MyUI.OnEvent(sellTrigger, EventTriggerType.Select, data => ShowItemHeader());
+        var sellTrigger = SellButton.gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>();
+        MyUI.OnEvent(sellTrigger, UnityEngine.EventSystems.EventTriggerType.Select, data => ShowItemHeader());
     }
 
     public void ShowItem(ShopEntry entry)

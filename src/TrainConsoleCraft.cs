@@ -239,7 +239,7 @@ public class TrainConsoleCraft : MonoBehaviour {
         _console.CloseLocked = true;
         // Polls every frame until close input arrives. The extra frame afterwards keeps the same
         // press from also reaching the console.
-        while (!GameManager.Input.CloseModal(escape:false, submit:false)) {
+        while (!GameManager.Input.CloseModal(false, false)) {
             yield return null;
         }
         yield return null;

@@ -729,7 +729,7 @@ public class Weapon : Item
             _animator.Play(GameManager.AnimHash.None);
         }
         // Dropping the weapon clears melee and reload so the player is not left in either state.
-        if (state == ItemState.Dropped)
+        if (state == ItemState.OnGround)
         {
             IsInMelee = false;
             IsReloading = false;

@@ -5,6 +5,6 @@ namespace Passangers
         /// <summary>
         /// The values count from 0 in the listed order, starting at NearDeath.
         /// </summary>
-        NearDeath, Hunger, OnDeath, OnHealed, OnFed
+        NearDeath, Hunger, OnDeath, OnHealed, OnFed, SeenDanger
     }
 }
