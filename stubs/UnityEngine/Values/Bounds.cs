@@ -19,6 +19,13 @@ namespace UnityEngine
         public Vector3 min { get { return m_Center - m_Extents; } }
         public Vector3 max { get { return m_Center + m_Extents; } }
 
+        // True when the two boxes overlap or touch.
+        public bool Intersects(Bounds bounds)
+        {
+            Vector3 lo = min, hi = max, otherLo = bounds.min, otherHi = bounds.max;
+            return lo.x <= otherHi.x && hi.x >= otherLo.x && lo.y <= otherHi.y && hi.y >= otherLo.y && lo.z <= otherHi.z && hi.z >= otherLo.z;
+        }
+
         // The point of the box nearest to point; a point inside is returned unchanged.
         public Vector3 ClosestPoint(Vector3 point)
         {

@@ -1,0 +1,171 @@
+// Stand-in for UnityEngine.Rigidbody2D and ForceMode2D (Unity engine, not available here): a body
+// that moves its transform by its velocity each fixed step, with forces, impulses, torque and
+// drag; no gravity, friction or contact solving.
+using System;
+
+namespace UnityEngine
+{
+    public enum ForceMode2D
+    {
+        Force = 0,
+        Impulse = 1
+    }
+
+    public sealed class Rigidbody2D : Component
+    {
+        private float _mass = 1f;
+        private float _drag;
+        private float _angularDrag = 0.05f;
+        private float _gravityScale = 1f;
+        private bool _isKinematic;
+        private bool _simulated = true;
+        [NonSerialized] private Vector2 _velocity;
+        [NonSerialized] private float _angularVelocity;
+        [NonSerialized] private Vector2 _pendingForce;
+        [NonSerialized] private float _pendingTorque;
+        [NonSerialized] private bool _hasMoveTarget;
+        [NonSerialized] private Vector2 _moveTarget;
+
+        public Rigidbody2D()
+        {
+            PhysicsWorld.Hook();
+        }
+
+        public Vector2 velocity
+        {
+            get { return _velocity; }
+            set { _velocity = value; }
+        }
+
+        /// <summary>Degrees per second about the z axis.</summary>
+        public float angularVelocity
+        {
+            get { return _angularVelocity; }
+            set { _angularVelocity = value; }
+        }
+
+        public float mass
+        {
+            get { return _mass; }
+            set { _mass = Math.Max(value, 0.0001f); }
+        }
+
+        public float drag
+        {
+            get { return _drag; }
+            set { _drag = Math.Max(value, 0f); }
+        }
+
+        public float angularDrag
+        {
+            get { return _angularDrag; }
+            set { _angularDrag = Math.Max(value, 0f); }
+        }
+
+        /// <summary>Kept as set; the stand-in applies no gravity.</summary>
+        public float gravityScale
+        {
+            get { return _gravityScale; }
+            set { _gravityScale = value; }
+        }
+
+        /// <summary>A kinematic body still moves by its velocity but ignores forces and drag, and
+        /// has no collision messages with static or kinematic colliders.</summary>
+        public bool isKinematic
+        {
+            get { return _isKinematic; }
+            set { _isKinematic = value; }
+        }
+
+        /// <summary>False takes the body and its colliders out of the simulation and the
+        /// queries.</summary>
+        public bool simulated
+        {
+            get { return _simulated; }
+            set { _simulated = value; }
+        }
+
+        public Vector2 position
+        {
+            get { return transform.position; }
+            set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
+        }
+
+        /// <summary>Moves the body to the position at the next fixed step.</summary>
+        public void MovePosition(Vector2 position)
+        {
+            _hasMoveTarget = true;
+            _moveTarget = position;
+        }
+
+        /// <summary>Force: velocity += force / mass × dt at the next step; Impulse: velocity +=
+        /// force / mass at once. A kinematic body ignores both.</summary>
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        {
+            if (_isKinematic) return;
+            if (mode == ForceMode2D.Impulse) _velocity += force / _mass;
+            else _pendingForce += force;
+        }
+
+        /// <summary>The force at the centre plus the torque it has about the body's
+        /// position.</summary>
+        public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force)
+        {
+            AddForce(force, mode);
+            var arm = position - this.position;
+            AddTorque(arm.x * force.y - arm.y * force.x, mode);
+        }
+
+        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
+        {
+            if (_isKinematic) return;
+            if (mode == ForceMode2D.Impulse) _angularVelocity += torque / Inertia() * Mathf.Rad2Deg;
+            else _pendingTorque += torque;
+        }
+
+        /// <summary>The rotational inertia of the body's own collider shape with the body's mass
+        /// (a box m(w²+h²)/12, a circle mr²/2); a body without collider counts as a unit
+        /// radius.</summary>
+        private float Inertia()
+        {
+            var collider = GetComponent<Collider2D>();
+            float inertia;
+            if (collider == null) inertia = _mass;
+            else if (collider.IsCircle) inertia = _mass * collider.Radius * collider.Radius * 0.5f;
+            else
+            {
+                var half = collider.HalfExtents;
+                inertia = _mass * (half.x * half.x + half.y * half.y) * 4f / 12f;
+            }
+            return Math.Max(inertia, 0.0001f);
+        }
+
+        internal void Step(float dt)
+        {
+            if (!_isKinematic)
+            {
+                _velocity += _pendingForce / _mass * dt;
+                _angularVelocity += _pendingTorque / Inertia() * Mathf.Rad2Deg * dt;
+                _velocity *= 1f / (1f + _drag * dt);
+                _angularVelocity *= 1f / (1f + _angularDrag * dt);
+            }
+            _pendingForce = Vector2.zero;
+            _pendingTorque = 0f;
+            var t = transform;
+            var p = t.position;
+            if (_hasMoveTarget)
+            {
+                _hasMoveTarget = false;
+                t.position = new Vector3(_moveTarget.x, _moveTarget.y, p.z);
+            }
+            else if (_velocity.x != 0f || _velocity.y != 0f)
+            {
+                t.position = new Vector3(p.x + _velocity.x * dt, p.y + _velocity.y * dt, p.z);
+            }
+            if (_angularVelocity != 0f)
+            {
+                t.rotation = Quaternion.Euler(0f, 0f, _angularVelocity * dt) * t.rotation;
+            }
+        }
+    }
+}
