@@ -1,8 +1,9 @@
-// Stand-in for UnityEngine.EventSystems (Unity engine's UI package, not available here):
-// UIBehaviour, the event data, EventSystem.current with its selection, and EventTrigger.
+// Stand-in for UnityEngine.EventSystems' EventSystem and input modules (Unity engine's UI package,
+// not available here): the current event system, its selection (sending OnDeselect/OnSelect to the
+// objects' handlers), and a StandaloneInputModule that selects firstSelectedGameObject when it is
+// activated. Pointer and key input are fed by the host through ExecuteEvents, not read here.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
@@ -14,36 +15,50 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem)
-        {
-            currentInputModule = null;
-            selectedObject = eventSystem == null ? null : eventSystem.currentSelectedGameObject;
-        }
-
-        public object currentInputModule { get; }
-        public GameObject selectedObject { get; set; }
-    }
-
+    [DisallowMultipleComponent]
     public class EventSystem : UIBehaviour
     {
         private static readonly List<EventSystem> _systems = new List<EventSystem>();
-        private GameObject _selected;
-        public GameObject firstSelectedGameObject;
 
+        [SerializeField] private GameObject _firstSelected;
+        [NonSerialized] private GameObject _currentSelected;
+        [NonSerialized] private BaseInputModule _currentInputModule;
+        [NonSerialized] private bool _selectionGuard;
+
+        static EventSystem()
+        {
+            PlayerLoop.Resetting += () => _systems.Clear();
+        }
+
+        /// <summary>The first enabled event system, as in Unity.</summary>
         public static EventSystem current
         {
             get
             {
                 _systems.RemoveAll(s => s == null);
-                return _systems.Find(s => s.isActiveAndEnabled);
+                return _systems.Count > 0 ? _systems[0] : null;
             }
+        }
+
+        public GameObject firstSelectedGameObject
+        {
+            get { return _firstSelected; }
+            set { _firstSelected = value; }
         }
 
         public GameObject currentSelectedGameObject
         {
-            get { return _selected; }
+            get { return _currentSelected; }
+        }
+
+        public BaseInputModule currentInputModule
+        {
+            get { return _currentInputModule; }
+        }
+
+        public bool alreadySelecting
+        {
+            get { return _selectionGuard; }
         }
 
         protected virtual void OnEnable()
@@ -53,50 +68,102 @@ namespace UnityEngine.EventSystems
 
         protected virtual void OnDisable()
         {
+            if (_currentInputModule != null)
+            {
+                _currentInputModule.DeactivateModule();
+                _currentInputModule = null;
+            }
             _systems.Remove(this);
+        }
+
+        /// <summary>As Unity's first Update: the first enabled input module on this object is
+        /// activated (a StandaloneInputModule then selects firstSelectedGameObject).</summary>
+        protected virtual void Update()
+        {
+            if (current != this) return;
+            BaseInputModule module = null;
+            foreach (var m in GetComponents<BaseInputModule>())
+            {
+                if (m.isActiveAndEnabled)
+                {
+                    module = m;
+                    break;
+                }
+            }
+            if (module != null && module != _currentInputModule) ChangeEventModule(module);
+        }
+
+        private void ChangeEventModule(BaseInputModule module)
+        {
+            if (_currentInputModule != null) _currentInputModule.DeactivateModule();
+            _currentInputModule = module;
+            module.ActivateModule();
         }
 
         public void SetSelectedGameObject(GameObject selected)
         {
-            _selected = selected;
+            SetSelectedGameObject(selected, new BaseEventData(this));
+        }
+
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+            if (_selectionGuard)
+            {
+                Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
+                return;
+            }
+            _selectionGuard = true;
+            try
+            {
+                if (selected == _currentSelected) return;
+                ExecuteEvents.Execute(_currentSelected, pointer, ExecuteEvents.deselectHandler);
+                _currentSelected = selected;
+                ExecuteEvents.Execute(_currentSelected, pointer, ExecuteEvents.selectHandler);
+            }
+            finally
+            {
+                _selectionGuard = false;
+            }
         }
     }
 
-    public enum EventTriggerType
+    [RequireComponent(typeof(EventSystem))]
+    public abstract class BaseInputModule : UIBehaviour
     {
-        PointerEnter = 0,
-        PointerExit = 1,
-        PointerDown = 2,
-        PointerUp = 3,
-        PointerClick = 4,
-        Drag = 5,
-        Drop = 6,
-        Scroll = 7,
-        UpdateSelected = 8,
-        Select = 9,
-        Deselect = 10,
-        Move = 11,
-        InitializePotentialDrag = 12,
-        BeginDrag = 13,
-        EndDrag = 14,
-        Submit = 15,
-        Cancel = 16
+        protected EventSystem eventSystem
+        {
+            get { return GetComponent<EventSystem>(); }
+        }
+
+        public virtual void ActivateModule()
+        {
+        }
+
+        public virtual void DeactivateModule()
+        {
+        }
     }
 
-    public class EventTrigger : MonoBehaviour
+    public class StandaloneInputModule : BaseInputModule
     {
-        [Serializable]
-        public class TriggerEvent : UnityEvent<BaseEventData>
+        /// <summary>Selects the current selection, or else the event system's
+        /// firstSelectedGameObject.</summary>
+        public override void ActivateModule()
         {
+            base.ActivateModule();
+            if (eventSystem == null) return;
+            var toSelect = eventSystem.currentSelectedGameObject;
+            if (toSelect == null) toSelect = eventSystem.firstSelectedGameObject;
+            eventSystem.SetSelectedGameObject(toSelect, new BaseEventData(eventSystem));
         }
 
-        [Serializable]
-        public class Entry
+        /// <summary>Ends the pointers' state (a drag in progress) and clears the selection, as
+        /// Unity's pointer module does.</summary>
+        public override void DeactivateModule()
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
-            public TriggerEvent callback = new TriggerEvent();
+            base.DeactivateModule();
+            if (eventSystem == null) return;
+            eventSystem.SetSelectedGameObject(null, new BaseEventData(eventSystem));
         }
-
-        public List<Entry> triggers = new List<Entry>();
     }
 }

@@ -27,12 +27,30 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public Sprite sprite;
-        public float fillAmount = 1f;
+        [SerializeField] private Sprite _sprite;
+        [SerializeField] private float _fillAmount = 1f;
 
+        public Sprite sprite
+        {
+            get { return _sprite; }
+            set { _sprite = value; }
+        }
+
+        /// <summary>Kept within 0..1, as in Unity.</summary>
+        public float fillAmount
+        {
+            get { return _fillAmount; }
+            set { _fillAmount = Mathf.Clamp01(value); }
+        }
+
+        /// <summary>Sizes the rect to the sprite's pixel size (at the canvas' 100 reference pixels
+        /// per unit) and collapses the anchors to a point.</summary>
         public void SetNativeSize()
         {
-            if (sprite != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
+            if (_sprite == null) return;
+            var pixelsPerUnit = _sprite.pixelsPerUnit / 100f;
+            rectTransform.anchorMax = rectTransform.anchorMin;
+            rectTransform.sizeDelta = new Vector2(_sprite.rect.width / pixelsPerUnit, _sprite.rect.height / pixelsPerUnit);
         }
     }
 

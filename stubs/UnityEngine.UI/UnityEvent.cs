@@ -1,9 +1,12 @@
 // Stand-in for UnityEngine.Events (Unity engine, not available here): UnityEvent and UnityAction.
-// Runtime listeners are called in the order added; persistent listeners (a target object and a
-// method name, as a scene or prefab would store them) are copied with the object that holds the
-// event, pointed at the copy of their target, and called by name.
+// Persistent listeners (a target object, a method name and optionally a fixed argument, as a scene
+// or prefab would store them) are called first, then runtime listeners in the order added.
+// Persistent listeners are copied with the object that holds the event and pointed at the copy of
+// their target; runtime listeners are not copied, as in Unity.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine.Events
 {
@@ -16,17 +19,29 @@ namespace UnityEngine.Events
     {
         public Object Target;
         public string MethodName;
+        public bool HasArgument;
+        public object Argument;
     }
 
     [Serializable]
     public abstract class UnityEventBase
     {
+        private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
         public List<PersistentCall> PersistentCalls = new List<PersistentCall>();
 
-        /// <summary>Adds a listener as a scene would store it: a method of a target object.</summary>
+        /// <summary>Adds a listener as a scene would store it: a method of a target object, called
+        /// with the event's own arguments (or none).</summary>
         public void AddPersistentListener(Object target, string methodName)
         {
             PersistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName });
+        }
+
+        /// <summary>Adds a listener as a scene would store it with a fixed argument (an int,
+        /// float, string, bool or Object), such as OnResolutionToggle(-1).</summary>
+        public void AddPersistentListener(Object target, string methodName, object argument)
+        {
+            PersistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName, HasArgument = true, Argument = argument });
         }
 
         public int GetPersistentEventCount()
@@ -39,11 +54,42 @@ namespace UnityEngine.Events
             foreach (var call in PersistentCalls.ToArray())
             {
                 if (call.Target == null) continue;
-                var method = call.Target.GetType().GetMethod(call.MethodName,
-                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                var callArgs = call.HasArgument ? new[] { call.Argument } : args;
+                var method = FindMethod(call.Target.GetType(), call.MethodName, callArgs, !call.HasArgument);
                 if (method == null) continue;
-                method.Invoke(call.Target, method.GetParameters().Length == 0 ? null : args);
+                try
+                {
+                    method.Invoke(call.Target, method.GetParameters().Length == 0 ? null : callArgs);
+                }
+                catch (TargetInvocationException e)
+                {
+                    ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw();
+                }
             }
+        }
+
+        private static MethodInfo FindMethod(Type type, string name, object[] args, bool allowNoParameters)
+        {
+            MethodInfo withoutParameters = null;
+            foreach (var method in type.GetMethods(Flags))
+            {
+                if (method.Name != name || method.IsGenericMethodDefinition) continue;
+                var parameters = method.GetParameters();
+                if (parameters.Length == 0)
+                {
+                    if (allowNoParameters) withoutParameters = method;
+                    continue;
+                }
+                if (parameters.Length != args.Length) continue;
+                var fits = true;
+                for (var i = 0; i < args.Length && fits; i++)
+                {
+                    var p = parameters[i].ParameterType;
+                    fits = args[i] == null ? !p.IsValueType : p.IsInstanceOfType(args[i]);
+                }
+                if (fits) return method;
+            }
+            return withoutParameters;
         }
     }
 

@@ -1,0 +1,44 @@
+// Stand-in for UnityEngine.EventSystems' event data (Unity engine's UI package, not available
+// here): BaseEventData and PointerEventData, the arguments of the UI handlers.
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData
+    {
+        private readonly EventSystem _eventSystem;
+
+        public BaseEventData(EventSystem eventSystem)
+        {
+            _eventSystem = eventSystem;
+        }
+
+        public BaseInputModule currentInputModule
+        {
+            get { return _eventSystem.currentInputModule; }
+        }
+
+        public GameObject selectedObject
+        {
+            get { return _eventSystem.currentSelectedGameObject; }
+            set { _eventSystem.SetSelectedGameObject(value, this); }
+        }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton
+        {
+            Left = 0,
+            Right = 1,
+            Middle = 2
+        }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+            button = InputButton.Left;
+        }
+
+        public InputButton button { get; set; }
+
+        public Vector2 position { get; set; }
+    }
+}

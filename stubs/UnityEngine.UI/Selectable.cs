@@ -1,0 +1,137 @@
+// Stand-in for Unity UI's Selectable and Navigation (Unity engine's UI package, not available
+// here): interactable (together with the CanvasGroups above it), selection through the current
+// EventSystem, and the navigation settings that keyboard or pad moves would follow.
+using System;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [Serializable]
+    public struct Navigation
+    {
+        [Flags]
+        public enum Mode
+        {
+            None = 0,
+            Horizontal = 1,
+            Vertical = 2,
+            Automatic = 3,
+            Explicit = 4
+        }
+
+        [SerializeField] private Mode _mode;
+        [SerializeField] private Selectable _selectOnUp;
+        [SerializeField] private Selectable _selectOnDown;
+        [SerializeField] private Selectable _selectOnLeft;
+        [SerializeField] private Selectable _selectOnRight;
+
+        public Mode mode
+        {
+            get { return _mode; }
+            set { _mode = value; }
+        }
+
+        public Selectable selectOnUp
+        {
+            get { return _selectOnUp; }
+            set { _selectOnUp = value; }
+        }
+
+        public Selectable selectOnDown
+        {
+            get { return _selectOnDown; }
+            set { _selectOnDown = value; }
+        }
+
+        public Selectable selectOnLeft
+        {
+            get { return _selectOnLeft; }
+            set { _selectOnLeft = value; }
+        }
+
+        public Selectable selectOnRight
+        {
+            get { return _selectOnRight; }
+            set { _selectOnRight = value; }
+        }
+
+        public static Navigation defaultNavigation
+        {
+            get
+            {
+                var navigation = new Navigation();
+                navigation._mode = Mode.Automatic;
+                return navigation;
+            }
+        }
+    }
+
+    [DisallowMultipleComponent]
+    public class Selectable : UIBehaviour, IPointerDownHandler
+    {
+        [SerializeField] private Navigation _navigation = Navigation.defaultNavigation;
+        [SerializeField] private bool _interactable = true;
+
+        public Navigation navigation
+        {
+            get { return _navigation; }
+            set { _navigation = value; }
+        }
+
+        /// <summary>Turning it off while selected clears the selection, as in Unity.</summary>
+        public bool interactable
+        {
+            get { return _interactable; }
+            set
+            {
+                if (_interactable == value) return;
+                _interactable = value;
+                var eventSystem = EventSystem.current;
+                if (!_interactable && eventSystem != null && eventSystem.currentSelectedGameObject == gameObject)
+                {
+                    eventSystem.SetSelectedGameObject(null);
+                }
+            }
+        }
+
+        /// <summary>Interactable, and every enabled CanvasGroup on this object and its parents (up
+        /// to one that ignores parent groups) allows interaction.</summary>
+        public virtual bool IsInteractable()
+        {
+            return _interactable && GroupsAllowInteraction();
+        }
+
+        private bool GroupsAllowInteraction()
+        {
+            for (var t = transform; t != null; t = t.parent)
+            {
+                var stop = false;
+                foreach (var group in t.GetComponents<CanvasGroup>())
+                {
+                    if (group.enabled && !group.interactable) return false;
+                    if (group.ignoreParentGroups) stop = true;
+                }
+                if (stop) break;
+            }
+            return true;
+        }
+
+        public virtual void Select()
+        {
+            var eventSystem = EventSystem.current;
+            if (eventSystem == null || eventSystem.alreadySelecting) return;
+            eventSystem.SetSelectedGameObject(gameObject);
+        }
+
+        /// <summary>A left press selects the control when it can be navigated to.</summary>
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            var eventSystem = EventSystem.current;
+            if (IsInteractable() && _navigation.mode != Navigation.Mode.None && eventSystem != null)
+            {
+                eventSystem.SetSelectedGameObject(gameObject, eventData);
+            }
+        }
+    }
+}
