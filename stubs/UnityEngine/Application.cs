@@ -151,7 +151,7 @@ namespace UnityEngine
     {
         private static Dictionary<string, string> _values;
 
-        private static string FilePath
+        internal static string FilePath
         {
             get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); }
         }
