@@ -1,0 +1,79 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Passangers;
+using UnityEngine;
+
+public partial class PassangersResultController
+{
+    /// <summary>
+    /// Pause between two passenger entries appearing on the panel.
+    /// </summary>
+    private const float EntryDelay = 0.2f;
+
+    /// <summary>
+    /// Delivers the roster at the station: the passengers leave it, survivors' rewards go into the
+    /// inventory at once, then the texts are filled and one entry per passenger appears.
+    /// </summary>
+    private IEnumerator FillPanel()
+    {
+        // Delivered passengers leave the roster, dead ones too, so the next train starts with only
+        // the passengers who board it.
+        PassangerSaveState[] passangers = GameManager.Items.GetPassangers(true);
+
+        // Roster entries are keyed by the name of the passenger's object on the scene. Passengers
+        // who died on an earlier road were removed at the scene start, so they get no entry.
+        PassangerController[] onScene = FindObjectsOfType<PassangerController>();
+
+        var infos = new List<PassangerInfo>();
+        var survivedStates = new List<bool>();
+        int survived = 0;
+        int money = 0;
+
+        foreach (var passanger in passangers)
+        {
+            var controller = Array.Find(onScene, p => p.name == passanger.Name);
+            if (controller == null) continue;
+
+            bool isAlive = !passanger.IsDead;
+            if (isAlive)
+            {
+                survived++;
+                money += PayReward(controller.Info.Reward);
+            }
+
+            infos.Add(controller.Info);
+            survivedStates.Add(isAlive);
+        }
+
+        // Rewards are paid before the entries appear, so stopping the panel early loses none.
+        _stationName.text = GameManager.CurrentScene.StationName;
+        _passangersAmount.text = survived.ToString();
+        _moneyAmount.text = money.ToString();
+
+        CheckPassengerAchievements(survived);
+
+        for (int i = 0; i < infos.Count; i++)
+        {
+            GameObject entryGO = Instantiate(_passangerEntryGO);
+            entryGO.transform.SetParent(_passangersContainer.transform, false);
+            entryGO.GetComponent<PassangersResultEntry>().SetPassangerEntry(infos[i], survivedStates[i]);
+
+            yield return new WaitForSeconds(EntryDelay);
+        }
+    }
+
+    /// <summary>
+    /// Adds the money and the item of a reward to the inventory and returns the money paid.
+    /// </summary>
+    private int PayReward(PassangerReward reward)
+    {
+        if (reward.MoneyReward > 0)
+            GameManager.Items.AddItem(ItemType.Money, reward.MoneyReward);
+
+        if (reward.Type != ItemType.None)
+            GameManager.Items.AddItem(reward.Type, reward.Amount);
+
+        return reward.MoneyReward;
+    }
+}
