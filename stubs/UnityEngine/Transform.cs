@@ -241,6 +241,11 @@ namespace UnityEngine
             localRotation = localRotation * Quaternion.Euler(eulers);
         }
 
+        public void Rotate(Vector3 axis, float angle)
+        {
+            localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+        }
+
         public void Rotate(float x, float y, float z)
         {
             Rotate(new Vector3(x, y, z));
