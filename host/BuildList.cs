@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    /// <summary>
+    /// The project settings the player reads: layers, and the build list (index, scene name,
+    /// builder). A scene name's first word is its id and that word's digits its number
+    /// (SceneControlManager.CurrentSceneId / CurrentSceneNumber).
+    /// </summary>
+    public static class BuildList
+    {
+        public static void Register()
+        {
+            string[] layers = { "Obstacle", "ObstacleIgnore", "Player", "DeadEnemy", "BulletCollision", "NoCharsAndBulletsCollision", "NoCharsCollision", "CharsCollision" };
+            for (var i = 0; i < layers.Length; i++) LayerMask.DefineLayer(8 + i, layers[i]);
+            Assets.Create();
+            SceneManager.RegisterScene(0, "Main Menu", MainMenuScene.Build);
+        }
+    }
+}

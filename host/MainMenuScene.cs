@@ -1,0 +1,99 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// Scene 0: the main menu (MainMenu, MainMenuSettings and the GameIntro that carries the menu
+    /// music into the first scenes), as the scene file would hold it.
+    /// </summary>
+    public static class MainMenuScene
+    {
+        public static void Build()
+        {
+            var camera = Make.Add<Camera>("Main Camera");
+            camera.tag = "MainCamera";
+            var events = Make.Go("EventSystem", null, typeof(EventSystem), typeof(StandaloneInputModule));
+
+            var canvas = Make.Ui("Canvas", null, typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster)).transform;
+            var background = Make.Ui("Background", canvas).AddComponent<Image>();
+            var logo = Make.Ui("Logo", canvas).AddComponent<Image>();
+            var menu = Make.Add<MainMenu>("Main Menu");
+
+            var menuItems = Make.Ui("Menu", canvas).AddComponent<CanvasGroup>();
+            var settings = menuItems.gameObject.AddComponent<MainMenuSettings>();
+            var list = Make.Ui("Menu Items", menuItems.transform).transform;
+            var continueButton = MenuButton("Continue", list);
+            var newGame = MenuButton("New Game", list, menu, "LoadScene", 1);
+            var settingsButton = MenuButton("Settings", list, settings, "OnToggleSettings", true);
+            MenuButton("Quit", list, menu, "ExitApplication");
+            var testAch = MenuButton("Test Achievement", list);
+            var clearAch = MenuButton("Clear Achievements", list);
+
+            var settingsList = Make.Ui("Settings Items", menuItems.transform).transform;
+            var volume = SideSwitch("Volume", settingsList, settings, "OnChangeVolume", -0.1f, 0.1f);
+            var volumeText = Make.Label("Volume Value", settingsList, "");
+            SideSwitch("Language", settingsList, settings, "OnChangeLanguage", -1, 1);
+            var resolution = SideSwitch("Resolution", settingsList, settings, "OnResolutionToggle", -1, 1);
+            var resolutionText = Make.Label("Resolution Value", settingsList, "");
+            var apply = MenuButton("Apply", settingsList, settings, "OnApplyResolution");
+            MenuButton("Fullscreen", settingsList, settings, "OnFullscreenToggle");
+            var fullscreenText = Make.Label("Fullscreen Value", settingsList, "");
+            var back = MenuButton("Back", settingsList, settings, "OnToggleSettings", false);
+
+            var popup = Make.Ui("New Game Warning", canvas).AddComponent<CanvasGroup>();
+            Make.Label("Warning", popup.transform, "Start a new game? The saved game will be lost.");
+            var ok = MenuButton("OK", popup.transform);
+            var cancel = MenuButton("Cancel", popup.transform);
+
+            var logo1 = Make.Ui("Start Logo 1", canvas).AddComponent<Image>();
+            var logo2 = Make.Ui("Start Logo 2", canvas).AddComponent<Image>();
+            var fader = Make.Ui("Fader", canvas, typeof(Image)).AddComponent<CanvasGroup>();
+            fader.GetComponent<Image>().color = Color.black;
+
+            menu.Settings = Assets.Settings;
+            menu.Set("_continueButton", continueButton).Set("_testAch", testAch).Set("_clearAch", clearAch)
+                .Set("_savegameWarningPopup", popup).Set("_savegameWarningPopupOk", ok).Set("_savegameWarningPopupCancel", cancel)
+                .Set("_fader", fader).Set("_backgroundImage", background).Set("_logo", logo).Set("_menuItems", menuItems)
+                .Set("_logoBrareZa", logo1).Set("_logoVeltaTo", logo2);
+            settings.Set("_menuItems", list.gameObject).Set("_settingsItems", settingsList.gameObject).Set("_menuCanvas", menuItems)
+                .Set("_currentVolumeText", volumeText).Set("_applyResolutionButton", apply).Set("_resolutionButton", resolution)
+                .Set("_viewedResolutionText", resolutionText).Set("_fullscreenStateText", fullscreenText)
+                .Set("_continueButton", continueButton).Set("_newGameBitton", newGame)
+                .Set("_selectInSettings", volume).Set("_selectAfterSettings", settingsButton).Set("_hideOnMac", new GameObject[0]);
+
+            var intro = Make.Add<GameIntro>("Game Intro");
+            var year = Make.Ui("Intro Text", canvas).AddComponent<CanvasGroup>();
+            Make.Label("Year", year.transform, "Year 2044");
+            var music = Make.Add<AudioSource>("Main Menu Music", intro.transform);
+            music.clip = AudioClip.Create("Main Menu Theme", 120f);
+            music.loop = true;
+            music.Play();
+            var alarm = Make.Add<AudioSource>("Alarm Clock", intro.transform);
+            alarm.clip = AudioClip.Create("Alarm Clock", 3f);
+            alarm.loop = true;
+            intro.Set("_introText", year).Set("_mainMenuMusic", music).Set("_alarmClockSound", alarm);
+            year.transform.SetParent(intro.transform, false);
+        }
+
+        private static Button MenuButton(string name, Transform parent, Object target = null, string method = null, object argument = null)
+        {
+            var button = Make.Button(name, parent, name, target, method, argument);
+            button.gameObject.AddComponent<MainMenuButton>();
+            return button;
+        }
+
+        /// <summary>A settings row changed with left/right while selected.</summary>
+        private static Button SideSwitch(string name, Transform parent, Object target, string method, object left, object right)
+        {
+            var button = MenuButton(name, parent);
+            var side = button.gameObject.AddComponent<SideSwitchButton>();
+            side.LeftMoveEvent = new UnityEngine.Events.UnityEvent();
+            side.RightMoveEvent = new UnityEngine.Events.UnityEvent();
+            side.LeftMoveEvent.AddPersistentListener(target, method, left);
+            side.RightMoveEvent.AddPersistentListener(target, method, right);
+            return button;
+        }
+    }
+}
