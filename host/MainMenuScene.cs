@@ -12,6 +12,7 @@ namespace Host
     {
         public static void Build()
         {
+            var menu = Make.Add<MainMenu>("Main Menu");
             var camera = Make.Add<Camera>("Main Camera");
             camera.tag = "MainCamera";
             var events = Make.Go("EventSystem", null, typeof(EventSystem), typeof(StandaloneInputModule));
@@ -19,7 +20,6 @@ namespace Host
             var canvas = Make.Ui("Canvas", null, typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster)).transform;
             var background = Make.Ui("Background", canvas).AddComponent<Image>();
             var logo = Make.Ui("Logo", canvas).AddComponent<Image>();
-            var menu = Make.Add<MainMenu>("Main Menu");
 
             var menuItems = Make.Ui("Menu", canvas).AddComponent<CanvasGroup>();
             var settings = menuItems.gameObject.AddComponent<MainMenuSettings>();
@@ -80,7 +80,9 @@ namespace Host
         private static Button MenuButton(string name, Transform parent, Object target = null, string method = null, object argument = null)
         {
             var button = Make.Button(name, parent, name, target, method, argument);
-            button.gameObject.AddComponent<MainMenuButton>();
+            button.gameObject.AddComponent<MainMenuButton>().Set("_button", button)
+                .Set("_buttonImage", button.GetComponent<Image>())
+                .Set("_textElements", button.GetComponentsInChildren<TMPro.TextMeshProUGUI>());
             return button;
         }
 

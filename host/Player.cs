@@ -78,7 +78,7 @@ namespace Host
         /// down (selecting it), then clicks, as the input module does; then a frame runs.</summary>
         private void Click(string name)
         {
-            var target = Object.FindObjectsOfType<Selectable>()
+            var target = UnityEngine.Object.FindObjectsOfType<Selectable>()
                 .FirstOrDefault(s => s.name == name && (s is Button || s is Toggle));
             if (target == null)
             {
@@ -91,42 +91,43 @@ namespace Host
             PlayerLoop.RunFrame();
         }
 
-        /// <summary>The screen's stand-in: the scene, then every visible panel (a canvas group
-        /// with some alpha), button and text, indented by depth.</summary>
+        /// <summary>The screen's stand-in: the scene, then what a player would see of the
+        /// interface: panels (canvas groups), buttons and toggles ("&gt;" marks the selected one)
+        /// and texts, indented by depth; what a faded-out canvas group holds is not shown.</summary>
         private void Show()
         {
-            _out.WriteLine("== scene " + SceneManager.GetActiveScene().buildIndex + " \"" + SceneManager.GetActiveScene().name + "\"");
-            foreach (var go in GameObject.FindObjectsOfType<Transform>().Select(t => t.gameObject))
+            var scene = SceneManager.GetActiveScene();
+            _out.WriteLine("== scene " + scene.buildIndex + " \"" + scene.name + "\"");
+            var selected = EventSystem.current == null ? null : EventSystem.current.currentSelectedGameObject;
+            _out.WriteLine("selected: " + (selected == null ? "none" : selected.name));
+            foreach (var go in UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject))
             {
-                if (!Visible(go)) continue;
+                if (FadedOut(go)) continue;
                 var depth = 0;
                 for (var t = go.transform.parent; t != null; t = t.parent) depth++;
                 var indent = new string(' ', depth * 2);
-                var group = go.GetComponent<CanvasGroup>();
-                if (group != null) _out.WriteLine(indent + "[panel] " + go.name);
+                if (go.GetComponent<CanvasGroup>() != null) _out.WriteLine(indent + "[panel] " + go.name);
                 var selectable = go.GetComponent<Selectable>();
                 if (selectable is Button || selectable is Toggle)
                 {
                     var state = selectable.IsInteractable() ? "" : " (disabled)";
                     if (selectable is Toggle toggle) state += toggle.isOn ? " [x]" : " [ ]";
-                    _out.WriteLine(indent + "[button] " + go.name + state);
+                    _out.WriteLine(indent + (go == selected ? "> " : "") + "[button] " + go.name + state);
                 }
-                var text = go.GetComponent<Text>()?.text ?? go.GetComponent<TMPro.TMP_Text>()?.text;
-                if (!string.IsNullOrEmpty(text)) _out.WriteLine(indent + "\"" + text + "\"");
+                var graphic = go.GetComponent<Graphic>();
+                var text = (graphic as Text)?.text ?? (graphic as TMPro.TMP_Text)?.text;
+                if (!string.IsNullOrEmpty(text) && graphic.color.a > 0.01f) _out.WriteLine(indent + "\"" + text + "\"");
             }
         }
 
-        /// <summary>Shown: active, not faded out by a canvas group, and not a fully transparent
-        /// graphic.</summary>
-        private static bool Visible(GameObject go)
+        private static bool FadedOut(GameObject go)
         {
             for (var t = go.transform; t != null; t = t.parent)
             {
                 var group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled && group.alpha <= 0.01f) return false;
+                if (group != null && group.enabled && group.alpha <= 0.01f) return true;
             }
-            var graphic = go.GetComponent<Graphic>();
-            return graphic == null || graphic.color.a > 0.01f;
+            return false;
         }
     }
 }

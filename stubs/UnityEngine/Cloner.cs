@@ -109,6 +109,30 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>As Unity's serializer does for a new component or asset: serialized fields of
+        /// the game's types left null get an empty array, list or string, or a new instance of a
+        /// [Serializable] class (to a depth of seven, as Unity).</summary>
+        public static void InitSerializedDefaults(object target, int depth = 0)
+        {
+            if (depth > 7) return;
+            for (var type = target.GetType(); type != null && type.Assembly != EngineAssembly; type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(Flags))
+                {
+                    if (field.IsDefined(typeof(NonSerializedAttribute), false) || field.IsLiteral || field.IsInitOnly || !IsSerialized(field)) continue;
+                    var fieldType = field.FieldType;
+                    if (field.GetValue(target) != null || typeof(Object).IsAssignableFrom(fieldType)) continue;
+                    object value = null;
+                    if (fieldType.IsArray) value = Array.CreateInstance(fieldType.GetElementType(), 0);
+                    else if (fieldType == typeof(string)) value = "";
+                    else if (fieldType.IsGenericType || (fieldType.IsClass && fieldType.GetConstructor(Type.EmptyTypes) != null)) value = Activator.CreateInstance(fieldType);
+                    if (value == null) continue;
+                    if (!fieldType.IsArray && !fieldType.IsGenericType && fieldType != typeof(string)) InitSerializedDefaults(value, depth + 1);
+                    field.SetValue(target, value);
+                }
+            }
+        }
+
         private static bool IsSerialized(FieldInfo field)
         {
             if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) return false;

@@ -127,6 +127,7 @@ namespace UnityEngine
                 }
             }
             var component = (Component)Activator.CreateInstance(type);
+            Cloner.InitSerializedDefaults(component);
             component.Attach(this);
             ComponentList.Add(component);
             PlayerLoop.OnComponentAdded(component);

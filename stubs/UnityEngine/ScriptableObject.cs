@@ -15,6 +15,7 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type);
             so.name = "";
+            Cloner.InitSerializedDefaults(so);
             Messages.SendToAsset(so, "Awake");
             Messages.SendToAsset(so, "OnEnable");
             return so;
