@@ -149,6 +149,9 @@ class SteamManager : MonoBehaviour
 			SteamClient.SetWarningMessageHook(_apiWarningCallback);
 			MyLogger.LogIt("SteamAPI Hook initialized");
 		}
+
+		if (_overlayActivatedCallback == null)
+			_overlayActivatedCallback = Callback<GameOverlayActivated_t>.Create(OnGameOverlayActivated);
 	}
 
 	private IEnumerator RunCallbacks()
