@@ -1,19 +1,274 @@
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
     /// <summary>
     /// The project's assets shared by the scenes (settings objects, prefabs), created once per
-    /// run as the asset files would be loaded.
+    /// run as the asset files would be loaded. Art is a blank placeholder.
     /// </summary>
-    public static class Assets
+    public static partial class Assets
     {
         public static GameManagerSettings Settings { get; private set; }
+        public static PassangersSettings Passangers { get; private set; }
+        public static InterfaceManagerSettings Interface { get; private set; }
+        public static ItemsBase ItemsBase { get; private set; }
+        public static ContainerItemConditions ContainerConditions { get; private set; }
+        public static Dictionary<string, AreaTheme> Themes { get; } = new Dictionary<string, AreaTheme>();
+        public static RuntimeAnimatorController HeroController { get; private set; }
+        public static RuntimeAnimatorController LegsController { get; private set; }
 
         public static void Create()
         {
             Settings = ScriptableObject.CreateInstance<GameManagerSettings>();
             Settings.InitPassangers = new string[0];
+            Passangers = ScriptableObject.CreateInstance<PassangersSettings>();
+            ContainerConditions = ScriptableObject.CreateInstance<ContainerItemConditions>();
+            ItemsBase = CreateItemsBase();
+            foreach (var theme in new[] { "Indoor", "Outdoor", "Road" })
+            {
+                var area = ScriptableObject.CreateInstance<AreaTheme>();
+                area.name = theme + " Theme";
+                area.Set("_ambient", Sound.Wrap(AudioClip.Create(theme + " Ambience", 30f)));
+                Themes[theme] = area;
+            }
+            HeroController = CreateHeroController();
+            LegsController = Make.Controller("Legs", "Idle", "Walk");
+            Interface = CreateInterfaceSettings();
+            CreateWeapons();
+            CreateEnemies();
+        }
+
+        /// <summary>Every item type with a price range (the shop's and the garbage payout's
+        /// data).</summary>
+        private static ItemsBase CreateItemsBase()
+        {
+            var items = ScriptableObject.CreateInstance<ItemsBase>();
+            items.ItemsEntries = new List<ItemEntry>();
+            foreach (ItemType type in System.Enum.GetValues(typeof(ItemType)))
+            {
+                if (type == ItemType.None) continue;
+                items.ItemsEntries.Add(new ItemEntry { Name = type.ToString(), MinCost = 5, MaxCost = 15, Amount = 1 });
+            }
+            return items;
+        }
+
+        /// <summary>The hero's states and layers that the scripts play and weigh (GAPS.md §8),
+        /// with the animation events they wait for.</summary>
+        private static RuntimeAnimatorController CreateHeroController()
+        {
+            var hero = Make.Controller("Hero", "Idle", "Walk", "Attack", "Damage", "Kick", "Dead", "Dead Headshot",
+                "Ladder Iddle", "Ladder Climb Down", "Ladder Climb Up", "Cough", "Smoke", "01");
+            hero.AddState("Heal", 1f, false, "Idle", new AnimationEvent(0.8f, "HealAnimationEvent"));
+            foreach (var weapon in new[] { "Pistol", "Shotgun", "Rifle" })
+            {
+                hero.AddState("Reload " + weapon, 0.6f, false, "Idle", new AnimationEvent(0.3f, weapon == "Shotgun" ? "BulletInserted" : "FillClip"));
+                hero.AddState("Melee " + weapon + " Start", 0.3f);
+                hero.AddState("Melee " + weapon + " Hit", 0.3f, false, "Idle", new AnimationEvent(0.1f, "InflictMeleeDamage"));
+                hero.AddState("Melee " + weapon + " Superhit", 0.4f, false, "Idle", new AnimationEvent(0.15f, "InflictMeleeDamage"));
+            }
+            hero.Layers.AddRange(new[] { "Damaged", "WithHands", "WithItem", "LookUp", "LookDown", "HomeClothes" });
+            return hero;
+        }
+
+        private static InterfaceManagerSettings CreateInterfaceSettings()
+        {
+            var settings = ScriptableObject.CreateInstance<InterfaceManagerSettings>();
+            settings.Cursor = new Texture2D(32, 32) { name = "Cursor" };
+            settings.CursorSprite = Make.Sprite("Cursor");
+            settings.IconExclamation = Make.Sprite("Icon Exclamation");
+            settings.IconDialogue = Make.Sprite("Icon Dialogue");
+            settings.IconHunger = Make.Sprite("Icon Hunger");
+            settings.IconIllness = Make.Sprite("Icon Illness");
+            settings.GlobalFader = FaderPrefab();
+            settings.PauseMenu = PauseMenuPrefab();
+            settings.PopupText = PopupTextPrefab();
+            settings.LevelInfoPanel = LevelInfoPanelPrefab();
+            settings.ProgressLine = ProgressLinePrefab();
+            settings.Liine = LinePrefab();
+            settings.RegularText = RegularTextPrefab();
+            settings.IconsManager = IconsManagerPrefab();
+            settings.Set("_dialogPopupCanvas", DialogCanvasPrefab());
+            settings.Set("_passangersResultPanel", PassangersResultPrefab());
+            settings.Set("_shopPopup", ShopPrefab());
+            return settings;
+        }
+
+        /// <summary>A prefab whose root is a screen canvas.</summary>
+        private static GameObject CanvasPrefab(string name, params System.Type[] components)
+        {
+            var go = Make.Prefab(name, typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
+            foreach (var type in components) go.AddComponent(type);
+            return go;
+        }
+
+        private static GameObject FaderPrefab()
+        {
+            var fader = CanvasPrefab("Global Fader", typeof(CanvasGroup), typeof(GlobalFader));
+            fader.GetComponent<Canvas>().sortingOrder = 1000;
+            Make.Image("Black", fader.transform).color = Color.black;
+            return fader;
+        }
+
+        private static GameObject PauseMenuPrefab()
+        {
+            var go = CanvasPrefab("Pause Menu", typeof(CanvasGroup));
+            var menu = go.AddComponent<PauseMenu>();
+            var list = Make.Ui("Buttons", go.transform).transform;
+            var resume = PauseButton("Resume", list, menu, "ToggleMenu", false);
+            var checkpoint = PauseButton("Restart Checkpoint", list, menu, "ReloadScene", true);
+            var level = PauseButton("Restart Level", list, menu, "ReloadScene", false);
+            var save = PauseButton("Save Game", list, menu, "SaveGame");
+            var volume = PauseButton("Volume", list);
+            var side = volume.gameObject.AddComponent<SideSwitchButton>();
+            side.LeftMoveEvent = new UnityEngine.Events.UnityEvent();
+            side.RightMoveEvent = new UnityEngine.Events.UnityEvent();
+            side.LeftMoveEvent.AddPersistentListener(menu, "OnChangeVolume", -0.1f);
+            side.RightMoveEvent.AddPersistentListener(menu, "OnChangeVolume", 0.1f);
+            var volumeText = Make.Label("Volume Value", list, "");
+            var mainMenu = PauseButton("Main Menu", list, menu, "MainMenu");
+            PauseButton("Quit", list, menu, "ExitApplication");
+            menu.Set("_defaultSelectedButton", resume).Set("_restartCheckPointButton", checkpoint)
+                .Set("_restartLevelButton", level).Set("_saveGameButton", save).Set("_mainMenuButton", mainMenu)
+                .Set("_gamepadImage", Make.Image("Gamepad Controls", go.transform))
+                .Set("_keyboardImage", Make.Image("Keyboard Controls", go.transform))
+                .Set("_currentVolumeText", volumeText);
+            return go;
+        }
+
+        private static Button PauseButton(string name, Transform parent, Object target = null, string method = null, object argument = null)
+        {
+            var button = Make.Button(name, parent, name, target, method, argument);
+            button.gameObject.AddComponent<PauseMenuButton>();
+            return button;
+        }
+
+        private static GameObject PopupTextPrefab()
+        {
+            var go = CanvasPrefab("Popup Text", typeof(CanvasGroup));
+            var panel = Make.Ui("Panel", go.transform);
+            go.AddComponent<PopupText>().Set("_namesText", Make.Label("Names", panel.transform, ""))
+                .Set("_countText", Make.Label("Counts", panel.transform, ""))
+                .Set("_simpleText", Make.Label("Simple", panel.transform, ""))
+                .Set("_popupPanel", panel.transform);
+            return go;
+        }
+
+        private static GameObject LevelInfoPanelPrefab()
+        {
+            var go = Make.Prefab("Level Info Panel", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup));
+            go.AddComponent<LevelInfoPanel>().Set("_station", Make.Text("Station", go.transform))
+                .Set("_text", Make.Text("Status", go.transform));
+            return go;
+        }
+
+        /// <summary>A bar over a creature (a world-space canvas).</summary>
+        private static GameObject ProgressLinePrefab()
+        {
+            var go = Make.Prefab("Progress Line", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup));
+            var fill = Make.Image("Fill", go.transform);
+            go.AddComponent<ProgressLine>().Set("_progressSlider", fill);
+            return go;
+        }
+
+        private static GameObject LinePrefab()
+        {
+            var go = Make.Prefab("Line");
+            Make.Renderer(go, "Line", "Foreground");
+            return go;
+        }
+
+        /// <summary>A text over an object (PopupTextController): child 0 is the panel that
+        /// follows it.</summary>
+        private static GameObject RegularTextPrefab()
+        {
+            var go = CanvasPrefab("Regular Text", typeof(CanvasGroup));
+            var panel = Make.Ui("Panel", go.transform);
+            Make.Label("Text", panel.transform, "");
+            return go;
+        }
+    
+        /// <summary>The need icons over the interface (four slots).</summary>
+        private static GameObject IconsManagerPrefab()
+        {
+            var go = CanvasPrefab("Icons Manager");
+            var icons = new Image[4];
+            for (var i = 0; i < icons.Length; i++) icons[i] = Make.Image("Icon " + (i + 1), go.transform);
+            go.AddComponent<InterfaceIconsManager>().Set("_iconImages", icons);
+            return go;
+        }
+
+        /// <summary>A speech box that follows a speaker (CreateDialogPopup).</summary>
+        private static GameObject DialogCanvasPrefab()
+        {
+            var go = CanvasPrefab("Dialog Canvas", typeof(CanvasGroup));
+            var box = Make.Ui("Dialog", go.transform, typeof(UIFollow), typeof(CanvasGroup));
+            var panel = Make.Ui("Text Panel", box.transform, typeof(VerticalLayoutGroup));
+            var message = Make.Prefab("Message", typeof(RectTransform), typeof(CanvasGroup), typeof(TMPro.TextMeshProUGUI));
+            box.AddComponent<DialogCanvas>().Set("_textPanel", panel.GetComponent<VerticalLayoutGroup>())
+                .Set("_textMessagePrefab", message).Set("_canvas", box.GetComponent<CanvasGroup>())
+                .Set("_parentCanvas", go.GetComponent<CanvasGroup>());
+            return go;
+        }
+
+        /// <summary>The passengers' results at a station: one entry per delivered passenger.</summary>
+        private static GameObject PassangersResultPrefab()
+        {
+            var go = Make.Prefab("Passangers Result", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster), typeof(CanvasGroup));
+            var list = Make.Ui("Passangers", go.transform);
+            var close = Make.Button("Close Results", go.transform, "Continue");
+            var result = go.AddComponent<PassangersResultController>();
+            close.onClick.AddPersistentListener(result, "CloseButtonPressed");
+
+            var reward = Make.Prefab("Reward", typeof(RectTransform));
+            var amount = Make.Ui("Amount", reward.transform);
+            reward.AddComponent<PassangersResultReward>().Set("_rewardBG", Make.Image("Background", reward.transform))
+                .Set("_itemIcon", Make.Image("Item", reward.transform)).Set("_amountPanel", amount)
+                .Set("_symbol", Make.Label("Symbol", amount.transform, "")).Set("_amount", Make.Label("Value", amount.transform, ""))
+                .Set("_bg_bgAcheived", Make.Sprite("Reward Achieved")).Set("_bg_bgUnacheived", Make.Sprite("Reward Unachieved"));
+
+            var entry = Make.Prefab("Passanger Entry", typeof(RectTransform));
+            entry.AddComponent<PassangersResultEntry>().Set("_photo", Make.Image("Photo", entry.transform))
+                .Set("_name", Make.Label("Name", entry.transform, "")).Set("_profession", Make.Label("Profession", entry.transform, ""))
+                .Set("_statusDead", Make.Label("Dead", entry.transform, "Dead").gameObject)
+                .Set("_statusAlive", Make.Label("Alive", entry.transform, "Alive").gameObject)
+                .Set("_rewardsPanel", Make.Ui("Rewards", entry.transform)).Set("_rewardGO", reward);
+
+            result.Set("_passangersContainer", list.gameObject)
+                .Set("_stationName", Make.Label("Station", go.transform, ""))
+                .Set("_passangersAmount", Make.Label("Survived", go.transform, ""))
+                .Set("_moneyAmount", Make.Label("Money", go.transform, ""))
+                .Set("_passangerEntryGO", entry).Set("_closeButton", close);
+            return go;
+        }
+
+        /// <summary>The shop window: four rows (buy, sell) and the close button.</summary>
+        private static GameObject ShopPrefab()
+        {
+            var go = Make.Prefab("Shop", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster), typeof(CanvasGroup));
+            var shop = go.AddComponent<ShopController>();
+            var info = Make.Ui("Info", go.transform);
+            var close = Make.Button("Close Shop", go.transform, "Close", shop, "CloseButtonPressed");
+            shop.Set("_shopTitle", Make.Label("Title", go.transform, "")).Set("_playerTotalMoney", Make.Label("Money", go.transform, ""))
+                .Set("_infoPanel", info).Set("_infoPanelText", Make.Label("Info Text", info.transform, ""))
+                .Set("_closeButton", close);
+            for (var i = 1; i <= 4; i++)
+            {
+                var row = Make.Ui("Shop Item " + i, go.transform);
+                var inventory = Make.Panel("Inventory", row.transform);
+                var sell = Make.Ui("Sell Panel", row.transform);
+                var item = row.AddComponent<ShopItem>();
+                item.BuyButton = Make.Button("Buy " + i, row.transform, "Buy");
+                item.SellButton = Make.Button("Sell " + i, sell.transform, "Sell");
+                item.Set("_amountInShop", Make.Label("In Shop", row.transform, ""))
+                    .Set("_amountInInventory", Make.Label("In Inventory", inventory.transform, ""))
+                    .Set("_itemPrice", Make.Label("Price", row.transform, ""))
+                    .Set("_leftIcon", Make.Image("Left Icon", row.transform)).Set("_rightIcon", Make.Image("Right Icon", row.transform))
+                    .Set("_optionalInventoryInfo", inventory).Set("_optionalSellPanel", sell)
+                    .Set("_optionalItemName", Make.Label("Name", row.transform, "")).Set("_exitButton", close);
+            }
+            return go;
         }
     }
 }

@@ -16,6 +16,11 @@ namespace Host
             for (var i = 0; i < layers.Length; i++) LayerMask.DefineLayer(8 + i, layers[i]);
             Assets.Create();
             SceneManager.RegisterScene(0, "Main Menu", MainMenuScene.Build);
+            SceneManager.RegisterScene(1, "A01 Home Station", Scenes.First);
+            SceneManager.RegisterScene(2, "A02 Road", Scenes.Road);
+            SceneManager.RegisterScene(3, "A03 Station", Scenes.Station);
+            SceneManager.RegisterScene(4, "A04 Depot", Scenes.Hostile);
+            SceneManager.RegisterScene(52, "H52 Home", Scenes.Home);
         }
     }
 }

@@ -14,11 +14,55 @@ namespace Host
     {
         private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
+        /// <summary>An object under the parent; its components are added once it is placed, so
+        /// that a part of a prefab stays outside the scene.</summary>
         public static GameObject Go(string name, Transform parent = null, params Type[] components)
         {
-            var go = new GameObject(name, components);
+            var go = new GameObject(name, Array.FindAll(components, t => t == typeof(RectTransform)));
             if (parent != null) go.transform.SetParent(parent, false);
+            foreach (var type in components)
+            {
+                if (type != typeof(RectTransform)) go.AddComponent(type);
+            }
             return go;
+        }
+
+        /// <summary>A prefab (an asset outside the scene) with its components.</summary>
+        public static GameObject Prefab(string name, params Type[] components)
+        {
+            return GameObject.CreatePrefab(name, components);
+        }
+
+        /// <summary>An animator controller whose states are blank clips of 1 s (the art);
+        /// <paramref name="states"/> names the states the scripts play.</summary>
+        public static RuntimeAnimatorController Controller(string name, params string[] states)
+        {
+            var controller = new RuntimeAnimatorController { name = name };
+            foreach (var state in states) controller.AddState(state);
+            return controller;
+        }
+
+        public static Animator Animator(GameObject go, RuntimeAnimatorController controller)
+        {
+            var animator = go.AddComponent<Animator>();
+            animator.runtimeAnimatorController = controller;
+            return animator;
+        }
+
+        public static SpriteRenderer Renderer(GameObject go, string sprite, string sortingLayer = "Default")
+        {
+            var renderer = go.AddComponent<SpriteRenderer>();
+            renderer.sprite = Sprite(sprite);
+            renderer.sortingLayerName = sortingLayer;
+            return renderer;
+        }
+
+        public static BoxCollider2D Box(GameObject go, float width, float height, bool trigger = false)
+        {
+            var box = go.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(width, height);
+            box.isTrigger = trigger;
+            return box;
         }
 
         public static T Add<T>(string name, Transform parent = null) where T : Component
@@ -56,6 +100,24 @@ namespace Host
             var go = Go(name, parent, typeof(RectTransform));
             foreach (var type in components) go.AddComponent(type);
             return go;
+        }
+
+        public static Text Text(string name, Transform parent, string text = "")
+        {
+            var label = Ui(name, parent).AddComponent<Text>();
+            label.text = text;
+            return label;
+        }
+
+        public static Image Image(string name, Transform parent)
+        {
+            return Ui(name, parent).AddComponent<Image>();
+        }
+
+        public static CanvasGroup Panel(string name, Transform parent, params Type[] components)
+        {
+            var go = Ui(name, parent, components);
+            return go.GetComponent<CanvasGroup>() ?? go.AddComponent<CanvasGroup>();
         }
 
         public static TMPro.TextMeshProUGUI Label(string name, Transform parent, string text)

@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>The item prefabs: the weapons (ItemsManager.InstantiateWeapon via
+    /// GlobalReferences), their shells and the hit splash.</summary>
+    public static partial class Assets
+    {
+        public static Dictionary<ItemType, GameObject> Weapons { get; } = new Dictionary<ItemType, GameObject>();
+        public static GameObject Splash { get; private set; }
+        public static GameObject Enemy { get; private set; }
+
+        /// <summary>A pickable item (carried in the hand), such as the extractors' food and
+        /// medkits.</summary>
+        public static GameObject Item(ItemType type)
+        {
+            if (Items.TryGetValue(type, out var prefab)) return prefab;
+            prefab = Make.Prefab(type.ToString());
+            Make.Renderer(Make.Go("Sprite", prefab.transform), type.ToString(), "MiddlePlus");
+            prefab.AddComponent<global::Item>().ItemType = type;
+            return Items[type] = prefab;
+        }
+
+        private static readonly Dictionary<ItemType, GameObject> Items = new Dictionary<ItemType, GameObject>();
+
+        private static void CreateWeapons()
+        {
+            Weapons[ItemType.Pistol] = WeaponPrefab(ItemType.Pistol, ItemType.PistolAmmo, 8, 1, false);
+            Weapons[ItemType.Shotgun] = WeaponPrefab(ItemType.Shotgun, ItemType.ShotgunAmmo, 2, 5, false);
+            Weapons[ItemType.Rifle] = WeaponPrefab(ItemType.Rifle, ItemType.PistolAmmo, 20, 1, true);
+            Splash = Make.Prefab("Splash");
+            Make.Renderer(Splash, "Splash", "Foreground");
+            Make.Animator(Splash, Make.Controller("Splash", "None", "Play"));
+        }
+
+        private static GameObject WeaponPrefab(ItemType type, ItemType ammo, int clip, int bullets, bool automatic)
+        {
+            var name = type.ToString();
+            var stats = ScriptableObject.CreateInstance<WeaponStatsEntry>();
+            stats.name = name + " Stats";
+            stats.Name = name;
+            stats.AmmoType = ammo;
+            stats.ClipSize = clip;
+            stats.BulletsPerShoot = bullets;
+            stats.Automatic = automatic;
+
+            var shell = Make.Prefab(name + " Shell", typeof(Rigidbody2D));
+            Make.Renderer(shell, name + " Shell");
+            Make.Box(shell, 0.1f, 0.05f);
+
+            var go = Make.Prefab(name, typeof(SoundCaster));
+            go.GetComponent<SoundCaster>().Range = 10f;
+            var rotate = Make.Go("Rotate", go.transform);
+            var sprite = Make.Go("Sprite", rotate.transform);
+            Make.Renderer(sprite, name);
+            Make.Animator(sprite, Make.Controller(name, "Idle", "Attack", "None"));
+            var weapon = go.AddComponent<Weapon>();
+            weapon.ItemType = type;
+            weapon.Stats = stats;
+            weapon.Shell = shell;
+            weapon.ShootSounds = Sound.Wrap(AudioClip.Create(name + " Shot", 0.5f));
+            weapon.Set("_rotate", rotate.transform)
+                .Set("_shootPoint", Make.Go("Shoot Point", rotate.transform).transform)
+                .Set("_barrelPoint", Make.Go("Barrel Point", rotate.transform).transform)
+                .Set("_shellSpawnPoint", Make.Go("Shell Point", rotate.transform).transform)
+                .Set("_meleeStartClip", AnimationClip.Create("Melee " + name + " Start", 0.3f))
+                .Set("_meleeEndClip", AnimationClip.Create("Melee " + name + " Hit", 0.3f));
+            return go;
+        }
+
+        /// <summary>The zombie (GlobalReferences' enemies): sight and melee ranges, the animation
+        /// events its clips carry (CastStep while walking, DamageInflicted in the attack) and its
+        /// behaviour tree: the TaskSelector with its children in TaskType order (Return: attack
+        /// in melee range or chase; Idle: stand, chasing once the hero is seen; Walk: the
+        /// selector's own walking; Roar).</summary>
+        private static void CreateEnemies()
+        {
+            Enemy = Make.Prefab("Zombie", typeof(Rigidbody2D), typeof(UniqueName));
+            Enemy.tag = "Enemy";
+            Enemy.layer = LayerMask.NameToLayer("CharsCollision");
+            Make.Box(Enemy, 0.6f, 1.8f);
+            Make.Renderer(Enemy, "Zombie", "Middleground");
+            var controller = Make.Controller("Zombie", "Idle", "Damage", "Kick", "Dead", "Dead Headshot", "GrabHit");
+            controller.AddState("Walk", 1f, true, null, new AnimationEvent(0.25f, "CastStep"), new AnimationEvent(0.75f, "CastStep"));
+            controller.AddState("Attack", 0.8f, false, "Idle", new AnimationEvent(0.4f, "DamageInflicted"));
+            Make.Animator(Enemy, controller);
+
+            var sight = Make.Go("Sight Range", Enemy.transform);
+            Make.Box(sight, 12f, 2f, true).offset = new Vector2(5f, 0f);
+            sight.AddComponent<InRangeDetector>().Set("_trackPlayer", true).Set("_trackEnemies", true).Set("_trackObstackles", true);
+            var melee = Make.Go("Melee Range", Enemy.transform);
+            Make.Box(melee, 1.2f, 2f, true).offset = new Vector2(0.6f, 0f);
+            melee.AddComponent<InRangeDetector>().Set("_trackPlayer", true);
+
+            var enemy = Enemy.AddComponent<global::Enemy>();
+            enemy.Type = EnemyType.SlowZombie;
+            enemy.RunSpeed = 3f;
+            enemy.WalkSpeed = 1f;
+            enemy.RunSpeedOffset = 0.5f;
+            enemy.MinDamage = 10f;
+            enemy.MaxDamage = 20f;
+            enemy.Set("_inSightRange", sight.GetComponent<InRangeDetector>()).Set("_inMleeRange", melee.GetComponent<InRangeDetector>());
+
+            var attack = new BehaviorDesigner.Runtime.Tasks.Sequence { Children = { new IsInMleeRange(), new Attack() } };
+            var chaseRange = new BehaviorDesigner.Runtime.SharedFloat { Value = 0.8f };
+            var tree = Enemy.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+            tree.RootTask = new TaskSelector
+            {
+                Activity = 0.5f,
+                RoarChance = 0.2f,
+                Children =
+                {
+                    new BehaviorDesigner.Runtime.Tasks.Selector { Children = { attack, new ChasePlayer { AttackRange = chaseRange } } },
+                    new ChasePlayer { AttackRange = chaseRange },
+                    new Walk(),
+                    new PlaySound { SoundToPlay = AudioClip.Create("Zombie Roar", 1.5f) }
+                }
+            };
+        }
+    }
+}

@@ -1,0 +1,100 @@
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The game scenes of the build list: the common part (GameScene) and each scene's own
+    /// objects and logic sequences (sequence 0 runs when the scene starts without a checkpoint).
+    /// </summary>
+    public static class Scenes
+    {
+        /// <summary>52, a new game's first scene: the hero's home, a dream (hostile, with the
+        /// intro pistol); the abyss at its end kills, and death here wakes into scene 1.</summary>
+        public static void Home()
+        {
+            var scene = GameScene.Build(SceneType.Hostile, 30f, 3f);
+            scene.Sequence(0, new SetHomeClothes { ClothesOn = true }, new ShowSceneInfoPanel());
+            var abyss = Make.Go("Abyss", scene.Static);
+            abyss.transform.position = new Vector3(27f, 0f, 0f);
+            Make.Box(abyss, 2f, 4f, true);
+            abyss.AddComponent<EventTrigger>().Type = EventTriggerType.Dead;
+        }
+
+        /// <summary>1, the first level: the home station where the alarm clock rings (the
+        /// intro's); the train door leads on.</summary>
+        public static void First()
+        {
+            var scene = GameScene.Build(SceneType.CivilStation, 30f, 3f);
+            scene.Sequence(0, new SetHomeClothes { ClothesOn = true }, new ShowSceneInfoPanel());
+            scene.Sequence(1, new SetHomeClothes { ClothesOn = false }, new LoadLevel { SceneToLoad = SceneToLoad.Next });
+            scene.Sequence(2, new StopAlarmClock());
+            scene.Door("Alarm Clock", 5f, 2);
+            scene.Door("Train Door", 25f, 1);
+        }
+    
+        /// <summary>2, a road: the train travels (its speed drives the background); near the end
+        /// of the road the arrival lever shows and loads the next scene. A signal at half way
+        /// blows the horn (a layer notifier enabling sequence 1).</summary>
+        public static void Road()
+        {
+            var scene = GameScene.Build(SceneType.Road, 20f, 2f, 1200f);
+            scene.Sequence(0, new ShowSceneInfoPanel());
+            scene.Sequence(1, new PlaySound { SoundToPlay = AudioClip.Create("Train Horn", 2f) });
+            Train.Build(scene.Static, 0f, 20f);
+            Train.StopHandle(scene.Static, 16f);
+            var signals = Make.Go("Signals", scene.Background.transform);
+            signals.AddComponent<BLayer>();
+            signals.AddComponent<InteractiveTrigger>().Listeners = new[] { scene.Scene.gameObject };
+            var notifier = signals.AddComponent<BLayerNotifier>();
+            notifier.Key = 1;
+            notifier.Percent = 50f;
+        }
+    
+        /// <summary>3, a station: the passengers' results when the train arrives, a shop, and
+        /// the train door on.</summary>
+        public static void Station()
+        {
+            var scene = GameScene.Build(SceneType.CivilStation, 30f, 3f);
+            scene.Sequence(0, new ShowPassangersResult(), new ShowSceneInfoPanel());
+            scene.Sequence(1, new LoadLevel { SceneToLoad = SceneToLoad.Next });
+            var shop = Make.Go("Shop", scene.Static);
+            shop.transform.position = new Vector3(10f, 0f, 0f);
+            Make.Renderer(shop, "Shop Counter", "Middleground");
+            var entries = shop.AddComponent<Shop>();
+            entries.ShopName = "Main/Station";
+            entries.Items = new[]
+            {
+                new ShopEntry { Type = ItemType.MedKit, Amount = 3, Cost = 20 },
+                new ShopEntry { Type = ItemType.Food, Amount = 3, Cost = 10 },
+                new ShopEntry { Type = ItemType.ShotgunAmmo, Amount = 6, Cost = 15 },
+                new ShopEntry { Type = ItemType.PistolAmmo, Amount = 12, Cost = 5 }
+            };
+            scene.Door("Train Door", 25f, 1);
+        }
+
+        /// <summary>4, a hostile level: a zombie, a container of items, a checkpoint zone.</summary>
+        public static void Hostile()
+        {
+            var scene = GameScene.Build(SceneType.Hostile, 40f, 3f);
+            scene.Sequence(0, new ShowSceneInfoPanel());
+            var zombie = Object.Instantiate(Assets.Enemy, scene.Enemies);
+            zombie.name = "Zombie 1";
+            zombie.transform.position = new Vector3(30f, 0f, 0f);
+            var box = Make.Go("Locker", scene.Dynamic, typeof(UniqueName));
+            box.transform.position = new Vector3(8f, 0f, 0f);
+            Make.Renderer(box, "Locker", "Middleground");
+            box.AddComponent<Container>().Items = new[]
+            {
+                new ItemEntry { Name = "Shotgun", Amount = 1 },
+                new ItemEntry { Name = "ShotgunAmmo", Amount = 4 },
+                new ItemEntry { Name = "MedKit", Amount = 1, Condition = ContainerItemDropCondition.IfNeeded },
+                new ItemEntry { Name = "Coins", Amount = 3 }
+            };
+            var checkpoint = Make.Go("Checkpoint", scene.Dynamic, typeof(UniqueName));
+            checkpoint.tag = "EventTrigger";
+            checkpoint.transform.position = new Vector3(12f, 0f, 0f);
+            Make.Box(checkpoint, 1f, 4f, true);
+            checkpoint.AddComponent<EventTrigger>().Type = EventTriggerType.Savegame;
+        }
+    }
+}
