@@ -55,18 +55,42 @@ namespace Host
         }
 
         /// <summary>The hero's states and layers that the scripts play and weigh (GAPS.md §8),
-        /// with the animation events they wait for.</summary>
+        /// with the animation events they wait for and the state behaviours that show or hide
+        /// the legs and the weapon (entering a state that shows the weapon ends a reload).</summary>
         private static RuntimeAnimatorController CreateHeroController()
         {
-            var hero = Make.Controller("Hero", "Idle", "Walk", "Attack", "Damage", "Kick", "Dead", "Dead Headshot",
-                "Ladder Iddle", "Ladder Climb Down", "Ladder Climb Up", "Cough", "Smoke", "01");
-            hero.AddState("Heal", 1f, false, "Idle", new AnimationEvent(0.8f, "HealAnimationEvent"));
+            var hero = new RuntimeAnimatorController { name = "Hero" };
+            void State(string name, float length, bool loop, string next, bool legs, bool weapon, bool turn, params AnimationEvent[] events)
+            {
+                var behaviour = ScriptableObject.CreateInstance<HeroAnimationBehaviour>();
+                behaviour.LegsVisible = legs;
+                behaviour.WeaponVisible = weapon;
+                behaviour.TurnEnabled = turn;
+                behaviour.Healing = name == "Heal";
+                behaviour.ReloadInsertSound = events.Length > 0 && events[0].functionName == "BulletInserted";
+                hero.AddState(name, length, loop, next, events).Behaviours.Add(behaviour);
+            }
+            State("Idle", 1f, true, null, true, true, true);
+            State("Attack", 0.3f, false, "Idle", true, true, true);
+            State("Damage", 0.3f, false, "Idle", true, true, true);
+            State("Kick", 0.3f, false, "Idle", true, true, true);
+            State("Dead", 1f, false, null, false, false, false);
+            State("Dead Headshot", 1f, false, null, false, false, false);
+            State("Heal", 1f, false, "Idle", true, false, false, new AnimationEvent(0.8f, "HealAnimationEvent"));
+            foreach (var name in new[] { "Cough", "Smoke", "01" }) State(name, 2f, false, "Idle", true, false, true);
+            foreach (var name in new[] { "Ladder Iddle", "Ladder Climb Down", "Ladder Climb Up" }) State(name, 1f, true, null, false, false, false);
+            foreach (var weapon in new[] { "Pistol", "Rifle" })
+            {
+                State("Reload " + weapon, 0.8f, false, "Idle", true, false, true, new AnimationEvent(0.5f, "FillClip"));
+            }
+            // The shotgun is loaded shell by shell until the clip is full or the shells run out.
+            State("Reload Shotgun", 0.5f, true, null, true, false, true, new AnimationEvent(0.3f, "BulletInserted"));
+            hero.AddTransition("Reload Shotgun", "Idle", "ReloadInterrupted");
             foreach (var weapon in new[] { "Pistol", "Shotgun", "Rifle" })
             {
-                hero.AddState("Reload " + weapon, 0.6f, false, "Idle", new AnimationEvent(0.3f, weapon == "Shotgun" ? "BulletInserted" : "FillClip"));
-                hero.AddState("Melee " + weapon + " Start", 0.3f);
-                hero.AddState("Melee " + weapon + " Hit", 0.3f, false, "Idle", new AnimationEvent(0.1f, "InflictMeleeDamage"));
-                hero.AddState("Melee " + weapon + " Superhit", 0.4f, false, "Idle", new AnimationEvent(0.15f, "InflictMeleeDamage"));
+                State("Melee " + weapon + " Start", 0.3f, false, null, true, false, false);
+                State("Melee " + weapon + " Hit", 0.3f, false, "Idle", true, false, false, new AnimationEvent(0.1f, "InflictMeleeDamage"));
+                State("Melee " + weapon + " Superhit", 0.4f, false, "Idle", true, false, false, new AnimationEvent(0.15f, "InflictMeleeDamage"));
             }
             hero.Layers.AddRange(new[] { "Damaged", "WithHands", "WithItem", "LookUp", "LookDown", "HomeClothes" });
             return hero;
@@ -140,7 +164,8 @@ namespace Host
         private static Button PauseButton(string name, Transform parent, Object target = null, string method = null, object argument = null)
         {
             var button = Make.Button(name, parent, name, target, method, argument);
-            button.gameObject.AddComponent<PauseMenuButton>();
+            button.gameObject.AddComponent<PauseMenuButton>().Set("_buttonImage", button.GetComponent<Image>())
+                .Set("_textElements", button.GetComponentsInChildren<TMPro.TextMeshProUGUI>());
             return button;
         }
 

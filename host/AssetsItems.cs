@@ -61,8 +61,8 @@ namespace Host
             weapon.Shell = shell;
             weapon.ShootSounds = Sound.Wrap(AudioClip.Create(name + " Shot", 0.5f));
             weapon.Set("_rotate", rotate.transform)
-                .Set("_shootPoint", Make.Go("Shoot Point", rotate.transform).transform)
-                .Set("_barrelPoint", Make.Go("Barrel Point", rotate.transform).transform)
+                .Set("_shootPoint", Point("Shoot Point", rotate.transform, 0.4f))
+                .Set("_barrelPoint", Point("Barrel Point", rotate.transform, 0.8f))
                 .Set("_shellSpawnPoint", Make.Go("Shell Point", rotate.transform).transform)
                 .Set("_meleeStartClip", AnimationClip.Create("Melee " + name + " Start", 0.3f))
                 .Set("_meleeEndClip", AnimationClip.Create("Melee " + name + " Hit", 0.3f));
@@ -71,9 +71,16 @@ namespace Host
 
         /// <summary>The zombie (GlobalReferences' enemies): sight and melee ranges, the animation
         /// events its clips carry (CastStep while walking, DamageInflicted in the attack) and its
-        /// behaviour tree: the TaskSelector with its children in TaskType order (Return: attack
-        /// in melee range or chase; Idle: stand, chasing once the hero is seen; Walk: the
+        /// behaviour tree: the TaskSelector with its children in TaskType order (Return: chase the
+        /// hero and attack in melee range; Idle: stand, chasing once the hero is seen; Walk: the
         /// selector's own walking; Roar).</summary>
+        private static Transform Point(string name, Transform parent, float x)
+        {
+            var point = Make.Go(name, parent).transform;
+            point.localPosition = new Vector3(x, 0.2f, 0f);
+            return point;
+        }
+
         private static void CreateEnemies()
         {
             Enemy = Make.Prefab("Zombie", typeof(Rigidbody2D), typeof(UniqueName));
@@ -102,7 +109,6 @@ namespace Host
             enemy.MaxDamage = 20f;
             enemy.Set("_inSightRange", sight.GetComponent<InRangeDetector>()).Set("_inMleeRange", melee.GetComponent<InRangeDetector>());
 
-            var attack = new BehaviorDesigner.Runtime.Tasks.Sequence { Children = { new IsInMleeRange(), new Attack() } };
             var chaseRange = new BehaviorDesigner.Runtime.SharedFloat { Value = 0.8f };
             var tree = Enemy.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>();
             tree.RootTask = new TaskSelector
@@ -111,7 +117,7 @@ namespace Host
                 RoarChance = 0.2f,
                 Children =
                 {
-                    new BehaviorDesigner.Runtime.Tasks.Selector { Children = { attack, new ChasePlayer { AttackRange = chaseRange } } },
+                    new BehaviorDesigner.Runtime.Tasks.Sequence { Children = { new ChasePlayer { AttackRange = chaseRange }, new IsInMleeRange(), new Attack() } },
                     new ChasePlayer { AttackRange = chaseRange },
                     new Walk(),
                     new PlaySound { SoundToPlay = AudioClip.Create("Zombie Roar", 1.5f) }

@@ -136,7 +136,7 @@ namespace Host
             references.DefaultOutdoorTheme = Assets.Themes["Outdoor"];
             references.DefaultRoadTheme = Assets.Themes["Road"];
             references.CraftItemColor = Color.yellow;
-            references.LayerShootingMask = LayerMask.GetMask("Obstacle", "CharsCollision", "Player");
+            references.LayerShootingMask = LayerMask.GetMask("Obstacle", "CharsCollision");
             references.LayerShootingObstacleMask = LayerMask.GetMask("Obstacle");
             references.LayerExplosionMask = LayerMask.GetMask("Obstacle", "CharsCollision", "Player");
             references.LayerEnemyHitMask = LayerMask.GetMask("Player", "Obstacle");

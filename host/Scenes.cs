@@ -42,6 +42,9 @@ namespace Host
             scene.Sequence(1, new PlaySound { SoundToPlay = AudioClip.Create("Train Horn", 2f) });
             Train.Build(scene.Static, 0f, 20f);
             Train.StopHandle(scene.Static, 16f);
+            var trees = Make.Go("Trees", scene.Background.transform.GetChild(0), typeof(SpriteRenderer), typeof(BItem));
+            trees.GetComponent<SpriteRenderer>().sprite = Sprite.Placeholder("Trees", 400, 300);
+            trees.GetComponent<BItem>().RepeatTo = 100f;
             var signals = Make.Go("Signals", scene.Background.transform);
             signals.AddComponent<BLayer>();
             signals.AddComponent<InteractiveTrigger>().Listeners = new[] { scene.Scene.gameObject };
@@ -80,6 +83,7 @@ namespace Host
             var zombie = Object.Instantiate(Assets.Enemy, scene.Enemies);
             zombie.name = "Zombie 1";
             zombie.transform.position = new Vector3(30f, 0f, 0f);
+            zombie.GetComponent<global::Enemy>().SightOrientation = SightOrientation.Left;
             var box = Make.Go("Locker", scene.Dynamic, typeof(UniqueName));
             box.transform.position = new Vector3(8f, 0f, 0f);
             Make.Renderer(box, "Locker", "Middleground");

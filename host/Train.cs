@@ -74,6 +74,7 @@ namespace Host
                 source.clip = AudioClip.Create(name, 10f);
                 source.loop = true;
                 source.volume = 0.5f;
+                source.Play();
                 return source;
             }
             var wheels = Make.Go("Wheels", go.transform);
