@@ -39,6 +39,7 @@ namespace Host
             scene.Scene.DynamicContentsHolder = scene.Dynamic;
             scene.Scene.StaticContentsHolder = scene.Static;
 
+            Make.Go("EventSystem", null, typeof(EventSystem), typeof(StandaloneInputModule));
             var startPoint = Make.Go("Hero Start Point").transform;
             startPoint.position = new Vector3(start, 0f, 0f);
             scene.Player = PlayerObject(startPoint.position);
@@ -63,20 +64,6 @@ namespace Host
             tree.Group = group;
             tree.StartWhenEnabled = false;
             tree.RootTask = new Sequence { Children = tasks.ToList() };
-        }
-
-        /// <summary>A notification zone: the hero entering it enables the scene's sequence
-        /// <paramref name="group"/>.</summary>
-        public EventTrigger Zone(string name, float x, float width, int group)
-        {
-            var zone = Make.Go(name, Static);
-            zone.transform.position = new Vector3(x, 0f, 0f);
-            Make.Box(zone, width, 4f, true);
-            var trigger = zone.AddComponent<EventTrigger>();
-            trigger.Type = EventTriggerType.Notificator;
-            trigger.NotificationKey = group;
-            trigger.Listeners = new[] { Scene.gameObject };
-            return trigger;
         }
 
         /// <summary>An object the hero uses (E near it) to enable the scene's sequence
@@ -123,7 +110,6 @@ namespace Host
             items.ItemsInfoBase = Assets.ItemsBase;
             items.Set("_containerConditions", Assets.ContainerConditions);
             References(root.transform);
-            Make.Go("EventSystem", root.transform, typeof(EventSystem), typeof(StandaloneInputModule));
         }
 
         private static void References(Transform parent)

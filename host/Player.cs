@@ -60,15 +60,6 @@ namespace Host
                 case "show":
                     Show();
                     break;
-                case "dbg":
-                    foreach (var c in UnityEngine.Object.FindObjectsOfType<Creature>())
-                        _out.WriteLine("DBG " + c.name + " x=" + c.transform.position.x.ToString("0.00") + " hp=" + c.Health + " dead=" + c.IsDead + " speed=" + c.CurrentSpeed + " right=" + c.IsFacingRight + (c is Enemy e ? " detected=" + e.PlayerDetected + " disturbed=" + e.Disturbed : ""));
-                    _out.WriteLine("DBG trees " + string.Join(",", UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith("Trees")).Select(t => t.name + "@" + t.position.x.ToString("0.0"))));
-                    if (GameManager.Background != null) _out.WriteLine("DBG road " + GameManager.Background.DistancePassed + " " + GameManager.Background.PercentsPassed);
-                    _out.WriteLine("DBG playing " + string.Join(",", UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying && a.clip != null).Select(a => a.clip.name)));
-                    var hand = GameManager.Player == null ? null : GameManager.Player.Hand;
-                    if (hand != null) _out.WriteLine("DBG hand " + hand.ItemType + " ammo=" + (hand.AsWeapon == null ? -1 : hand.AsWeapon.Ammos));
-                    break;
                 case "quit":
                     Application.Quit();
                     break;

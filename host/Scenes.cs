@@ -31,7 +31,7 @@ namespace Host
             scene.Door("Alarm Clock", 5f, 2);
             scene.Door("Train Door", 25f, 1);
         }
-    
+
         /// <summary>2, a road: the train travels (its speed drives the background); near the end
         /// of the road the arrival lever shows and loads the next scene. A signal at half way
         /// blows the horn (a layer notifier enabling sequence 1).</summary>
@@ -52,7 +52,7 @@ namespace Host
             notifier.Key = 1;
             notifier.Percent = 50f;
         }
-    
+
         /// <summary>3, a station: the passengers' results when the train arrives, a shop, and
         /// the train door on.</summary>
         public static void Station()
