@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -91,9 +92,11 @@ namespace Host
             PlayerLoop.RunFrame();
         }
 
-        /// <summary>The screen's stand-in: the scene, then what a player would see of the
-        /// interface: panels (canvas groups), buttons and toggles ("&gt;" marks the selected one)
-        /// and texts, indented by depth; what a faded-out canvas group holds is not shown.</summary>
+        /// <summary>The screen's and the speakers' stand-in: the scene; what a player would see
+        /// of the interface: panels (canvas groups), buttons and toggles ("&gt;" marks the
+        /// selected one) and texts, indented by depth (what a faded-out canvas group holds is not
+        /// shown); the sprites in the camera's view with their position; the sounds playing with
+        /// the volume heard.</summary>
         private void Show()
         {
             var scene = SceneManager.GetActiveScene();
@@ -117,6 +120,21 @@ namespace Host
                 var graphic = go.GetComponent<Graphic>();
                 var text = (graphic as Text)?.text ?? (graphic as TMPro.TMP_Text)?.text;
                 if (!string.IsNullOrEmpty(text) && graphic.color.a > 0.01f) _out.WriteLine(indent + "\"" + text + "\"");
+            }
+            var camera = Camera.main;
+            foreach (var sprite in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>())
+            {
+                if (!sprite.enabled || sprite.sprite == null || sprite.color.a <= 0.01f || camera == null) continue;
+                var view = camera.WorldToViewportPoint(sprite.transform.position);
+                if (view.x < 0f || view.x > 1f || view.y < 0f || view.y > 1f) continue;
+                var p = sprite.transform.position;
+                _out.WriteLine("[sprite] " + sprite.name + " at " + p.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.0", CultureInfo.InvariantCulture));
+            }
+            foreach (var source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+            {
+                if (!source.isPlaying || !source.enabled || source.clip == null) continue;
+                var volume = source.mute || (AudioListener.pause && !source.ignoreListenerPause) ? 0f : source.volume * AudioListener.volume;
+                _out.WriteLine("[sound] " + source.clip.name + (source.loop ? " (loop)" : "") + " volume " + volume.ToString("0.00", CultureInfo.InvariantCulture));
             }
         }
 
