@@ -22,7 +22,8 @@ namespace Host
         public static void Create()
         {
             Settings = ScriptableObject.CreateInstance<GameManagerSettings>();
-            Settings.InitPassangers = new string[0];
+            // A new game's roster (ItemsManager.LoadIntroItems): they ride the first road.
+            Settings.InitPassangers = new[] { "Doctor", "Mechanic" };
             Passangers = ScriptableObject.CreateInstance<PassangersSettings>();
             ContainerConditions = ScriptableObject.CreateInstance<ContainerItemConditions>();
             ItemsBase = CreateItemsBase();
@@ -35,6 +36,7 @@ namespace Host
             }
             HeroController = CreateHeroController();
             LegsController = Make.Controller("Legs", "Idle", "Walk");
+            CreatePassengers();
             Interface = CreateInterfaceSettings();
             CreateWeapons();
             CreateEnemies();
@@ -113,6 +115,7 @@ namespace Host
             settings.Liine = LinePrefab();
             settings.RegularText = RegularTextPrefab();
             settings.IconsManager = IconsManagerPrefab();
+            settings.PassangerStatsPopup = PassengerStatsPopupPrefab();
             settings.Set("_dialogPopupCanvas", DialogCanvasPrefab());
             settings.Set("_passangersResultPanel", PassangersResultPrefab());
             settings.Set("_shopPopup", ShopPrefab());
@@ -237,7 +240,8 @@ namespace Host
             return go;
         }
 
-        /// <summary>The passengers' results at a station: one entry per delivered passenger.</summary>
+        /// <summary>The passengers' results at a station: one entry per delivered passenger, found
+        /// among the passengers' prefabs.</summary>
         private static GameObject PassangersResultPrefab()
         {
             var go = Make.Prefab("Passangers Result", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster), typeof(CanvasGroup));
@@ -264,7 +268,7 @@ namespace Host
                 .Set("_stationName", Make.Label("Station", go.transform, ""))
                 .Set("_passangersAmount", Make.Label("Survived", go.transform, ""))
                 .Set("_moneyAmount", Make.Label("Money", go.transform, ""))
-                .Set("_passangerEntryGO", entry).Set("_closeButton", close);
+                .Set("_passangerEntryGO", entry).Set("_closeButton", close).Set("_passangers", PassengerPrefabs.ToArray());
             return go;
         }
 

@@ -8,7 +8,8 @@ namespace Host
     /// (speed, electricity, lights, vents; each with its power thresholds per train type), the
     /// depreciation and vent panels, the cargo panels (inactive: the first roads run an empty
     /// train), the baked states per train type, the food and medkit extractors, the console with
-    /// its panel, and the arrival lever. Breakdowns are off on this road (_activeStations 0).
+    /// its panel, the passengers, and the arrival lever. Breakdowns are off on this road
+    /// (_activeStations 0).
     /// </summary>
     public static class Train
     {
@@ -45,7 +46,22 @@ namespace Host
             Cargo<TrainCargoTwoPanel>(panels, "Cargo Two Panel");
             Cargo<TrainCargoThreePanel>(panels, "Cargo Three Panel");
             Console(go, left + 6f);
+            Passengers(go.transform, left + 11f);
             return train;
+        }
+
+        /// <summary>The passengers' seats: every passenger of the game sits in the train (those
+        /// not on the roster, or dead on it, leave at the start), under the chatter manager.</summary>
+        private static void Passengers(Transform train, float x)
+        {
+            var chatter = Make.Go("Passangers", train).AddComponent<Passangers.ChatterManager>();
+            foreach (var prefab in Assets.PassengerPrefabs)
+            {
+                var passenger = Object.Instantiate(prefab.gameObject, chatter.transform);
+                passenger.name = prefab.name;
+                passenger.transform.position = new Vector3(x, 0f, 0f);
+                x += 2f;
+            }
         }
 
         /// <summary>The arrival lever: near the road's end it shows, and pulling it loads the

@@ -12,6 +12,13 @@ public partial class PassangersResultController
     private const float EntryDelay = 0.2f;
 
     /// <summary>
+    /// The passengers (the prefabs the trains hold), found by the roster's key, their object's
+    /// name: a station holds none of them, and one who died on the road is gone at any scene start.
+    /// </summary>
+    [SerializeField]
+    private PassangerController[] _passangers;
+
+    /// <summary>
     /// Delivers the roster at the station: the passengers leave it, survivors' rewards go into the
     /// inventory at once, then the texts are filled and one entry per passenger appears.
     /// </summary>
@@ -21,10 +28,6 @@ public partial class PassangersResultController
         // the passengers who board it.
         PassangerSaveState[] passangers = GameManager.Items.GetPassangers(true);
 
-        // Roster entries are keyed by the name of the passenger's object on the scene. Passengers
-        // who died on an earlier road were removed at the scene start, so they get no entry.
-        PassangerController[] onScene = FindObjectsOfType<PassangerController>();
-
         var infos = new List<PassangerInfo>();
         var survivedStates = new List<bool>();
         int survived = 0;
@@ -32,7 +35,7 @@ public partial class PassangersResultController
 
         foreach (var passanger in passangers)
         {
-            var controller = Array.Find(onScene, p => p.name == passanger.Name);
+            var controller = Array.Find(_passangers, p => p.name == passanger.Name);
             if (controller == null) continue;
 
             bool isAlive = !passanger.IsDead;

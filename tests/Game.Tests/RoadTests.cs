@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+using Passangers;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class RoadTests
+    {
+        /// <summary>Issue 7 from a Continue into the road: the train's speed moves the level's
+        /// progress; the horn (a layer notifier at 50 %) is not heard before half way and is heard
+        /// once after it; near the end the lever shows ("Arrived"), and pulling it takes the
+        /// player to the station and writes the global save with the station's index. The
+        /// roster rides the train: a starving passenger dies on the road (the other one remarks
+        /// on it), is saved dead and is delivered dead beside the living one.</summary>
+        [Fact]
+        public void TheTrainBlowsTheHornHalfWayAndTheLeverTakesThePlayerToTheStation()
+        {
+            var data = HostRun.NewDataFolder();
+            Save.Write(data, 2, new Dictionary<string, PassangerSaveState>
+            {
+                ["Doctor"] = new PassangerSaveState { Name = "Doctor", FirstRoadPassed = true, Health = 90, Hunger = 90 },
+                ["Mechanic"] = new PassangerSaveState { Name = "Mechanic", FirstRoadPassed = true, Health = 8, Hunger = 0 }
+            });
+
+            // Half way is about 600 frames in (the road is 1200 long, the train runs 70 a
+            // second); the horn lasts 2 s, so a look every 100 frames before it would hear it.
+            var (exit, output) = HostRun.Run(data, "wait 1400", "click Continue",
+                "wait 100", "show", "wait 100", "show", "wait 100", "show", "wait 100", "show", "wait 100", "show",
+                "wait 180", "show", "wait 120", "show", "wait 330", "show",
+                "hold D 170", "press E", "wait 600", "show", "quit");
+
+            var screens = Regex.Split(output, "== scene ");
+            Assert.Equal(0, exit);
+            Assert.StartsWith("2 ", screens[1]);
+            Assert.Contains("[sprite] Doctor at", screens[1]);
+            Assert.Contains("[sprite] Mechanic at", screens[1]);
+            for (var i = 1; i <= 5; i++) Assert.DoesNotContain("Train Horn", screens[i]);
+            Assert.Contains("[sound] Train Horn volume", screens[6]);
+            Assert.Matches("they're\\s+gone", screens[6]);
+            Assert.DoesNotContain("Train Horn", screens[7]);
+            Assert.DoesNotContain("Arrived", screens[7]);
+            Assert.DoesNotContain("Train Horn", screens[8]);
+            Assert.Contains("\"Arrived\"", screens[8]);
+            Assert.StartsWith("3 ", screens[9]);
+            Assert.Matches("\"Anna\"\\s+\"Doctor\"\\s+\"Alive\"", screens[9]);
+            Assert.Matches("\"Victor\"\\s+\"Mechanic\"\\s+\"Dead\"", screens[9]);
+            using (var save = ES2Reader.Create(Path.Combine(data, "data.fss")))
+            {
+                Assert.Equal(3, save.Read<int>("SceneIndex"));
+                Assert.True(save.ReadDictionary<string, PassangerSaveState>("passangers")["Mechanic"].IsDead);
+            }
+            Assert.DoesNotContain("Exception", output);
+        }
+    }
+
+    /// <summary>A global save in the game's format (what the game writes on leaving a level),
+    /// for a Continue into the scene.</summary>
+    internal static class Save
+    {
+        public static void Write(string folder, int scene, Dictionary<string, PassangerSaveState> passengers)
+        {
+            using (var writer = ES2Writer.Create(Path.Combine(folder, "data.fss")))
+            {
+                writer.Write(new Dictionary<ItemType, int> { [ItemType.Pistol] = 1, [ItemType.PistolAmmo] = 16, [ItemType.Money] = 50, [ItemType.MedKit] = 1, [ItemType.Food] = 1 }, "items");
+                writer.Write(passengers, "passangers");
+                writer.Write(new Dictionary<string, int>(), "PersistentInts");
+                writer.Write(scene, "SceneIndex");
+                writer.Save();
+            }
+        }
+    }
+}
