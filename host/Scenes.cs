@@ -75,7 +75,8 @@ namespace Host
             scene.Door("Train Door", 25f, 1);
         }
 
-        /// <summary>4, a hostile level: a zombie, a container of items, a checkpoint zone.</summary>
+        /// <summary>4, a hostile level: a zombie, a container of items, a bird before the
+        /// checkpoint zone, the depot building with its ambient theme zones.</summary>
         public static void Hostile()
         {
             var scene = GameScene.Build(SceneType.Hostile, 40f, 3f);
@@ -94,11 +95,51 @@ namespace Host
                 new ItemEntry { Name = "MedKit", Amount = 1, Condition = ContainerItemDropCondition.IfNeeded },
                 new ItemEntry { Name = "Coins", Amount = 3 }
             };
+            Bird(scene.Dynamic, 10.5f);
             var checkpoint = Make.Go("Checkpoint", scene.Dynamic, typeof(UniqueName));
             checkpoint.tag = "EventTrigger";
             checkpoint.transform.position = new Vector3(12f, 0f, 0f);
             Make.Box(checkpoint, 1f, 4f, true);
             checkpoint.AddComponent<EventTrigger>().Type = EventTriggerType.Savegame;
+
+            // The depot building (x 16..24): a theme zone inside its door switches the ambience
+            // to the indoor loop, one outside it back to the outdoor loop.
+            var depot = Make.Go("Depot Building", scene.Static);
+            depot.transform.position = new Vector3(20f, 0f, 0f);
+            Make.Renderer(depot, "Depot Building", "Background");
+            ThemeZone(scene, "Depot Outside", 15f, AmbientThemeType.Outdoor);
+            ThemeZone(scene, "Depot Inside", 17f, AmbientThemeType.Indoor);
+        }
+
+        /// <summary>A bird on the ground: it pecks and eats while idle; a sound near it (a shot)
+        /// sets Disturbed, and the take-off clip's Fly event sends it up.</summary>
+        private static void Bird(Transform parent, float x)
+        {
+            var go = Make.Go("Bird", parent, typeof(UniqueName), typeof(SoundListener));
+            go.transform.position = new Vector3(x, 0f, 0f);
+            Make.Renderer(go, "Bird", "Middleground");
+            Make.Box(go, 0.4f, 0.4f, true);
+            var controller = Make.Controller("Bird", "Idle");
+            controller.AddState("Peck", 1f, false, "Idle");
+            controller.AddState("Eat", 1f, false, "Idle");
+            controller.AddState("Fly", 0.5f, false, "Flying", new AnimationEvent(0.1f, "Fly"));
+            controller.AddState("Flying", 0.5f, true);
+            controller.AddState("Dead", 1f);
+            controller.AddTransition("Idle", "Fly", "Disturbed");
+            controller.AddTransition("Peck", "Fly", "Disturbed");
+            controller.AddTransition("Eat", "Fly", "Disturbed");
+            controller.AddTransition(null, "Dead", "IsDead");
+            Make.Animator(go, controller);
+            var bird = go.AddComponent<global::Bird>();
+            bird.FlySpeed = 3f;
+        }
+
+        private static void ThemeZone(GameScene scene, string name, float x, AmbientThemeType theme)
+        {
+            var zone = Make.Go(name, scene.Static);
+            zone.transform.position = new Vector3(x, 0f, 0f);
+            Make.Box(zone, 1f, 4f, true);
+            zone.AddComponent<AmbientThemeTransmtter>().ThemeType = theme;
         }
     }
 }

@@ -23,5 +23,36 @@ namespace Game.Tests
             Assert.StartsWith("52 ", screens[3]);
             Assert.DoesNotContain("Exception", output);
         }
+
+        /// <summary>Issue 10: a save at scene 1 shows no Continue; a save at a later scene shows
+        /// Continue, and New game then asks for confirmation: Cancel hides the question and
+        /// leaves the menu, OK starts the new game (the home scene).</summary>
+        [Fact]
+        public void NewGameOverASaveAsksForConfirmation()
+        {
+            var data = HostRun.NewDataFolder();
+            SaveFiles.WriteGlobal(data, 1);
+            var (exit, output) = HostRun.Run(data, "wait 1400", "show", "quit");
+            Assert.Equal(0, exit);
+            Assert.Contains("> [button] New Game", output);
+            Assert.DoesNotContain("Continue", output);
+
+            data = HostRun.NewDataFolder();
+            SaveFiles.WriteGlobal(data, 4);
+            (exit, output) = HostRun.Run(data,
+                "wait 1400", "click New Game", "wait 30", "show", "click Cancel", "wait 30", "show",
+                "click New Game", "wait 30", "click OK", "wait 600", "show", "quit");
+
+            var screens = Regex.Split(output, "== scene ");
+            Assert.Equal(0, exit);
+            Assert.Contains("[button] Continue", screens[1]);
+            Assert.Contains("[panel] New Game Warning", screens[1]);
+            Assert.Contains("> [button] Cancel", screens[1]);
+            Assert.StartsWith("0 ", screens[2]);
+            Assert.Contains("[button] New Game", screens[2]);
+            Assert.DoesNotContain("New Game Warning", screens[2]);
+            Assert.StartsWith("52 ", screens[3]);
+            Assert.DoesNotContain("Exception", output);
+        }
     }
 }
