@@ -197,34 +197,4 @@ namespace BehaviorDesigner.Runtime.Tasks
             _currentChildIndex = 0;
         }
     }
-
-    /// <summary>Runs its children in order until one succeeds.</summary>
-    [TaskDescription("The selector task is similar to an \"or\" operation. It will return success as soon as one of its child tasks return success.")]
-    public class Selector : Composite
-    {
-        [NonSerialized] private int _currentChildIndex;
-        [NonSerialized] private TaskStatus _executionStatus = TaskStatus.Inactive;
-
-        public override int CurrentChildIndex()
-        {
-            return _currentChildIndex;
-        }
-
-        public override bool CanExecute()
-        {
-            return _currentChildIndex < Children.Count && _executionStatus != TaskStatus.Success;
-        }
-
-        public override void OnChildExecuted(TaskStatus childStatus)
-        {
-            _currentChildIndex++;
-            _executionStatus = childStatus;
-        }
-
-        public override void OnEnd()
-        {
-            _executionStatus = TaskStatus.Inactive;
-            _currentChildIndex = 0;
-        }
-    }
 }

@@ -44,10 +44,6 @@ namespace UnityEngine
             return new AnimationClip { name = name, length = length, isLooping = loop, events = events };
         }
 
-        public void AddEvent(AnimationEvent evt)
-        {
-            events = events.Concat(new[] { evt }).ToArray();
-        }
     }
 
     public class StateMachineBehaviour : ScriptableObject
@@ -78,11 +74,6 @@ namespace UnityEngine
             get { return fullPathHash; }
         }
 
-        public bool IsName(string name)
-        {
-            var hash = Animator.StringToHash(name);
-            return hash == shortNameHash || hash == fullPathHash;
-        }
     }
 
     /// <summary>An animator controller asset: its layers, states and transitions.</summary>
@@ -217,11 +208,6 @@ namespace UnityEngine
         public void SetLayerWeight(int layerIndex, float weight)
         {
             if (layerIndex >= 0 && layerIndex < Layers.Length) Layers[layerIndex].Weight = weight;
-        }
-
-        public float GetLayerWeight(int layerIndex)
-        {
-            return layerIndex >= 0 && layerIndex < Layers.Length ? Layers[layerIndex].Weight : 0f;
         }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)

@@ -195,17 +195,6 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key)) Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
         public static int GetInt(string key, int defaultValue = 0)
         {
             return Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
@@ -226,14 +215,5 @@ namespace UnityEngine
             Set(key, value.ToString("R", CultureInfo.InvariantCulture));
         }
 
-        public static string GetString(string key, string defaultValue = "")
-        {
-            return Values.TryGetValue(key, out var v) ? v : defaultValue;
-        }
-
-        public static void SetString(string key, string value)
-        {
-            Set(key, value);
-        }
     }
 }

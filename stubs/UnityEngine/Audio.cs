@@ -16,13 +16,6 @@ namespace UnityEngine
         }
     }
 
-    public enum AudioRolloffMode
-    {
-        Logarithmic,
-        Linear,
-        Custom
-    }
-
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
@@ -32,10 +25,8 @@ namespace UnityEngine
         public bool mute;
         public bool playOnAwake = true;
         public bool ignoreListenerPause;
-        public float spatialBlend;
         public float minDistance = 1f;
         public float maxDistance = 500f;
-        public AudioRolloffMode rolloffMode;
         public int priority = 128;
 
         private bool _playing;
@@ -67,13 +58,6 @@ namespace UnityEngine
         {
             _playing = true;
             _startedAt = Time.unscaledTime;
-        }
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f)
-        {
-            if (oneShot == null) return;
-            if (clip == null) clip = oneShot;
-            Play();
         }
 
         public void Stop()

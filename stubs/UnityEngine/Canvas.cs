@@ -3,20 +3,11 @@
 // stand-in through the parents of a control.
 namespace UnityEngine
 {
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
-    }
-
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode;
         public Camera worldCamera;
         public float planeDistance = 100f;
         public float scaleFactor = 1f;
-        public bool overrideSorting;
         public string sortingLayerName = "Default";
         public int sortingOrder;
     }

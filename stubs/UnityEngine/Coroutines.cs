@@ -101,8 +101,6 @@ namespace UnityEngine
         {
             get { return isDone ? 1f : 0f; }
         }
-
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public sealed class Coroutine : YieldInstruction

@@ -225,11 +225,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return SceneObjects().FirstOrDefault(go => go.activeInHierarchy && go.tag == tag);
-        }
-
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return SceneObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();

@@ -26,9 +26,6 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawCube(Vector3 center, Vector3 size)
-        {
-        }
     }
 
     public static class GUI

@@ -61,21 +61,6 @@ namespace UnityEngine
             return _up.Contains(key);
         }
 
-        public static bool GetMouseButton(int button)
-        {
-            return GetKey(KeyCode.Mouse0 + button);
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return GetKeyDown(KeyCode.Mouse0 + button);
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return GetKeyUp(KeyCode.Mouse0 + button);
-        }
-
         public static bool anyKey
         {
             get { return _held.Count > 0; }

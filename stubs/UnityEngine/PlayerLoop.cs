@@ -69,7 +69,6 @@ namespace UnityEngine
             {
                 _fixedAccumulator -= Time.fixedDeltaTime;
                 InFixedStep = true;
-                Time.AdvanceFixed();
                 try
                 {
                     Broadcast("FixedUpdate");

@@ -47,28 +47,12 @@ namespace UnityEngine
         }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name)
-        {
-            return new Shader { name = name };
-        }
-    }
-
     public class Material : Object
     {
         public Color color = Color.white;
-        public Shader shader;
-
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-        }
-
         public Material(Material source)
         {
             color = source.color;
-            shader = source.shader;
             name = source.name;
         }
 
@@ -87,11 +71,6 @@ namespace UnityEngine
         {
             get { return _enabled; }
             set { _enabled = value; }
-        }
-
-        public bool isVisible
-        {
-            get { return _enabled && gameObject.activeInHierarchy; }
         }
 
         public string sortingLayerName { get; set; } = "Default";
@@ -156,7 +135,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
-        public bool flipY { get; set; }
 
         public Vector2 size
         {
@@ -204,23 +182,12 @@ namespace UnityEngine
     {
     }
 
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     /// <summary>An orthographic camera: world and screen points convert through its position,
     /// orthographicSize and the screen's size.</summary>
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public Color backgroundColor = Color.black;
 
         public static Camera main
         {
@@ -238,16 +205,6 @@ namespace UnityEngine
         public float aspect
         {
             get { return (float)Screen.width / Screen.height; }
-        }
-
-        public int pixelWidth
-        {
-            get { return Screen.width; }
-        }
-
-        public int pixelHeight
-        {
-            get { return Screen.height; }
         }
 
         private float PixelsPerUnit
@@ -275,25 +232,11 @@ namespace UnityEngine
             return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
         }
 
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
-        }
-    }
-
-    public enum LightType
-    {
-        Spot,
-        Directional,
-        Point
     }
 
     public class Light : Behaviour
     {
         public Color color = Color.white;
-        public float intensity = 1f;
-        public float range = 10f;
-        public LightType type = LightType.Point;
     }
 
     /// <summary>A particle system that keeps its playing state; no particles are simulated.</summary>

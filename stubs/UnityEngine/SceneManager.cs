@@ -11,17 +11,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-
-        public bool IsValid()
-        {
-            return name != null;
-        }
-    }
-
-    public enum LoadSceneMode
-    {
-        Single,
-        Additive
     }
 
     public static class SceneManager
@@ -30,11 +19,6 @@ namespace UnityEngine.SceneManagement
         private static Scene _active;
         private static int _pending = -1;
         private static AsyncOperation _pendingOperation;
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return _buildList.Count == 0 ? 0 : _buildList.Keys.Max() + 1; }
-        }
 
         /// <summary>Host side: puts a scene in the build list.</summary>
         public static void RegisterScene(int buildIndex, string name, Action build)
@@ -95,7 +79,6 @@ namespace UnityEngine.SceneManagement
             }
             var entry = _buildList[buildIndex];
             _active = new Scene { name = entry.Name, buildIndex = buildIndex };
-            Time.LevelLoaded();
             PlayerLoop.Build(entry.Build);
             PlayerLoop.SendToAll("OnLevelWasLoaded", buildIndex);
             if (_pendingOperation != null)

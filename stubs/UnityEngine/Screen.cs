@@ -10,13 +10,6 @@ namespace UnityEngine
         ForceSoftware
     }
 
-    public enum CursorLockMode
-    {
-        None,
-        Locked,
-        Confined
-    }
-
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
@@ -60,7 +53,6 @@ namespace UnityEngine
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
 
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
         {

@@ -9,25 +9,16 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float timeSinceLevelLoad
-        {
-            get { return time - _levelLoadTime; }
-        }
         public static int frameCount { get; private set; }
-
-        private static float _levelLoadTime;
 
         public static float deltaTime
         {
             get { return PlayerLoop.InFixedStep ? fixedDeltaTime : _deltaTime; }
         }
-
-        public static float fixedTime { get; private set; }
 
         public static float smoothDeltaTime
         {
@@ -45,25 +36,14 @@ namespace UnityEngine
             realtimeSinceStartup += unscaledDeltaTime;
         }
 
-        internal static void AdvanceFixed()
-        {
-            fixedTime += fixedDeltaTime;
-        }
-
-        internal static void LevelLoaded()
-        {
-            _levelLoadTime = time;
-        }
-
         internal static void ResetClock()
         {
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
-            time = unscaledTime = realtimeSinceStartup = fixedTime = 0f;
+            time = unscaledTime = realtimeSinceStartup = 0f;
             _deltaTime = unscaledDeltaTime = 0f;
             _smoothDeltaTime = PlayerLoop.FrameTime;
             frameCount = 0;
-            _levelLoadTime = 0f;
         }
     }
 }

@@ -50,26 +50,11 @@ namespace UnityEngine
             return Children.ToArray().GetEnumerator();
         }
 
-        public int GetSiblingIndex()
-        {
-            return ReferenceEquals(_parent, null) ? 0 : _parent.Children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (ReferenceEquals(_parent, null)) return;
             _parent.Children.Remove(this);
             _parent.Children.Insert(Mathf.Clamp(index, 0, _parent.Children.Count), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
         }
 
         public bool IsChildOf(Transform other)
@@ -126,11 +111,6 @@ namespace UnityEngine
         private static float Div(float a, float b)
         {
             return b == 0f ? a : a / b;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (var c in Children.ToArray()) c.SetParent(null);
         }
 
         public Vector3 localPosition
@@ -216,11 +196,6 @@ namespace UnityEngine
             return rotation * direction;
         }
 
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
         public void Translate(Vector3 translation)
         {
             Translate(translation, Space.Self);
@@ -300,17 +275,6 @@ namespace UnityEngine
         public Rect rect
         {
             get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
         }
     }
 }
