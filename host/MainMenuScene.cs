@@ -69,6 +69,9 @@ namespace Host
             var music = Make.Add<AudioSource>("Main Menu Music", intro.transform);
             music.clip = AudioClip.Create("Main Menu Theme", 120f);
             music.loop = true;
+            // The menu's music plays on when the listener is paused (a game left from its pause
+            // menu keeps AudioListener.pause set).
+            music.ignoreListenerPause = true;
             music.Play();
             var alarm = Make.Add<AudioSource>("Alarm Clock", intro.transform);
             alarm.clip = AudioClip.Create("Alarm Clock", 3f);

@@ -13,7 +13,7 @@ namespace Game.Tests
         public void ThemeZonesSwitchTheAmbienceAndTheVolumeSettingScalesIt()
         {
             var data = HostRun.NewDataFolder();
-            SaveFiles.WriteGlobal(data, 4);
+            Save.Write(data, 4);
             var (exit, output) = HostRun.Run(data,
                 "wait 1400", "click Settings", "click Volume", "wait 1",
                 "press LeftArrow", "press LeftArrow", "press LeftArrow", "press LeftArrow", "press LeftArrow", "show",

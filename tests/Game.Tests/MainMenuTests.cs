@@ -31,14 +31,14 @@ namespace Game.Tests
         public void NewGameOverASaveAsksForConfirmation()
         {
             var data = HostRun.NewDataFolder();
-            SaveFiles.WriteGlobal(data, 1);
+            Save.Write(data, 1);
             var (exit, output) = HostRun.Run(data, "wait 1400", "show", "quit");
             Assert.Equal(0, exit);
             Assert.Contains("> [button] New Game", output);
             Assert.DoesNotContain("Continue", output);
 
             data = HostRun.NewDataFolder();
-            SaveFiles.WriteGlobal(data, 4);
+            Save.Write(data, 4);
             (exit, output) = HostRun.Run(data,
                 "wait 1400", "click New Game", "wait 30", "show", "click Cancel", "wait 30", "show",
                 "click New Game", "wait 30", "click OK", "wait 600", "show", "quit");

@@ -53,22 +53,25 @@ namespace Game.Tests
             }
             Assert.DoesNotContain("Exception", output);
         }
-    }
 
-    /// <summary>A global save in the game's format (what the game writes on leaving a level),
-    /// for a Continue into the scene.</summary>
-    internal static class Save
-    {
-        public static void Write(string folder, int scene, Dictionary<string, PassangerSaveState> passengers)
+        /// <summary>A pause on the road stops time (the camera then moves nothing in no time);
+        /// the progress goes on after it from where it was: the lever does not show at once, and
+        /// shows near the end.</summary>
+        [Fact]
+        public void APauseOnTheRoadKeepsTheProgress()
         {
-            using (var writer = ES2Writer.Create(Path.Combine(folder, "data.fss")))
-            {
-                writer.Write(new Dictionary<ItemType, int> { [ItemType.Pistol] = 1, [ItemType.PistolAmmo] = 16, [ItemType.Money] = 50, [ItemType.MedKit] = 1, [ItemType.Food] = 1 }, "items");
-                writer.Write(passengers, "passangers");
-                writer.Write(new Dictionary<string, int>(), "PersistentInts");
-                writer.Write(scene, "SceneIndex");
-                writer.Save();
-            }
+            var data = HostRun.NewDataFolder();
+            Save.Write(data, 2);
+
+            var (exit, output) = HostRun.Run(data, "wait 1400", "click Continue", "wait 200",
+                "press Escape", "wait 300", "show", "press Escape", "wait 100", "show", "wait 1200", "show", "quit");
+
+            var screens = Regex.Split(output, "== scene ");
+            Assert.Equal(0, exit);
+            Assert.Contains("> [button] Resume", screens[1]);
+            Assert.DoesNotContain("Arrived", screens[2]);
+            Assert.Contains("\"Arrived\"", screens[3]);
+            Assert.DoesNotContain("Exception", output);
         }
     }
 }

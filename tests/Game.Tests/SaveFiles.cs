@@ -1,28 +1,24 @@
 using System.Collections.Generic;
+using System.IO;
 using Passangers;
 
 namespace Game.Tests
 {
-    /// <summary>Writes a global save (data.fss) as the game writes it (SavegameManager.SaveGame
-    /// with ItemsManager's tags), through the ES2 stand-in, into a test's data folder: the new
-    /// game's items (a pistol and 16 rounds), no passengers, at the given scene.</summary>
-    public static class SaveFiles
+    /// <summary>A global save (data.fss) as the game writes it on leaving a level
+    /// (SavegameManager.SaveGame with ItemsManager's tags), through the ES2 stand-in, for a
+    /// Continue into the scene: a pistol and 16 rounds, 50 money, a medkit and a food, and the
+    /// given roster.</summary>
+    internal static class Save
     {
-        private static readonly object Lock = new object();
-
-        public static void WriteGlobal(string dataFolder, int sceneIndex)
+        public static void Write(string folder, int scene, Dictionary<string, PassangerSaveState> passengers = null)
         {
-            lock (Lock)
+            using (var writer = ES2Writer.Create(Path.Combine(folder, "data.fss")))
             {
-                UnityEngine.Application.dataFolder = dataFolder;
-                using (var writer = ES2Writer.Create("data.fss"))
-                {
-                    writer.Write(new Dictionary<ItemType, int> { { ItemType.Pistol, 1 }, { ItemType.PistolAmmo, 16 } }, "items");
-                    writer.Write(new Dictionary<string, PassangerSaveState>(), "passangers");
-                    writer.Write(new Dictionary<string, int>(), "PersistentInts");
-                    writer.Write(sceneIndex, "SceneIndex");
-                    writer.Save();
-                }
+                writer.Write(new Dictionary<ItemType, int> { [ItemType.Pistol] = 1, [ItemType.PistolAmmo] = 16, [ItemType.Money] = 50, [ItemType.MedKit] = 1, [ItemType.Food] = 1 }, "items");
+                writer.Write(passengers ?? new Dictionary<string, PassangerSaveState>(), "passangers");
+                writer.Write(new Dictionary<string, int>(), "PersistentInts");
+                writer.Write(scene, "SceneIndex");
+                writer.Save();
             }
         }
     }

@@ -12,7 +12,7 @@ namespace Game.Tests
         public void ArrivingAtTheNextSceneMovesContinueThere()
         {
             var data = HostRun.NewDataFolder();
-            SaveFiles.WriteGlobal(data, 2);
+            Save.Write(data, 2);
             var (exit, output) = HostRun.Run(data,
                 "wait 1400", "click Continue", "wait 600", "wait 1200", "hold D 170", "press E", "wait 600", "show", "quit");
             Assert.Equal(0, exit);
@@ -34,7 +34,7 @@ namespace Game.Tests
         public void RestartingTheLevelKeepsContinueOnIt()
         {
             var data = HostRun.NewDataFolder();
-            SaveFiles.WriteGlobal(data, 4);
+            Save.Write(data, 4);
             var (exit, output) = HostRun.Run(data,
                 "wait 1400", "click Continue", "wait 600", "hold D 60",
                 "press Escape", "wait 60", "click Restart Level", "wait 600", "show",
@@ -56,7 +56,7 @@ namespace Game.Tests
         public void CheckpointRemovesABirdThatHasFlown()
         {
             var data = HostRun.NewDataFolder();
-            SaveFiles.WriteGlobal(data, 4);
+            Save.Write(data, 4);
             var (exit, output) = HostRun.Run(data,
                 "wait 1400", "click Continue", "wait 600", "mouse 1900 540", "hold D 140", "show",
                 "press Mouse0", "hold D 30", "show",
