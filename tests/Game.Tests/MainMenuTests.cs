@@ -7,8 +7,7 @@ namespace Game.Tests
     public class MainMenuTests
     {
         /// <summary>First launch: the logos play behind the fader, then the menu fades in
-        /// without Continue (no save); New game goes through the intro to the home scene; Quit
-        /// ends the program.</summary>
+        /// without Continue (no save); New game goes through the intro to the home scene.</summary>
         [Fact]
         public void NewGameFromFirstLaunchReachesTheHomeScene()
         {
@@ -24,18 +23,20 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 10: a save at scene 1 shows no Continue; a save at a later scene shows
-        /// Continue, and New game then asks for confirmation: Cancel hides the question and
-        /// leaves the menu, OK starts the new game (the home scene).</summary>
+        /// <summary>Issue 10: a save at scene 1 shows no Continue, and the menu's Quit ends the
+        /// program (nothing after it runs); a save at a later scene shows Continue, and New game
+        /// then asks for confirmation: Cancel hides the question and leaves the menu, OK starts
+        /// the new game (the home scene).</summary>
         [Fact]
         public void NewGameOverASaveAsksForConfirmation()
         {
             var data = HostRun.NewDataFolder();
             Save.Write(data, 1);
-            var (exit, output) = HostRun.Run(data, "wait 1400", "show", "quit");
+            var (exit, output) = HostRun.Run(data, "wait 1400", "show", "click Quit", "show");
             Assert.Equal(0, exit);
             Assert.Contains("> [button] New Game", output);
             Assert.DoesNotContain("Continue", output);
+            Assert.Single(Regex.Matches(output, "== scene "));
 
             data = HostRun.NewDataFolder();
             Save.Write(data, 4);
