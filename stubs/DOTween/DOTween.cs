@@ -1,5 +1,5 @@
 // Stand-in for DOTween (a Unity plug-in, not available here): the DOTween entry point, the Ease
-// and LoopType enums, the callback and getter/setter delegates, the easing formulas and the
+// enum, the callback and getter/setter delegates, the easing formulas and the
 // manager that advances every live tween once a frame on the engine stand-in's clock.
 using System;
 using System.Collections.Generic;
@@ -21,27 +21,12 @@ namespace DG.Tweening
     {
         Unset,
         Linear,
-        InSine,
         OutSine,
-        InOutSine,
         InQuad,
         OutQuad,
-        InOutQuad,
-        InCubic,
-        OutCubic,
-        InOutCubic,
-        InCirc,
-        OutCirc,
         InOutCirc,
         InBounce,
-        OutBounce,
         InOutBounce
-    }
-
-    public enum LoopType
-    {
-        Restart,
-        Yoyo
     }
 
     public static class DOTween
@@ -69,32 +54,10 @@ namespace DG.Tweening
             {
                 case Ease.Linear:
                     return t;
-                case Ease.InSine:
-                    return 1f - Mathf.Cos(t * HalfPi);
                 case Ease.OutSine:
                     return Mathf.Sin(t * HalfPi);
-                case Ease.InOutSine:
-                    return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
                 case Ease.InQuad:
                     return t * t;
-                case Ease.InOutQuad:
-                    if (t < 0.5f) return 2f * t * t;
-                    return -0.5f * ((2f * t - 1f) * (2f * t - 3f) - 1f);
-                case Ease.InCubic:
-                    return t * t * t;
-                case Ease.OutCubic:
-                    t -= 1f;
-                    return t * t * t + 1f;
-                case Ease.InOutCubic:
-                    t *= 2f;
-                    if (t < 1f) return 0.5f * t * t * t;
-                    t -= 2f;
-                    return 0.5f * (t * t * t + 2f);
-                case Ease.InCirc:
-                    return -(MathF.Sqrt(1f - t * t) - 1f);
-                case Ease.OutCirc:
-                    t -= 1f;
-                    return MathF.Sqrt(1f - t * t);
                 case Ease.InOutCirc:
                     t *= 2f;
                     if (t < 1f) return -0.5f * (MathF.Sqrt(1f - t * t) - 1f);
@@ -102,8 +65,6 @@ namespace DG.Tweening
                     return 0.5f * (MathF.Sqrt(1f - t * t) + 1f);
                 case Ease.InBounce:
                     return 1f - OutBounce(1f - t);
-                case Ease.OutBounce:
-                    return OutBounce(t);
                 case Ease.InOutBounce:
                     if (t < 0.5f) return (1f - OutBounce(1f - 2f * t)) * 0.5f;
                     return OutBounce(2f * t - 1f) * 0.5f + 0.5f;
@@ -184,7 +145,6 @@ namespace DG.Tweening
                     tween.Deactivate();
                     continue;
                 }
-                if (!tween.IsPlaying) continue;
                 var delta = tween.IsIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime;
                 try
                 {

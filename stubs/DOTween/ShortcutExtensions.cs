@@ -2,7 +2,6 @@
 // scripts call (DOFade, DOColor, DOMove, DOMoveX/Y, DOLocalMoveX, DOScale) and DOKill/DOComplete,
 // which act on the tweens whose target is the given component.
 using DG.Tweening.Core;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,17 +14,13 @@ namespace DG.Tweening
             return Float(target, () => target.alpha, a => target.alpha = a, endValue, duration);
         }
 
-        public static Tweener DOFade(this Image target, float endValue, float duration)
+        /// <summary>Image and TextMeshProUGUI: the colour's alpha.</summary>
+        public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
             return Alpha(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
-        {
-            return Alpha(target, () => target.color, c => target.color = c, endValue, duration);
-        }
-
-        public static Tweener DOFade(this TextMeshProUGUI target, float endValue, float duration)
         {
             return Alpha(target, () => target.color, c => target.color = c, endValue, duration);
         }
@@ -99,8 +94,9 @@ namespace DG.Tweening
 
         private static Tweener Float(object target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
-            return TweenManager.Add(new ValueTweener<float>(target, getter, setter, endValue, duration,
-                Mathf.LerpUnclamped, (a, b) => Mathf.Abs(b - a)));
+            var tween = DOTween.To(getter, setter, endValue, duration);
+            tween.Target = target;
+            return tween;
         }
 
         private static Tweener Vector(object target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)

@@ -18,12 +18,10 @@ namespace DG.Tweening
         internal bool IsIndependentUpdate;
         internal bool IsSpeedBased;
         internal int Loops = 1;
-        internal LoopType LoopType;
         internal Ease EaseType;
         internal AnimationCurve EaseCurve;
         internal TweenCallback OnCompleteCallback;
         internal bool Active = true;
-        internal bool IsPlaying = true;
         internal bool IsComplete;
         internal bool CreationLocked;
 
@@ -60,7 +58,7 @@ namespace DG.Tweening
             {
                 if (Loops == -1)
                 {
-                    Goto(0, 1f);
+                    Goto(1f);
                     return;
                 }
                 Finish();
@@ -77,7 +75,7 @@ namespace DG.Tweening
                 _completedLoops++;
                 _position -= Duration;
             }
-            Goto(_completedLoops, _position / Duration);
+            Goto(_position / Duration);
         }
 
         private void EnsureStartup()
@@ -87,16 +85,14 @@ namespace DG.Tweening
             Startup();
         }
 
-        private void Goto(int loop, float fraction)
+        private void Goto(float fraction)
         {
-            var backwards = LoopType == LoopType.Yoyo && loop % 2 == 1;
-            Apply(EaseManager.Evaluate(EaseType, EaseCurve, backwards ? 1f - fraction : fraction));
+            Apply(EaseManager.Evaluate(EaseType, EaseCurve, fraction));
         }
 
         private void Finish()
         {
-            _completedLoops = Loops - 1;
-            Goto(_completedLoops, 1f);
+            Goto(1f);
             IsComplete = true;
             Deactivate();
             if (OnCompleteCallback == null) return;
@@ -216,17 +212,11 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>-1 loops forever (each loop restarts); 0 counts as 1.</summary>
         public static T SetLoops<T>(this T t, int loops) where T : Tween
-        {
-            return SetLoops(t, loops, t == null ? LoopType.Restart : t.LoopType);
-        }
-
-        /// <summary>-1 loops forever; 0 counts as 1.</summary>
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
             if (t == null || !t.Active || t.CreationLocked) return t;
             t.Loops = loops < -1 ? -1 : loops == 0 ? 1 : loops;
-            t.LoopType = loopType;
             return t;
         }
 
@@ -240,10 +230,10 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
+        /// <summary>Tweens play from their creation (DOTween's autoPlay), so this only hands the
+        /// tween back.</summary>
         public static T Play<T>(this T t) where T : Tween
         {
-            if (t == null || !t.Active) return t;
-            t.IsPlaying = true;
             return t;
         }
 

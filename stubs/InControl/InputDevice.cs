@@ -117,12 +117,6 @@ namespace InControl
             }
         }
 
-        /// <summary>Host side: releases every control from the next frame on.</summary>
-        public void ReleaseAll()
-        {
-            foreach (var control in _fed) control.Feed(0f);
-        }
-
         internal void Clear()
         {
             foreach (var control in _fed) control.Clear();

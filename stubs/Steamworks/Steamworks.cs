@@ -93,12 +93,6 @@ namespace Steamworks
             return true;
         }
 
-        public static bool GetAchievement(string pchName, out bool pbAchieved)
-        {
-            pbAchieved = _achieved.Contains(pchName);
-            return SteamAPI.Initialized;
-        }
-
         public static bool StoreStats()
         {
             if (!SteamAPI.Initialized) return false;

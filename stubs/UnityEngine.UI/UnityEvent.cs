@@ -44,11 +44,6 @@ namespace UnityEngine.Events
             PersistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName, HasArgument = true, Argument = argument });
         }
 
-        public int GetPersistentEventCount()
-        {
-            return PersistentCalls.Count;
-        }
-
         protected void InvokePersistent(object[] args)
         {
             foreach (var call in PersistentCalls.ToArray())
@@ -103,11 +98,6 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _listeners.Remove(call);
-        }
-
         public void RemoveAllListeners()
         {
             _listeners.Clear();
@@ -128,11 +118,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             _listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            _listeners.Remove(call);
         }
 
         public void RemoveAllListeners()

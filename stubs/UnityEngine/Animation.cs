@@ -185,16 +185,10 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { _floats[StringToHash(name)] = value; }
         public void SetFloat(int id, float value) { _floats[id] = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id) { return _floats.TryGetValue(id, out var v) ? v : 0f; }
         public void SetInteger(string name, int value) { _ints[StringToHash(name)] = value; }
         public void SetInteger(int id, int value) { _ints[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public int GetInteger(int id) { return _ints.TryGetValue(id, out var v) ? v : 0; }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { _bools[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        public bool GetBool(int id) { return _bools.TryGetValue(id, out var v) && v; }
         public void SetTrigger(string name) { _triggers.Add(StringToHash(name)); }
         public void SetTrigger(int id) { _triggers.Add(id); }
         public void ResetTrigger(string name) { _triggers.Remove(StringToHash(name)); }

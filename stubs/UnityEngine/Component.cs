@@ -160,11 +160,6 @@ namespace UnityEngine
             Coroutines.Stop(this, methodName);
         }
 
-        public void StopAllCoroutines()
-        {
-            Coroutines.StopAll(this);
-        }
-
         public void Invoke(string methodName, float time)
         {
             PlayerLoop.AddInvoke(this, methodName, time, -1f);

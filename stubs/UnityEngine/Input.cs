@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Input (Unity engine, not available here): keys, mouse buttons and the
-// mouse position, as the host feeds them between frames.
+// Stand-in for UnityEngine.Input (Unity engine, not available here): keys and the mouse position, as the host feeds them between frames.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,7 +7,6 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> _up = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> _releaseAfterFrame = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; set; }
@@ -23,17 +21,13 @@ namespace UnityEngine
         /// <summary>Host side: the key goes up now.</summary>
         public static void ReleaseKey(KeyCode key)
         {
-            if (_held.Remove(key)) _up.Add(key);
+            _held.Remove(key);
         }
 
         internal static void EndFrame()
         {
             _down.Clear();
-            _up.Clear();
-            foreach (var key in _releaseAfterFrame)
-            {
-                if (_held.Remove(key)) _up.Add(key);
-            }
+            _held.ExceptWith(_releaseAfterFrame);
             _releaseAfterFrame.Clear();
         }
 
@@ -41,7 +35,6 @@ namespace UnityEngine
         {
             _held.Clear();
             _down.Clear();
-            _up.Clear();
             _releaseAfterFrame.Clear();
             mousePosition = Vector3.zero;
         }
@@ -54,16 +47,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key)
         {
             return _down.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return _up.Contains(key);
-        }
-
-        public static bool anyKey
-        {
-            get { return _held.Count > 0; }
         }
 
         public static bool anyKeyDown

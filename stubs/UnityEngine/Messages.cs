@@ -30,11 +30,6 @@ namespace UnityEngine
             return found;
         }
 
-        public static bool Has(Component c, string name)
-        {
-            return Find(c.GetType(), name, 0) != null;
-        }
-
         /// <summary>Calls the message if the component defines it; an IEnumerator result runs as
         /// a coroutine (Start may be one). Exceptions are logged, as the engine does.</summary>
         public static void Send(Component c, string name, params object[] args)

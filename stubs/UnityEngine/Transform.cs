@@ -50,13 +50,6 @@ namespace UnityEngine
             return Children.ToArray().GetEnumerator();
         }
 
-        public void SetSiblingIndex(int index)
-        {
-            if (ReferenceEquals(_parent, null)) return;
-            _parent.Children.Remove(this);
-            _parent.Children.Insert(Mathf.Clamp(index, 0, _parent.Children.Count), this);
-        }
-
         public bool IsChildOf(Transform other)
         {
             for (var t = this; !ReferenceEquals(t, null); t = t._parent)

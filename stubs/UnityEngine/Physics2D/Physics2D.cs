@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Physics2D (Unity engine, not available here): ray and area queries
-// against the enabled box and circle colliders of the loaded scene, the ignore tables and the
-// layer collision matrix.
+// against the enabled box and circle colliders of the loaded scene, and the ignore table.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,13 +10,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
-
-        private static readonly int[] _ignoredLayers = new int[32];
-
-        /// <summary>Whether queries report trigger colliders (a project setting; default
-        /// true).</summary>
-        public static bool queriesHitTriggers { get; set; } = true;
 
         // --- rays ---
 
@@ -93,7 +85,6 @@ namespace UnityEngine
             foreach (var c in PhysicsWorld.LiveColliders())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                if (c.isTrigger && !queriesHitTriggers) continue;
                 yield return c;
             }
         }
@@ -105,36 +96,6 @@ namespace UnityEngine
         {
             if (collider1 == null || collider2 == null) throw new ArgumentNullException(collider1 == null ? "collider1" : "collider2");
             PhysicsWorld.SetIgnored(collider1, collider2, ignore);
-        }
-
-        /// <summary>The layer collision matrix (a project setting the host may set; every layer
-        /// collides with every layer at first). It filters contacts, not queries.</summary>
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            CheckLayer(layer1, "layer1");
-            CheckLayer(layer2, "layer2");
-            if (ignore)
-            {
-                _ignoredLayers[layer1] |= 1 << layer2;
-                _ignoredLayers[layer2] |= 1 << layer1;
-            }
-            else
-            {
-                _ignoredLayers[layer1] &= ~(1 << layer2);
-                _ignoredLayers[layer2] &= ~(1 << layer1);
-            }
-        }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-        {
-            CheckLayer(layer1, "layer1");
-            CheckLayer(layer2, "layer2");
-            return (_ignoredLayers[layer1] & (1 << layer2)) != 0;
-        }
-
-        private static void CheckLayer(int layer, string name)
-        {
-            if (layer < 0 || layer > 31) throw new ArgumentOutOfRangeException(name, "Layer numbers must be between 0 and 31.");
         }
     }
 

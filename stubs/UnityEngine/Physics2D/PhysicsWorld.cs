@@ -132,7 +132,6 @@ namespace UnityEngine
             if (bodyA != null && bodyA == bodyB) return null;
             var trigger = a.isTrigger || b.isTrigger;
             if (!trigger && !IsDynamic(bodyA) && !IsDynamic(bodyB)) return null;
-            if (Physics2D.GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) return null;
             if (_ignored.Contains(Key(a, b))) return null;
             if (!Shapes.Overlaps(a, b)) return null;
             return new Contact { A = a, B = b, BodyA = bodyA, BodyB = bodyB, Trigger = trigger };

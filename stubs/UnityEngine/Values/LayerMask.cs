@@ -53,16 +53,6 @@ namespace UnityEngine
             return -1;
         }
 
-        // The name of a layer, or an empty string when the layer is unnamed.
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer > 31)
-            {
-                return "";
-            }
-            return s_Names[layer] ?? "";
-        }
-
         // The mask with the bits of every named layer set; unknown names are ignored.
         public static int GetMask(params string[] layerNames)
         {

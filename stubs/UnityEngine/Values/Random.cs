@@ -1,16 +1,11 @@
 // Stand-in for UnityEngine.Random (Unity engine, not available here): the members the game's scripts use.
 namespace UnityEngine
 {
-    // Static random numbers from one shared generator; InitState reseeds it for repeatable runs.
+    // Static random numbers from one shared generator.
     public static class Random
     {
         private const int Steps = 1 << 24;
-        private static System.Random s_Generator = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            s_Generator = new System.Random(seed);
-        }
+        private static readonly System.Random s_Generator = new System.Random();
 
         // A float in [0, 1], both ends included.
         public static float value
