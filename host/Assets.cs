@@ -147,12 +147,7 @@ namespace Host
             var checkpoint = PauseButton("Restart Checkpoint", list, menu, "ReloadScene", true);
             var level = PauseButton("Restart Level", list, menu, "ReloadScene", false);
             var save = PauseButton("Save Game", list, menu, "SaveGame");
-            var volume = PauseButton("Volume", list);
-            var side = volume.gameObject.AddComponent<SideSwitchButton>();
-            side.LeftMoveEvent = new UnityEngine.Events.UnityEvent();
-            side.RightMoveEvent = new UnityEngine.Events.UnityEvent();
-            side.LeftMoveEvent.AddPersistentListener(menu, "OnChangeVolume", -0.1f);
-            side.RightMoveEvent.AddPersistentListener(menu, "OnChangeVolume", 0.1f);
+            Make.SideSwitch(PauseButton("Volume", list), menu, "OnChangeVolume", -0.1f, 0.1f);
             var volumeText = Make.Label("Volume Value", list, "");
             var mainMenu = PauseButton("Main Menu", list, menu, "MainMenu");
             PauseButton("Quit", list, menu, "ExitApplication");

@@ -69,11 +69,6 @@ namespace Host
             return go;
         }
 
-        /// <summary>The zombie (GlobalReferences' enemies): sight and melee ranges, the animation
-        /// events its clips carry (CastStep while walking, DamageInflicted in the attack) and its
-        /// behaviour tree: the TaskSelector with its children in TaskType order (Return: chase the
-        /// hero and attack in melee range; Idle: stand, chasing once the hero is seen; Walk: the
-        /// selector's own walking; Roar).</summary>
         private static Transform Point(string name, Transform parent, float x)
         {
             var point = Make.Go(name, parent).transform;
@@ -81,6 +76,11 @@ namespace Host
             return point;
         }
 
+        /// <summary>The zombie (GlobalReferences' enemies): sight and melee ranges, the animation
+        /// events its clips carry (CastStep while walking, DamageInflicted in the attack) and its
+        /// behaviour tree: the TaskSelector with its children in TaskType order (Return: chase the
+        /// hero and attack in melee range; Idle: stand, chasing once the hero is seen; Walk: the
+        /// selector's own walking; Roar).</summary>
         private static void CreateEnemies()
         {
             Enemy = Make.Prefab("Zombie", typeof(Rigidbody2D), typeof(UniqueName));

@@ -32,10 +32,10 @@ namespace Host
             var clearAch = MenuButton("Clear Achievements", list);
 
             var settingsList = Make.Ui("Settings Items", menuItems.transform).transform;
-            var volume = SideSwitch("Volume", settingsList, settings, "OnChangeVolume", -0.1f, 0.1f);
+            var volume = Make.SideSwitch(MenuButton("Volume", settingsList), settings, "OnChangeVolume", -0.1f, 0.1f);
             var volumeText = Make.Label("Volume Value", settingsList, "");
-            SideSwitch("Language", settingsList, settings, "OnChangeLanguage", -1, 1);
-            var resolution = SideSwitch("Resolution", settingsList, settings, "OnResolutionToggle", -1, 1);
+            Make.SideSwitch(MenuButton("Language", settingsList), settings, "OnChangeLanguage", -1, 1);
+            var resolution = Make.SideSwitch(MenuButton("Resolution", settingsList), settings, "OnResolutionToggle", -1, 1);
             var resolutionText = Make.Label("Resolution Value", settingsList, "");
             var apply = MenuButton("Apply", settingsList, settings, "OnApplyResolution");
             MenuButton("Fullscreen", settingsList, settings, "OnFullscreenToggle");
@@ -86,18 +86,6 @@ namespace Host
             button.gameObject.AddComponent<MainMenuButton>().Set("_button", button)
                 .Set("_buttonImage", button.GetComponent<Image>())
                 .Set("_textElements", button.GetComponentsInChildren<TMPro.TextMeshProUGUI>());
-            return button;
-        }
-
-        /// <summary>A settings row changed with left/right while selected.</summary>
-        private static Button SideSwitch(string name, Transform parent, Object target, string method, object left, object right)
-        {
-            var button = MenuButton(name, parent);
-            var side = button.gameObject.AddComponent<SideSwitchButton>();
-            side.LeftMoveEvent = new UnityEngine.Events.UnityEvent();
-            side.RightMoveEvent = new UnityEngine.Events.UnityEvent();
-            side.LeftMoveEvent.AddPersistentListener(target, method, left);
-            side.RightMoveEvent.AddPersistentListener(target, method, right);
             return button;
         }
     }

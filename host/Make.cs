@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Host
@@ -84,22 +83,13 @@ namespace Host
             throw new MissingFieldException(target.GetType().Name, field);
         }
 
-        public static object Get(object target, string field)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, Flags | BindingFlags.DeclaredOnly);
-                if (info != null) return info.GetValue(target);
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
         /// <summary>A UI object: a RectTransform under the parent.</summary>
         public static GameObject Ui(string name, Transform parent, params Type[] components)
         {
-            var go = Go(name, parent, typeof(RectTransform));
-            foreach (var type in components) go.AddComponent(type);
-            return go;
+            var types = new Type[components.Length + 1];
+            types[0] = typeof(RectTransform);
+            components.CopyTo(types, 1);
+            return Go(name, parent, types);
         }
 
         public static Text Text(string name, Transform parent, string text = "")
@@ -138,6 +128,16 @@ namespace Host
                 if (argument == null) button.onClick.AddPersistentListener(target, method);
                 else button.onClick.AddPersistentListener(target, method, argument);
             }
+            return button;
+        }
+
+        /// <summary>Makes the button a row changed with left/right while selected (the row's
+        /// method gets the fixed argument of that side).</summary>
+        public static Button SideSwitch(Button button, UnityEngine.Object target, string method, object left, object right)
+        {
+            var side = button.gameObject.AddComponent<SideSwitchButton>();
+            side.LeftMoveEvent.AddPersistentListener(target, method, left);
+            side.RightMoveEvent.AddPersistentListener(target, method, right);
             return button;
         }
 

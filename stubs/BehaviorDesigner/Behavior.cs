@@ -14,13 +14,12 @@ namespace BehaviorDesigner.Runtime
     /// EnableBehavior): every task gets OnAwake once, then the tree is ticked in Update. A task
     /// gets OnStart when it begins, OnUpdate each tick while it returns Running and OnEnd when it
     /// finishes or the behaviour is disabled. As in the plug-in's default execution, no task runs
-    /// twice in one tick. When the root finishes, the tree stops, or starts again on the
-    /// next tick if RestartWhenComplete. Trigger messages reach the running tasks.</summary>
+    /// twice in one tick. When the root finishes, the tree stops (the plug-in's default).
+    /// Trigger messages reach the running tasks.</summary>
     public abstract class Behavior : MonoBehaviour
     {
         [SerializeField] private int _group;
         [SerializeField] private bool _startWhenEnabled = true;
-        [SerializeField] private bool _restartWhenComplete;
         [SerializeField] private Task _rootTask;
 
         [NonSerialized] private readonly List<Task> _active = new List<Task>();
@@ -40,12 +39,6 @@ namespace BehaviorDesigner.Runtime
         {
             get { return _startWhenEnabled; }
             set { _startWhenEnabled = value; }
-        }
-
-        public bool RestartWhenComplete
-        {
-            get { return _restartWhenComplete; }
-            set { _restartWhenComplete = value; }
         }
 
         /// <summary>The tree's root task (the tree asset's part); a running tree is stopped and
@@ -133,7 +126,6 @@ namespace BehaviorDesigner.Runtime
             var generation = _generation;
             var status = Run(_rootTask, 0);
             if (generation != _generation || status == TaskStatus.Running) return;
-            if (_restartWhenComplete) return;
             _running = false;
             _generation++;
         }

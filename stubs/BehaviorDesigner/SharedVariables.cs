@@ -22,11 +22,6 @@ namespace BehaviorDesigner.Runtime
             get { return _value; }
             set { _value = value; }
         }
-
-        public override string ToString()
-        {
-            return _value == null ? "(null)" : _value.ToString();
-        }
     }
 
     [Serializable]

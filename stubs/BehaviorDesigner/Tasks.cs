@@ -1,6 +1,6 @@
 // Stand-in for Behavior Designer (a Unity plug-in, not available here): the task classes of
 // BehaviorDesigner.Runtime.Tasks (Task, Action, Conditional, ParentTask, Composite and the stock
-// Sequence and Selector composites), TaskStatus and the task attributes.
+// Sequence composite), TaskStatus and the task attributes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -66,7 +66,6 @@ namespace BehaviorDesigner.Runtime.Tasks
         public string FriendlyName
         {
             get { return string.IsNullOrEmpty(_friendlyName) ? GetType().Name : _friendlyName; }
-            set { _friendlyName = value; }
         }
 
         protected GameObject gameObject

@@ -2,17 +2,9 @@
 // the repository): a coroutine wait that runs in unscaled time, so it ends while timeScale is 0.
 using UnityEngine;
 
-public class WaitForUnscaledSeconds : CustomYieldInstruction
+public class WaitForUnscaledSeconds : WaitForSecondsRealtime
 {
-    private readonly float _until;
-
-    public WaitForUnscaledSeconds(float seconds)
+    public WaitForUnscaledSeconds(float seconds) : base(seconds)
     {
-        _until = Time.unscaledTime + seconds;
-    }
-
-    public override bool keepWaiting
-    {
-        get { return Time.unscaledTime < _until; }
     }
 }

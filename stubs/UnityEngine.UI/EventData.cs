@@ -4,22 +4,8 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        private readonly EventSystem _eventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            _eventSystem = eventSystem;
-        }
-
-        public BaseInputModule currentInputModule
-        {
-            get { return _eventSystem.currentInputModule; }
-        }
-
-        public GameObject selectedObject
-        {
-            get { return _eventSystem.currentSelectedGameObject; }
-            set { _eventSystem.SetSelectedGameObject(value, this); }
         }
     }
 
@@ -38,7 +24,5 @@ namespace UnityEngine.EventSystems
         }
 
         public InputButton button { get; set; }
-
-        public Vector2 position { get; set; }
     }
 }

@@ -51,11 +51,6 @@ namespace UnityEngine.EventSystems
             get { return _currentSelected; }
         }
 
-        public BaseInputModule currentInputModule
-        {
-            get { return _currentInputModule; }
-        }
-
         public bool alreadySelecting
         {
             get { return _selectionGuard; }
