@@ -28,8 +28,7 @@ public partial class PassangersResultController
         // the passengers who board it.
         PassangerSaveState[] passangers = GameManager.Items.GetPassangers(true);
 
-        var infos = new List<PassangerInfo>();
-        var survivedStates = new List<bool>();
+        var entries = new List<(PassangerInfo Info, bool Survived)>();
         int survived = 0;
         int money = 0;
 
@@ -45,8 +44,7 @@ public partial class PassangersResultController
                 money += PayReward(controller.Info.Reward);
             }
 
-            infos.Add(controller.Info);
-            survivedStates.Add(isAlive);
+            entries.Add((controller.Info, isAlive));
         }
 
         // Rewards are paid before the entries appear, so stopping the panel early loses none.
@@ -56,11 +54,11 @@ public partial class PassangersResultController
 
         CheckPassengerAchievements(survived);
 
-        for (int i = 0; i < infos.Count; i++)
+        foreach (var entry in entries)
         {
             GameObject entryGO = Instantiate(_passangerEntryGO);
             entryGO.transform.SetParent(_passangersContainer.transform, false);
-            entryGO.GetComponent<PassangersResultEntry>().SetPassangerEntry(infos[i], survivedStates[i]);
+            entryGO.GetComponent<PassangersResultEntry>().SetPassangerEntry(entry.Info, entry.Survived);
 
             yield return new WaitForSeconds(EntryDelay);
         }
