@@ -79,7 +79,7 @@ namespace Host
         /// checkpoint zone, the depot building with its ambient theme zones.</summary>
         public static void Hostile()
         {
-            var scene = GameScene.Build(SceneType.Hostile, 40f, 3f);
+            var scene = GameScene.Build(SceneType.Hostile, 60f, 3f);
             scene.Sequence(0, new ShowSceneInfoPanel());
             var zombie = Object.Instantiate(Assets.Enemy, scene.Enemies);
             zombie.name = "Zombie 1";
