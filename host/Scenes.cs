@@ -1,4 +1,6 @@
+using I2.Loc;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -109,6 +111,36 @@ namespace Host
             Make.Renderer(depot, "Depot Building", "Background");
             ThemeZone(scene, "Depot Outside", 15f, AmbientThemeType.Outdoor);
             ThemeZone(scene, "Depot Inside", 17f, AmbientThemeType.Indoor);
+            Popups(scene);
+        }
+
+        /// <summary>The depot's popups: a notice board (E opens the notice, its button closes
+        /// it), a poster (E shows the picture, walking closes it) and a hint shown once on
+        /// walking into the zone before the locker.</summary>
+        private static void Popups(GameScene scene)
+        {
+            var board = Make.Go("Notice Board", scene.Static);
+            board.transform.position = new Vector3(4f, 0f, 0f);
+            Make.Renderer(board, "Notice Board", "Middleground");
+            var open = board.AddComponent<PopupTextController>().Set("_fillWithTerm", true).Set("_termToUse", "Main/Open");
+            open.ShowType = PopupTextController.PopupShowType.OnPlayerNear;
+            var notice = Make.Panel("Notice", board.transform, typeof(Canvas));
+            Make.Text("Notice Text", notice.transform, "Depot closed. Trains leave from the yard.");
+            var popup = board.AddComponent<UIPopup>().Set("_popupPanel", notice.gameObject);
+            popup.CloseButton = Make.Button("Close Notice", notice.transform, "Close");
+
+            var poster = Make.Go("Poster", scene.Static);
+            poster.transform.position = new Vector3(1f, 0f, 0f);
+            Make.Renderer(poster, "Poster", "Middleground");
+            var image = Make.Panel("Poster Image", poster.transform, typeof(Canvas), typeof(Image));
+            poster.AddComponent<PopupImage>().Set("_popup", image.gameObject);
+
+            var hint = Make.Go("Locker Hint", scene.Dynamic, typeof(UniqueName), typeof(Localize));
+            hint.transform.position = new Vector3(7.2f, 0f, 0f);
+            Make.Box(hint, 0.4f, 4f, true);
+            hint.AddComponent<EventTrigger>().Type = EventTriggerType.Notificator;
+            hint.GetComponent<Localize>().Term = "Hint/A04/Locker";
+            hint.AddComponent<TextPopupTriggerListener>();
         }
 
         /// <summary>A bird on the ground: it pecks and eats while idle; a sound near it (a shot)

@@ -16,7 +16,7 @@ public class LevelInfoPanel : MonoBehaviour
     private const float WaitTime = 2f;
     private const float HideTime = 2f;
 
-    void Start()
+    void Awake()
     {
         _canvas = GetComponent<CanvasGroup>();
         // Hidden at start; Show fades it in, holds it, then fades it out.
