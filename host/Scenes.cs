@@ -20,6 +20,25 @@ namespace Host
             abyss.transform.position = new Vector3(27f, 0f, 0f);
             Make.Box(abyss, 2f, 4f, true);
             abyss.AddComponent<EventTrigger>().Type = EventTriggerType.Dead;
+            TutorialPanel();
+        }
+
+        /// <summary>The tutorial's pages over the home (a screen canvas drawn above the fader):
+        /// Next and Previous turn them; Next on the last closes it.</summary>
+        private static void TutorialPanel()
+        {
+            var go = Make.Panel("Tutorial", null, typeof(Canvas), typeof(GraphicRaycaster), typeof(CanvasGroup), typeof(Tutorial)).gameObject;
+            go.GetComponent<Canvas>().sortingOrder = 1001;
+            var tutorial = go.GetComponent<Tutorial>();
+            string[] pages = { "Walk with A and D.", "Press E to use what is near you.", "Aim with the mouse and click to shoot." };
+            tutorial.Tutorials = new CanvasGroup[pages.Length];
+            for (var i = 0; i < pages.Length; i++)
+            {
+                tutorial.Tutorials[i] = Make.Panel("Page " + (i + 1), go.transform);
+                Make.Text("Text", tutorial.Tutorials[i].transform, pages[i]);
+            }
+            tutorial.NextButton = Make.Button("Next", go.transform, "Next", tutorial, "SwitchPage", true);
+            tutorial.PrevButton = Make.Button("Previous", go.transform, "Previous", tutorial, "SwitchPage", false);
         }
 
         /// <summary>1, the first level: the home station where the alarm clock rings (the
