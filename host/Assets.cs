@@ -116,6 +116,12 @@ namespace Host
             settings.RegularText = RegularTextPrefab();
             settings.IconsManager = IconsManagerPrefab();
             settings.PassangerStatsPopup = PassengerStatsPopupPrefab();
+            settings.Notes = new[] { NotePrefab("Note Paper") };
+            settings.NoteSimple = NotePrefab("Note Simple", typeof(UIFollow));
+            settings.NoteImageBased = NotePrefab("Note Image");
+            settings.NoteChat = NotePrefab("Note Chat", typeof(VerticalLayoutGroup));
+            settings.NoteChatMessageLeft = Make.Prefab("Message Left", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI));
+            settings.NoteChatMessageRight = Make.Prefab("Message Right", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI));
             settings.Set("_dialogPopupCanvas", DialogCanvasPrefab());
             settings.Set("_passangersResultPanel", PassangersResultPrefab());
             settings.Set("_shopPopup", ShopPrefab());
@@ -127,6 +133,17 @@ namespace Host
         {
             var go = Make.Prefab(name, typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
             foreach (var type in components) go.AddComponent(type);
+            return go;
+        }
+
+        /// <summary>A note on the screen (Note): the paper (an image, with the parts its kind
+        /// needs) and its text.</summary>
+        private static GameObject NotePrefab(string name, params System.Type[] parts)
+        {
+            var go = CanvasPrefab(name);
+            var paper = Make.Ui("Paper", go.transform, parts);
+            paper.AddComponent<Image>();
+            Make.Label("Text", paper.transform, "");
             return go;
         }
 

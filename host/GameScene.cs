@@ -81,6 +81,38 @@ namespace Host
             return interactive;
         }
 
+        /// <summary>A code pad (PadTrigger, CodeConsumer): E opens its keypad (an inactive child
+        /// canvas with four digit slots and the digit buttons); typing the code of
+        /// <paramref name="code"/> sends key 10 to <paramref name="listeners"/> and the scene
+        /// (its sequence 10). Without a fuse box its battery panel is an inactive part of it, so
+        /// it needs no power.</summary>
+        public PadTrigger Keypad(string name, float x, CodeSource code, BatteryPanel fuseBox, params GameObject[] listeners)
+        {
+            var go = Make.Go(name, Static);
+            go.transform.position = new Vector3(x, 0f, 0f);
+            Make.Renderer(go, name, "Middleground");
+            if (fuseBox == null)
+            {
+                var unused = Make.Go("Battery Panel", go.transform);
+                unused.SetActive(false);
+                fuseBox = unused.AddComponent<BatteryPanel>();
+            }
+            var keypad = Make.Panel("Keypad", go.transform, typeof(Canvas)).gameObject;
+            keypad.SetActive(false);
+            var controller = keypad.AddComponent<PadController>();
+            var slots = new Text[4];
+            for (var i = 0; i < slots.Length; i++) slots[i] = Make.Text("Digit " + (i + 1), keypad.transform);
+            var keys = new Button[9];
+            for (var i = 0; i < keys.Length; i++) keys[i] = Make.Button("Key " + (i + 1), keypad.transform, (i + 1).ToString(), controller, "NumPressed", i + 1);
+            controller.Set("_firstSelected", keys[0]).Set("_numTexts", slots).Set("_initColor", Color.white)
+                .Set("_blinkColor", Color.red).Set("_okColor", Color.green);
+            go.AddComponent<CodeConsumer>().CodeProvider = code;
+            go.AddComponent<InteractiveTrigger>().Listeners = listeners;
+            var pad = go.AddComponent<PadTrigger>().Set("_batteryPanel", fuseBox);
+            pad.Pinpad = controller;
+            return pad;
+        }
+
         private static void GameManagerObject()
         {
             var root = Make.Go("GameManager");

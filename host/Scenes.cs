@@ -30,6 +30,52 @@ namespace Host
             scene.Sequence(2, new StopAlarmClock());
             scene.Door("Alarm Clock", 5f, 2);
             scene.Door("Train Door", 25f, 1);
+            ServiceCorner(scene);
+        }
+
+        /// <summary>Scene 1's service corner (x 8..21): the timetable note gives the code
+        /// (CodeSource) that the keypad takes to open the service door (key 10: its "Open" state,
+        /// whose end disables its trigger, so that its DestroyTrigerListener takes the sign down;
+        /// the scene's sequence 10 plays its sound). The lights switch needs power until a
+        /// battery from the box beside it is put into the fuse box.</summary>
+        private static void ServiceCorner(GameScene scene)
+        {
+            GameObject Prop(string name, float x)
+            {
+                var go = Make.Go(name, scene.Static);
+                go.transform.position = new Vector3(x, 0f, 0f);
+                Make.Renderer(go, name, "Middleground");
+                return go;
+            }
+
+            var timetable = Prop("Timetable", 8f);
+            var code = timetable.AddComponent<CodeSource>();
+            timetable.AddComponent<Note>().Set("_usedTerm", "Notes/Timetable").NoteObject = Assets.Interface.Notes[0];
+
+            var door = Prop("Service Door", 13f);
+            var states = Make.Controller("Service Door", "Closed");
+            states.AddState("Open", 0.5f, false, null, new AnimationEvent(0.4f, "Disable"));
+            Make.Animator(door, states);
+            door.AddComponent<InteractiveAnimation>().Cases = new[]
+            {
+                new InteractiveAnimation.InteractiveAnimationCase { ListenKey = 10, Animation = "Open", Interruptable = true }
+            };
+            var sign = Make.Go("Keep Out Sign", door.transform);
+            sign.transform.localPosition = new Vector3(0f, 1f, 0f);
+            door.AddComponent<DestroyTrigerListener>().ComponentToDestroy = Make.Renderer(sign, "Keep Out Sign", "Middleground");
+            scene.Keypad("Service Door Keypad", 11f, code, null, door);
+            scene.Sequence(10, new PlaySound { SoundToPlay = AudioClip.Create("Service Door", 1f) });
+
+            var spawner = Prop("Battery Box", 16f).AddComponent<PickableItemsSpawner>();
+            spawner.ContainedItem = Assets.Item(ItemType.Baterry);
+            spawner.Infinite = true;
+            var fuseBox = Prop("Fuse Box", 18.5f);
+            var popup = Make.Panel("Fuse Box Popup", fuseBox.transform, typeof(Canvas)).gameObject;
+            Make.Image("Battery Needed", popup.transform).sprite = Make.Sprite("Battery Needed");
+            popup.SetActive(false);
+            var power = fuseBox.AddComponent<BatteryPanel>().Set("_popup", popup).Set("_filled", Make.Sprite("Fuse Box Filled"));
+            Prop("Lights Switch", 21f).AddComponent<BatteryDependentPanel>().Set("_panel", power).Set("_usePopup", true)
+                .Set("_popupTerm", "Main/NeedsPower").Set("_playOnFilled", Sound.Wrap(AudioClip.Create("Lights On", 1f)));
         }
 
         /// <summary>2, a road: the train travels (its speed drives the background); near the end
@@ -95,6 +141,7 @@ namespace Host
                 new ItemEntry { Name = "MedKit", Amount = 1, Condition = ContainerItemDropCondition.IfNeeded },
                 new ItemEntry { Name = "Coins", Amount = 3 }
             };
+            box.AddComponent<PauseInput>();
             Bird(scene.Dynamic, 10.5f);
             var checkpoint = Make.Go("Checkpoint", scene.Dynamic, typeof(UniqueName));
             checkpoint.tag = "EventTrigger";

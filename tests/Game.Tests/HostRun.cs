@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Game.Tests
 {
@@ -17,6 +19,14 @@ namespace Game.Tests
 
         public static (int ExitCode, string Output) Run(string dataFolder, params string[] commands)
         {
+            return Run(dataFolder, commands, null, null);
+        }
+
+        /// <summary>A run whose later commands depend on the screen: after the first commands it
+        /// reads what is printed until <paramref name="until"/> matches it, then sends the
+        /// commands that <paramref name="then"/> makes of the match.</summary>
+        public static (int ExitCode, string Output) Run(string dataFolder, string[] commands, Regex until, Func<Match, string[]> then)
+        {
             var info = new ProcessStartInfo("dotnet")
             {
                 RedirectStandardInput = true,
@@ -30,15 +40,32 @@ namespace Game.Tests
             using (var process = Process.Start(info))
             {
                 var error = process.StandardError.ReadToEndAsync();
-                var output = process.StandardOutput.ReadToEndAsync();
+                var seen = new StringBuilder();
                 foreach (var command in commands) process.StandardInput.WriteLine(command);
+                if (until != null)
+                {
+                    Match match;
+                    while (!(match = until.Match(seen.ToString())).Success)
+                    {
+                        var line = process.StandardOutput.ReadLineAsync();
+                        if (!line.Wait(120000))
+                        {
+                            process.Kill(true);
+                            throw new TimeoutException("the screen did not show " + until);
+                        }
+                        if (line.Result == null) break;
+                        seen.AppendLine(line.Result);
+                    }
+                    foreach (var command in then(match)) process.StandardInput.WriteLine(command);
+                }
+                var output = process.StandardOutput.ReadToEndAsync();
                 process.StandardInput.Close();
                 if (!process.WaitForExit(120000))
                 {
                     process.Kill(true);
                     throw new TimeoutException("the game did not end");
                 }
-                return (process.ExitCode, output.Result + error.Result);
+                return (process.ExitCode, seen + output.Result + error.Result);
             }
         }
     }
