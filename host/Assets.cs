@@ -151,6 +151,7 @@ namespace Host
             var volumeText = Make.Label("Volume Value", list, "");
             var mainMenu = PauseButton("Main Menu", list, menu, "MainMenu");
             PauseButton("Quit", list, menu, "ExitApplication");
+            Make.Column(list);
             menu.Set("_defaultSelectedButton", resume).Set("_restartCheckPointButton", checkpoint)
                 .Set("_restartLevelButton", level).Set("_saveGameButton", save).Set("_mainMenuButton", mainMenu)
                 .Set("_gamepadImage", Make.Image("Gamepad Controls", go.transform))
@@ -291,7 +292,11 @@ namespace Host
                     .Set("_leftIcon", Make.Image("Left Icon", row.transform)).Set("_rightIcon", Make.Image("Right Icon", row.transform))
                     .Set("_optionalInventoryInfo", inventory).Set("_optionalSellPanel", sell)
                     .Set("_optionalItemName", Make.Label("Name", row.transform, "")).Set("_exitButton", close);
+                row.transform.localPosition = new Vector3(0f, -100f * i, 0f);
+                item.BuyButton.transform.localPosition = new Vector3(-100f, 0f, 0f);
+                sell.transform.localPosition = new Vector3(100f, 0f, 0f);
             }
+            close.transform.localPosition = new Vector3(0f, -500f, 0f);
             return go;
         }
     }

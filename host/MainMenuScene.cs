@@ -41,11 +41,15 @@ namespace Host
             MenuButton("Fullscreen", settingsList, settings, "OnFullscreenToggle");
             var fullscreenText = Make.Label("Fullscreen Value", settingsList, "");
             var back = MenuButton("Back", settingsList, settings, "OnToggleSettings", false);
+            Make.Column(list);
+            Make.Column(settingsList);
 
             var popup = Make.Ui("New Game Warning", canvas).AddComponent<CanvasGroup>();
             Make.Label("Warning", popup.transform, "Start a new game? The saved game will be lost.");
             var ok = MenuButton("OK", popup.transform);
             var cancel = MenuButton("Cancel", popup.transform);
+            ok.transform.localPosition = new Vector3(-100f, 200f, 0f);
+            cancel.transform.localPosition = new Vector3(100f, 200f, 0f);
 
             var logo1 = Make.Ui("Start Logo 1", canvas).AddComponent<Image>();
             var logo2 = Make.Ui("Start Logo 2", canvas).AddComponent<Image>();

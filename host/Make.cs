@@ -141,6 +141,13 @@ namespace Host
             return button;
         }
 
+        /// <summary>Lays the list's children out in a column from the top, as a vertical layout
+        /// group would (the positions that keyboard and pad navigation follow).</summary>
+        public static void Column(Transform list, float step = 40f)
+        {
+            for (var i = 0; i < list.childCount; i++) list.GetChild(i).localPosition = new Vector3(0f, -step * i, 0f);
+        }
+
         public static Sprite Sprite(string name)
         {
             return UnityEngine.Sprite.Placeholder(name);

@@ -145,7 +145,7 @@ public class ShopController : MonoBehaviour
         Button firstSell = null;
 
         // Walks from the last active row upward, so firstBuy and firstSell end up being the
-        // topmost interactable buttons.
+        // bottommost interactable buttons, the nearest to Exit.
         for (int i = lastItemIndex; i >= 0; i--)
         {
             if (!_items[i].gameObject.activeInHierarchy)
@@ -173,11 +173,13 @@ public class ShopController : MonoBehaviour
             var buyNav = explicitNav;
             buyNav.selectOnRight = lastItem.SellButton;
             buyNav.selectOnLeft = lastItem.SellButton;
+            buyNav.selectOnUp = lastItem.BuyButton.FindSelectableOnUp();
             lastItem.BuyButton.navigation = buyNav;
 
             var sellNav = explicitNav;
             sellNav.selectOnLeft = lastItem.BuyButton;
-            sellNav.selectOnRight = lastItem.SellButton;
+            sellNav.selectOnRight = lastItem.BuyButton;
+            sellNav.selectOnUp = lastItem.SellButton.FindSelectableOnUp();
             lastItem.SellButton.navigation = sellNav;
         }
 

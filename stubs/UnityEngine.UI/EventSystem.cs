@@ -1,9 +1,13 @@
 // Stand-in for UnityEngine.EventSystems' EventSystem and input modules (Unity engine's UI package,
 // not available here): the current event system, its selection (sending OnDeselect/OnSelect to the
 // objects' handlers), and a StandaloneInputModule that selects firstSelectedGameObject when it is
-// activated. Pointer and key input are fed by the host through ExecuteEvents, not read here.
+// activated and each frame moves the selection on an arrow key (WASD, the pad's left stick) along
+// the selected Selectable's navigation and submits it on Enter (the pad's action button). Pointer
+// input is fed by the host through ExecuteEvents, not read here.
 using System;
 using System.Collections.Generic;
+using InControl;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -86,6 +90,7 @@ namespace UnityEngine.EventSystems
                 }
             }
             if (module != null && module != _currentInputModule) ChangeEventModule(module);
+            if (_currentInputModule != null) _currentInputModule.Process();
         }
 
         private void ChangeEventModule(BaseInputModule module)
@@ -137,6 +142,10 @@ namespace UnityEngine.EventSystems
         public virtual void DeactivateModule()
         {
         }
+
+        public virtual void Process()
+        {
+        }
     }
 
     public class StandaloneInputModule : BaseInputModule
@@ -150,6 +159,31 @@ namespace UnityEngine.EventSystems
             var toSelect = eventSystem.currentSelectedGameObject;
             if (toSelect == null) toSelect = eventSystem.firstSelectedGameObject;
             eventSystem.SetSelectedGameObject(toSelect, new BaseEventData(eventSystem));
+        }
+
+        /// <summary>A move (a direction pressed this frame) selects the Selectable the selected
+        /// one navigates to; else Enter sends it a submit.</summary>
+        public override void Process()
+        {
+            var selected = eventSystem.currentSelectedGameObject;
+            if (selected == null) return;
+            var selectable = selected.GetComponent<Selectable>();
+            Selectable next = null;
+            if (selectable == null) return;
+            if (Pressed(KeyCode.UpArrow, KeyCode.W, InputControlType.LeftStickUp)) next = selectable.FindSelectableOnUp();
+            else if (Pressed(KeyCode.DownArrow, KeyCode.S, InputControlType.LeftStickDown)) next = selectable.FindSelectableOnDown();
+            else if (Pressed(KeyCode.LeftArrow, KeyCode.A, InputControlType.LeftStickLeft)) next = selectable.FindSelectableOnLeft();
+            else if (Pressed(KeyCode.RightArrow, KeyCode.D, InputControlType.LeftStickRight)) next = selectable.FindSelectableOnRight();
+            else if (Pressed(KeyCode.Return, KeyCode.KeypadEnter, InputControlType.Action1))
+            {
+                ExecuteEvents.Execute(selected, new BaseEventData(eventSystem), ExecuteEvents.submitHandler);
+            }
+            if (next != null && next.IsActive()) eventSystem.SetSelectedGameObject(next.gameObject, new BaseEventData(eventSystem));
+        }
+
+        private static bool Pressed(KeyCode key, KeyCode other, InputControlType pad)
+        {
+            return Input.GetKeyDown(key) || Input.GetKeyDown(other) || InputManager.ActiveDevice.GetControl(pad).WasPressed;
         }
 
         /// <summary>Ends the pointers' state (a drag in progress) and clears the selection, as

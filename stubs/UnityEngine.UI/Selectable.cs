@@ -1,6 +1,7 @@
 // Stand-in for Unity UI's Selectable and Navigation (Unity engine's UI package, not available
 // here): interactable (together with the CanvasGroups above it), selection through the current
-// EventSystem, and the navigation settings that keyboard or pad moves would follow.
+// EventSystem, and the navigation that keyboard or pad moves follow (explicit links, or the nearest
+// interactable Selectable in the move's direction).
 using System;
 using UnityEngine.EventSystems;
 
@@ -121,6 +122,47 @@ namespace UnityEngine.UI
             var eventSystem = EventSystem.current;
             if (eventSystem == null || eventSystem.alreadySelecting) return;
             eventSystem.SetSelectedGameObject(gameObject);
+        }
+
+        public virtual Selectable FindSelectableOnLeft()
+        {
+            return FindSelectable(Navigation.Mode.Horizontal, _navigation.selectOnLeft, -Vector3.right);
+        }
+
+        public virtual Selectable FindSelectableOnRight()
+        {
+            return FindSelectable(Navigation.Mode.Horizontal, _navigation.selectOnRight, Vector3.right);
+        }
+
+        public virtual Selectable FindSelectableOnUp()
+        {
+            return FindSelectable(Navigation.Mode.Vertical, _navigation.selectOnUp, Vector3.up);
+        }
+
+        public virtual Selectable FindSelectableOnDown()
+        {
+            return FindSelectable(Navigation.Mode.Vertical, _navigation.selectOnDown, -Vector3.up);
+        }
+
+        /// <summary>The explicit link, or (when the mode moves along this axis) the active
+        /// interactable Selectable that scores best in the direction: the distance along it over
+        /// the squared distance, as in Unity.</summary>
+        private Selectable FindSelectable(Navigation.Mode axis, Selectable link, Vector3 direction)
+        {
+            if (_navigation.mode == Navigation.Mode.Explicit) return link;
+            if ((_navigation.mode & axis) == 0) return null;
+            Selectable best = null;
+            var bestScore = float.NegativeInfinity;
+            foreach (var other in FindObjectsOfType<Selectable>())
+            {
+                if (other == this || !other.IsInteractable() || other._navigation.mode == Navigation.Mode.None) continue;
+                var offset = other.transform.position - transform.position;
+                var along = Vector3.Dot(direction, offset);
+                if (along <= 0f || along / offset.sqrMagnitude <= bestScore) continue;
+                bestScore = along / offset.sqrMagnitude;
+                best = other;
+            }
+            return best;
         }
 
         /// <summary>A left press selects the control when it can be navigated to.</summary>
