@@ -48,6 +48,7 @@ namespace Host
             camera.tag = "MainCamera";
             camera.transform.position = new Vector3(start, 0f, -10f);
             camera.AddComponent<CameraManager>().Anchor = startPoint;
+            camera.AddComponent<ResolutionHandler>();
 
             var background = Make.Go("Background");
             scene.Background = background.AddComponent<BController>()

@@ -1,3 +1,4 @@
+using I2.Loc;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -43,6 +44,7 @@ namespace Host
             var back = MenuButton("Back", settingsList, settings, "OnToggleSettings", false);
             Make.Column(list);
             Make.Column(settingsList);
+            LocalizeSettings(settingsList);
 
             var popup = Make.Ui("New Game Warning", canvas).AddComponent<CanvasGroup>();
             Make.Label("Warning", popup.transform, "Start a new game? The saved game will be lost.");
@@ -82,6 +84,16 @@ namespace Host
             alarm.loop = true;
             intro.Set("_introText", year).Set("_mainMenuMusic", music).Set("_alarmClockSound", alarm);
             year.transform.SetParent(intro.transform, false);
+        }
+
+        /// <summary>The settings page's labels carry their terms, so that they follow the
+        /// language.</summary>
+        private static void LocalizeSettings(Transform settingsList)
+        {
+            foreach (var name in new[] { "Volume", "Language", "Resolution", "Fullscreen", "Back" })
+            {
+                settingsList.Find(name).GetChild(0).gameObject.AddComponent<Localize>().Term = "Main/" + name;
+            }
         }
 
         private static Button MenuButton(string name, Transform parent, Object target = null, string method = null, object argument = null)

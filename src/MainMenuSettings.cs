@@ -155,9 +155,9 @@ public class MainMenuSettings : MonoBehaviour
 
     private void InitResolutions()
     {
-        // Keeps modes at least 1024 high and 768 wide, sorted by height.
-        _resolutions = Screen.resolutions.Where(r => r.height >= 1024
-                                                     && r.width >= 768)
+        // Keeps modes at least 1024 wide and 768 high, sorted by height.
+        _resolutions = Screen.resolutions.Where(r => r.width >= 1024
+                                                     && r.height >= 768)
             .OrderBy(r => r.height).ToArray();
 
         int index = _resolutions.IndexOf(r => r.height == AppliedHeight && r.width == AppliedWidth);
