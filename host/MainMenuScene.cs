@@ -1,3 +1,4 @@
+using I2.Loc;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -41,11 +42,16 @@ namespace Host
             MenuButton("Fullscreen", settingsList, settings, "OnFullscreenToggle");
             var fullscreenText = Make.Label("Fullscreen Value", settingsList, "");
             var back = MenuButton("Back", settingsList, settings, "OnToggleSettings", false);
+            Make.Column(list);
+            Make.Column(settingsList);
+            LocalizeSettings(settingsList);
 
             var popup = Make.Ui("New Game Warning", canvas).AddComponent<CanvasGroup>();
             Make.Label("Warning", popup.transform, "Start a new game? The saved game will be lost.");
             var ok = MenuButton("OK", popup.transform);
             var cancel = MenuButton("Cancel", popup.transform);
+            ok.transform.localPosition = new Vector3(-100f, 200f, 0f);
+            cancel.transform.localPosition = new Vector3(100f, 200f, 0f);
 
             var logo1 = Make.Ui("Start Logo 1", canvas).AddComponent<Image>();
             var logo2 = Make.Ui("Start Logo 2", canvas).AddComponent<Image>();
@@ -78,6 +84,16 @@ namespace Host
             alarm.loop = true;
             intro.Set("_introText", year).Set("_mainMenuMusic", music).Set("_alarmClockSound", alarm);
             year.transform.SetParent(intro.transform, false);
+        }
+
+        /// <summary>The settings page's labels carry their terms, so that they follow the
+        /// language.</summary>
+        private static void LocalizeSettings(Transform settingsList)
+        {
+            foreach (var name in new[] { "Volume", "Language", "Resolution", "Fullscreen", "Back" })
+            {
+                settingsList.Find(name).GetChild(0).gameObject.AddComponent<Localize>().Term = "Main/" + name;
+            }
         }
 
         private static Button MenuButton(string name, Transform parent, Object target = null, string method = null, object argument = null)
