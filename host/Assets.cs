@@ -119,7 +119,18 @@ namespace Host
             settings.Set("_dialogPopupCanvas", DialogCanvasPrefab());
             settings.Set("_passangersResultPanel", PassangersResultPrefab());
             settings.Set("_shopPopup", ShopPrefab());
+            settings.FinalGO = FinalPrefab();
             return settings;
+        }
+
+        /// <summary>The demo's end card: shown over the black screen, then back to the menu.</summary>
+        private static GameObject FinalPrefab()
+        {
+            var go = CanvasPrefab("Final", typeof(CanvasGroup), typeof(Final));
+            go.GetComponent<Canvas>().sortingOrder = 1001;
+            go.GetComponent<CanvasGroup>().alpha = 0f;
+            Make.Label("End Text", go.transform, "Thank you for playing the demo");
+            return go;
         }
 
         /// <summary>A prefab whose root is a screen canvas.</summary>

@@ -30,6 +30,7 @@ namespace Host
             scene.Sequence(2, new StopAlarmClock());
             scene.Door("Alarm Clock", 5f, 2);
             scene.Door("Train Door", 25f, 1);
+            Train.Outside(scene.Static, 16f);
         }
 
         /// <summary>2, a road: the train travels (its speed drives the background); near the end
@@ -37,11 +38,20 @@ namespace Host
         /// blows the horn (a layer notifier enabling sequence 1).</summary>
         public static void Road()
         {
+            Road(false);
+        }
+
+        /// <summary>A road as 2; the demo's last road (15) has no lever: near its end the demo
+        /// ends (DemoEnd).</summary>
+        public static void Road(bool demoEnd)
+        {
             var scene = GameScene.Build(SceneType.Road, 20f, 2f, 1200f);
             scene.Sequence(0, new ShowSceneInfoPanel());
             scene.Sequence(1, new PlaySound { SoundToPlay = AudioClip.Create("Train Horn", 2f) });
-            Train.Build(scene.Static, 0f, 20f);
-            Train.StopHandle(scene.Static, 16f);
+            var train = Train.Build(scene.Static, 0f, 20f);
+            if (demoEnd) Make.Add<DemoEnd>("Demo End", scene.Static);
+            else RoadEnd(scene, train.gameObject);
+            Scenery(scene);
             var trees = Make.Go("Trees", scene.Background.transform.GetChild(0), typeof(SpriteRenderer), typeof(BItem));
             trees.GetComponent<SpriteRenderer>().sprite = Sprite.Placeholder("Trees", 400, 300);
             trees.GetComponent<BItem>().RepeatTo = 100f;
@@ -51,6 +61,35 @@ namespace Host
             var notifier = signals.AddComponent<BLayerNotifier>();
             notifier.Key = 1;
             notifier.Percent = 50f;
+        }
+
+        /// <summary>The road's end: the arrival lever, and a signal at 97 % (after the lever
+        /// shows) that breaks the train down if it still runs.</summary>
+        private static void RoadEnd(GameScene scene, GameObject train)
+        {
+            Train.StopHandle(scene.Static, 16f);
+            var signals = Make.Go("Breakdown Signals", scene.Background.transform);
+            signals.AddComponent<BLayer>();
+            signals.AddComponent<InteractiveTrigger>().Listeners = new[] { train };
+            var notifier = signals.AddComponent<BLayerNotifier>();
+            notifier.Key = Train.BreakdownKey;
+            notifier.Percent = 97f;
+        }
+
+        /// <summary>Scenery that changes with the road's progress: the far layer sinks
+        /// (BLayerOffset) and a mist layer clears (BLayerTransparency).</summary>
+        private static void Scenery(GameScene scene)
+        {
+            var offset = scene.Background.transform.GetChild(0).gameObject.AddComponent<BLayerOffset>();
+            offset.PercentFrom = 20f;
+            offset.PercentTo = 40f;
+            offset.OffsetY = -1f;
+            var mist = Make.Go("Mist Layer", scene.Background.transform, typeof(BLayer));
+            Make.Renderer(Make.Go("Mist", mist.transform), "Mist", "Foreground");
+            var fade = mist.AddComponent<BLayerTransparency>();
+            fade.PercentFrom = 5f;
+            fade.PercentTo = 15f;
+            fade.Curve = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
         }
 
         /// <summary>3, a station: the passengers' results when the train arrives, a shop, and
@@ -73,6 +112,7 @@ namespace Host
                 new ShopEntry { Type = ItemType.PistolAmmo, Amount = 12, Cost = 5 }
             };
             scene.Door("Train Door", 25f, 1);
+            Train.Outside(scene.Static, 16f);
         }
 
         /// <summary>4, a hostile level: a zombie, a container of items, a bird before the
@@ -109,6 +149,29 @@ namespace Host
             Make.Renderer(depot, "Depot Building", "Background");
             ThemeZone(scene, "Depot Outside", 15f, AmbientThemeType.Outdoor);
             ThemeZone(scene, "Depot Inside", 17f, AmbientThemeType.Indoor);
+            DepotFore(scene, DepotDoor(scene));
+        }
+
+        /// <summary>The depot's door (x 14): the hero uses it (E) repeatedly; its listeners hear
+        /// key 0.</summary>
+        private static GameObject DepotDoor(GameScene scene)
+        {
+            var door = Make.Go("Depot Door", scene.Static, typeof(InteractiveTrigger));
+            door.transform.position = new Vector3(14f, 0f, 0f);
+            Make.Renderer(door, "Depot Door", "Middleground");
+            door.AddComponent<Interactive>().ReadyByDefault = true;
+            return door;
+        }
+
+        /// <summary>The cover over the depot building: it clears once the hero goes through the
+        /// door.</summary>
+        private static void DepotFore(GameScene scene, GameObject door)
+        {
+            var fore = Make.Go("Depot Fore", scene.Static);
+            fore.transform.position = new Vector3(20f, 0f, 0f);
+            Make.Renderer(fore, "Depot Fore", "Foreground");
+            fore.AddComponent<ForeController>();
+            door.GetComponent<InteractiveTrigger>().AddListener(fore);
         }
 
         /// <summary>A bird on the ground: it pecks and eats while idle; a sound near it (a shot)

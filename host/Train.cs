@@ -9,11 +9,15 @@ namespace Host
     /// depreciation and vent panels, the cargo panels (inactive: the first roads run an empty
     /// train), the baked states per train type, the food and medkit extractors, the console with
     /// its panel, the passengers, and the arrival lever. Breakdowns are off on this road
-    /// (_activeStations 0).
+    /// (_activeStations 0). Left running past the lever, the train breaks down (BreakTrain, on a
+    /// road's signal with BreakdownKey). At a station the train stands outside (Outside).
     /// </summary>
     public static class Train
     {
         private static readonly int[] PerType4 = { 0, 0, 0, 0 };
+
+        /// <summary>The key of the road's signal that breaks a train left running down.</summary>
+        public const int BreakdownKey = 2;
 
         public static TrainController Build(Transform parent, float left, float right)
         {
@@ -47,7 +51,47 @@ namespace Host
             Cargo<TrainCargoThreePanel>(panels, "Cargo Three Panel");
             Console(go, left + 6f);
             Passengers(go.transform, left + 11f);
+            Breakdown(go);
             return train;
+        }
+
+        /// <summary>The breakdown: placeholder effects (smoke, sparks, steam), the two shadows
+        /// that darken the cabin (clear until then) and its sound; a black screen, then the next
+        /// scene.</summary>
+        private static void Breakdown(GameObject train)
+        {
+            var effects = new ParticleSystem[3];
+            var names = new[] { "Smoke", "Sparks", "Steam" };
+            for (var i = 0; i < effects.Length; i++) effects[i] = Make.Add<ParticleSystem>("Breakdown " + names[i], train.transform);
+            SpriteRenderer Shadow(string name)
+            {
+                var shadow = Make.Renderer(Make.Go(name, train.transform), "Shadow", "Foreground");
+                shadow.color = new Color(1f, 1f, 1f, 0f);
+                return shadow;
+            }
+            train.AddComponent<BreakTrain>().Set("_byKey", BreakdownKey).Set("_effects", effects)
+                .Set("_shadow1", Shadow("Breakdown Shadow 1")).Set("_shadow2", Shadow("Breakdown Shadow 2"))
+                .Set("_onEffectsStart", Sound.Wrap(AudioClip.Create("Train Breakdown", 5f)));
+        }
+
+        /// <summary>The train outside, at a station's platform: its look by the train's type
+        /// (TrainController.TrainType), and its wheels, which turn as it moves.</summary>
+        public static TrainOutside Outside(Transform parent, float x)
+        {
+            var go = Make.Go("Train Outside", parent);
+            go.transform.position = new Vector3(x, 0f, 0f);
+            var sprites = new Sprite[4];
+            for (var i = 0; i < sprites.Length; i++) sprites[i] = Make.Sprite("Train " + (TrainController.TrainType)i);
+            return go.AddComponent<TrainOutside>().Set("_trainTypeSprites", sprites)
+                .Set("_renderer", Make.Renderer(go, "Train Empty", "Background")).Set("_wheels", Wheels(go.transform));
+        }
+
+        private static WheelsController Wheels(Transform parent)
+        {
+            var wheels = Make.Go("Wheels", parent);
+            Make.Renderer(wheels, "Wheels");
+            Make.Animator(wheels, Make.Controller("Wheels", "Idle"));
+            return wheels.AddComponent<WheelsController>();
         }
 
         /// <summary>The passengers' seats: every passenger of the game sits in the train (those
@@ -93,10 +137,7 @@ namespace Host
                 source.Play();
                 return source;
             }
-            var wheels = Make.Go("Wheels", go.transform);
-            Make.Renderer(wheels, "Wheels");
-            Make.Animator(wheels, Make.Controller("Wheels", "Idle"));
-            wheels.AddComponent<WheelsController>();
+            Wheels(go.transform);
             go.AddComponent<TrainSystemSpeed>().Set("_trainSound", Source("Train")).Set("_trainBigSound", Source("Train Big"))
                 .Set("_trainWheelsSound", Source("Wheels")).Set("_powerTreshold", Thresholds());
 

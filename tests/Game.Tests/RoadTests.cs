@@ -73,5 +73,42 @@ namespace Game.Tests
             Assert.Contains("\"Arrived\"", screens[3]);
             Assert.DoesNotContain("Exception", output);
         }
+
+        /// <summary>Issue 23: a train left running past the lever breaks down (a layer signal at
+        /// 97 %): its sound plays, the screen goes black and the next scene loads.</summary>
+        [Fact]
+        public void ATrainLeftRunningBreaksDownAndRollsIntoTheStation()
+        {
+            var data = HostRun.NewDataFolder();
+            Save.Write(data, 2);
+
+            var (exit, output) = HostRun.Run(data, "wait 1400", "click Continue", "wait 1200", "show", "wait 700", "show", "quit");
+
+            var screens = Regex.Split(output, "== scene ");
+            Assert.Equal(0, exit);
+            Assert.StartsWith("2 ", screens[1]);
+            Assert.Contains("[sound] Train Breakdown", screens[1]);
+            Assert.StartsWith("3 ", screens[2]);
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        /// <summary>Issue 23: near the end of the demo's last road the demo ends: the end card
+        /// shows, then the menu; nothing lies behind the road.</summary>
+        [Fact]
+        public void TheDemosLastRoadEndsInTheEndCardAndTheMenu()
+        {
+            var data = HostRun.NewDataFolder();
+            Save.Write(data, 15);
+
+            var (exit, output) = HostRun.Run(data, "wait 1400", "click Continue", "wait 1300", "show", "wait 700", "show", "quit");
+
+            var screens = Regex.Split(output, "== scene ");
+            Assert.Equal(0, exit);
+            Assert.StartsWith("15 ", screens[1]);
+            Assert.Contains("[panel] Final", screens[1]);
+            Assert.StartsWith("0 ", screens[2]);
+            Assert.DoesNotContain("Load from 15", output);
+            Assert.DoesNotContain("Exception", output);
+        }
     }
 }
