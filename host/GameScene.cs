@@ -14,7 +14,7 @@ namespace Host
     /// point, the Player, the camera and the background with one layer. The per-scene builders
     /// add their own objects to the holders.
     /// </summary>
-    public sealed class GameScene
+    public sealed partial class GameScene
     {
         public Scene Scene;
         public global::Player Player;

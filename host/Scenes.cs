@@ -51,6 +51,8 @@ namespace Host
             var notifier = signals.AddComponent<BLayerNotifier>();
             notifier.Key = 1;
             notifier.Percent = 50f;
+            // A conductor in the train whose dialog comes at 30 % of the road.
+            scene.Talker("Conductor", 3.5f);
         }
 
         /// <summary>3, a station: the passengers' results when the train arrives, a shop, and
@@ -73,6 +75,45 @@ namespace Host
                 new ShopEntry { Type = ItemType.PistolAmmo, Amount = 12, Cost = 5 }
             };
             scene.Door("Train Door", 25f, 1);
+            StationPeople(scene);
+        }
+
+        /// <summary>Scene 3's people: a guard to talk to (x 6); past the shop a zone (x 14) starts
+        /// the briefing (Boss, then Aide), which ends in a cutscene (sequence 2): in the dark the
+        /// hero is hidden and a porter comes in; the camera holds on him while he walks and acts
+        /// and the boss leaves; then the hero stands at the mark, walks on, and has input back.</summary>
+        private static void StationPeople(GameScene scene)
+        {
+            var guard = scene.Talker("Guard", 6f).gameObject;
+            Make.Animator(guard, Make.Controller("Guard", "Idle"));
+            guard.AddComponent<DelayedAnimation>().Delay = 1f;
+            var briefing = scene.Conversation("Briefing", 2, ("Boss", 17f), ("Aide", 18.5f));
+            scene.Zone("Briefing Zone", 14f, briefing.gameObject);
+            var offstage = Make.Go("Offstage", scene.Static);
+            offstage.SetActive(false);
+            var porter = scene.Npc("Porter", 21f, offstage.transform, new[] { 19.5f, 23f }, 2,
+                new NPCMove { WaypointIndex = 0 }, new NPCAction { Action = 1 }, new NPCMove { WaypointIndex = 1 }).gameObject;
+            var mark = Make.Go("Briefing Mark", scene.Static);
+            mark.transform.position = new Vector3(15f, 0f, 0f);
+            var exit = Make.Go("Briefing Exit", scene.Static);
+            exit.transform.position = new Vector3(21f, 0f, 0f);
+            var boss = briefing.transform.Find("Boss").gameObject;
+            var aide = briefing.transform.Find("Aide").gameObject;
+            scene.Sequence(2, new ChangePlayerInputState { Enabled = false },
+                new ScreenFade { FadeIn = true, FastFade = true, WaitTillFinished = true },
+                new SetPlayerActive { Active = false },
+                new SetParent { Child = porter.transform, Parent = scene.Static },
+                new SetCameraFollowBy { FollowBy = porter, Instant = true },
+                new ScreenFade { FadeIn = false, FastFade = true, WaitTillFinished = true },
+                new TweenTo { ToTween = boss, TweenToPosition = exit, TimeToDistance = 2.5f, WaitTillFinished = true },
+                new TweenToOffset { ToTween = aide, OffsetX = 1.5f, TimeToTween = 0.5f, WaitTillFinished = true },
+                new PlayAnimation { GOWithAnimator = porter, AnimationName = "Action2" },
+                new SetPosition { TranslatePlayer = true, TranslateToPosition = mark },
+                new SetPlayerActive { Active = true },
+                new SetCameraFollowBy { FollowByPlayer = true },
+                new MoveCreatureTo { MovePlayer = true, MoveTo = mark, OffsetX = 1.5f, KeepInputDisabled = true, WaitTillFinished = true },
+                new SetPlayerLookDirection { LookAtRight = false },
+                new ChangePlayerInputState { Enabled = true });
         }
 
         /// <summary>4, a hostile level: a zombie, a container of items, a bird before the
