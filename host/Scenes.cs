@@ -1,4 +1,6 @@
+using I2.Loc;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -18,6 +20,25 @@ namespace Host
             abyss.transform.position = new Vector3(27f, 0f, 0f);
             Make.Box(abyss, 2f, 4f, true);
             abyss.AddComponent<EventTrigger>().Type = EventTriggerType.Dead;
+            TutorialPanel();
+        }
+
+        /// <summary>The tutorial's pages over the home (a screen canvas drawn above the fader):
+        /// Next and Previous turn them; Next on the last closes it.</summary>
+        private static void TutorialPanel()
+        {
+            var go = Make.Panel("Tutorial", null, typeof(Canvas), typeof(GraphicRaycaster), typeof(CanvasGroup), typeof(Tutorial)).gameObject;
+            go.GetComponent<Canvas>().sortingOrder = 1001;
+            var tutorial = go.GetComponent<Tutorial>();
+            string[] pages = { "Walk with A and D.", "Press E to use what is near you.", "Aim with the mouse and click to shoot." };
+            tutorial.Tutorials = new CanvasGroup[pages.Length];
+            for (var i = 0; i < pages.Length; i++)
+            {
+                tutorial.Tutorials[i] = Make.Panel("Page " + (i + 1), go.transform);
+                Make.Text("Text", tutorial.Tutorials[i].transform, pages[i]);
+            }
+            tutorial.NextButton = Make.Button("Next", go.transform, "Next", tutorial, "SwitchPage", true);
+            tutorial.PrevButton = Make.Button("Previous", go.transform, "Previous", tutorial, "SwitchPage", false);
         }
 
         /// <summary>1, the first level: the home station where the alarm clock rings (the
@@ -150,6 +171,36 @@ namespace Host
             Make.Renderer(depot, "Depot Building", "Background");
             ThemeZone(scene, "Depot Outside", 15f, AmbientThemeType.Outdoor);
             ThemeZone(scene, "Depot Inside", 17f, AmbientThemeType.Indoor);
+            Popups(scene);
+        }
+
+        /// <summary>The depot's popups: a notice board (E opens the notice, its button closes
+        /// it), a poster (E shows the picture, walking closes it) and a hint shown once on
+        /// walking into the zone before the locker.</summary>
+        private static void Popups(GameScene scene)
+        {
+            var board = Make.Go("Notice Board", scene.Static);
+            board.transform.position = new Vector3(4f, 0f, 0f);
+            Make.Renderer(board, "Notice Board", "Middleground");
+            var open = board.AddComponent<PopupTextController>().Set("_fillWithTerm", true).Set("_termToUse", "Main/Open");
+            open.ShowType = PopupTextController.PopupShowType.OnPlayerNear;
+            var notice = Make.Panel("Notice", board.transform, typeof(Canvas));
+            Make.Text("Notice Text", notice.transform, "Depot closed. Trains leave from the yard.");
+            var popup = board.AddComponent<UIPopup>().Set("_popupPanel", notice.gameObject);
+            popup.CloseButton = Make.Button("Close Notice", notice.transform, "Close");
+
+            var poster = Make.Go("Poster", scene.Static);
+            poster.transform.position = new Vector3(1f, 0f, 0f);
+            Make.Renderer(poster, "Poster", "Middleground");
+            var image = Make.Panel("Poster Image", poster.transform, typeof(Canvas), typeof(Image));
+            poster.AddComponent<PopupImage>().Set("_popup", image.gameObject);
+
+            var hint = Make.Go("Locker Hint", scene.Dynamic, typeof(UniqueName), typeof(Localize));
+            hint.transform.position = new Vector3(7.2f, 0f, 0f);
+            Make.Box(hint, 0.4f, 4f, true);
+            hint.AddComponent<EventTrigger>().Type = EventTriggerType.Notificator;
+            hint.GetComponent<Localize>().Term = "Hint/A04/Locker";
+            hint.AddComponent<TextPopupTriggerListener>();
         }
 
         /// <summary>A bird on the ground: it pecks and eats while idle; a sound near it (a shot)

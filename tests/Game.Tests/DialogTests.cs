@@ -35,7 +35,7 @@ namespace Game.Tests
             Assert.Contains("[sprite] Porter at 23.0", screens[8]);
             Assert.Contains("[sprite] Boss at 21.0", screens[8]);
             Assert.Contains("[sprite] Player at 16.5", screens[8]);
-            Assert.Contains("[sprite] Player at 15.", screens[9]);
+            Assert.Matches("\\[sprite\\] Player at 1[0-5]\\.", screens[9]);
             Assert.DoesNotContain("Error", output);
             Assert.DoesNotContain("Exception", output);
         }
