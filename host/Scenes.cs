@@ -77,10 +77,10 @@ namespace Host
         }
 
         /// <summary>3, a station: the passengers' results when the train arrives, a shop, and
-        /// the train door on.</summary>
+        /// the train door on; the platform goes on past the door (the briefing).</summary>
         public static void Station()
         {
-            var scene = GameScene.Build(SceneType.CivilStation, 30f, 3f);
+            var scene = GameScene.Build(SceneType.CivilStation, 45f, 3f);
             scene.Sequence(0, new ShowPassangersResult(), new ShowSceneInfoPanel());
             scene.Sequence(1, new LoadLevel { SceneToLoad = SceneToLoad.Next });
             var shop = Make.Go("Shop", scene.Static);
@@ -99,7 +99,7 @@ namespace Host
             StationPeople(scene);
         }
 
-        /// <summary>Scene 3's people: a guard to talk to (x 6); past the shop a zone (x 14) starts
+        /// <summary>Scene 3's people: a guard to talk to (x 6); past the train door a zone (x 29) starts
         /// the briefing (Boss, then Aide), which ends in a cutscene (sequence 2): in the dark the
         /// hero is hidden and a porter comes in; the camera holds on him while he walks and acts
         /// and the boss leaves; then the hero stands at the mark, walks on, and has input back.</summary>
@@ -108,16 +108,16 @@ namespace Host
             var guard = scene.Talker("Guard", 6f).gameObject;
             Make.Animator(guard, Make.Controller("Guard", "Idle"));
             guard.AddComponent<DelayedAnimation>().Delay = 1f;
-            var briefing = scene.Conversation("Briefing", 2, ("Boss", 17f), ("Aide", 18.5f));
-            scene.Zone("Briefing Zone", 14f, briefing.gameObject);
+            var briefing = scene.Conversation("Briefing", 2, ("Boss", 33f), ("Aide", 34.5f));
+            scene.Zone("Briefing Zone", 29f, briefing.gameObject);
             var offstage = Make.Go("Offstage", scene.Static);
             offstage.SetActive(false);
-            var porter = scene.Npc("Porter", 21f, offstage.transform, new[] { 19.5f, 23f }, 2,
+            var porter = scene.Npc("Porter", 37f, offstage.transform, new[] { 35.5f, 39f }, 2,
                 new NPCMove { WaypointIndex = 0 }, new NPCAction { Action = 1 }, new NPCMove { WaypointIndex = 1 }).gameObject;
             var mark = Make.Go("Briefing Mark", scene.Static);
-            mark.transform.position = new Vector3(15f, 0f, 0f);
+            mark.transform.position = new Vector3(30f, 0f, 0f);
             var exit = Make.Go("Briefing Exit", scene.Static);
-            exit.transform.position = new Vector3(21f, 0f, 0f);
+            exit.transform.position = new Vector3(37f, 0f, 0f);
             var boss = briefing.transform.Find("Boss").gameObject;
             var aide = briefing.transform.Find("Aide").gameObject;
             scene.Sequence(2, new ChangePlayerInputState { Enabled = false },
