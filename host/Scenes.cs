@@ -99,10 +99,11 @@ namespace Host
             StationPeople(scene);
         }
 
-        /// <summary>Scene 3's people: a guard to talk to (x 6); past the train door a zone (x 29) starts
-        /// the briefing (Boss, then Aide), which ends in a cutscene (sequence 2): in the dark the
-        /// hero is hidden and a porter comes in; the camera holds on him while he walks and acts
-        /// and the boss leaves; then the hero stands at the mark, walks on, and has input back.</summary>
+        /// <summary>Scene 3's people: a guard to talk to (x 6); past the train door a zone (x 29)
+        /// starts the briefing (Boss, then Aide), which ends in a cutscene (sequence 2): in the
+        /// dark the hero is hidden and a porter comes in; the camera holds on him while he walks
+        /// and acts and the boss leaves; then the hero stands at the mark, walks on, and has input
+        /// back.</summary>
         private static void StationPeople(GameScene scene)
         {
             var guard = scene.Talker("Guard", 6f).gameObject;
