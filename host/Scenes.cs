@@ -128,6 +128,8 @@ namespace Host
             var notifier = signals.AddComponent<BLayerNotifier>();
             notifier.Key = 1;
             notifier.Percent = 50f;
+            // A conductor in the train whose dialog comes at 30 % of the road.
+            scene.Talker("Conductor", 3.5f);
         }
 
         /// <summary>The road's end: the arrival lever, and a signal at 97 % (after the lever
@@ -160,10 +162,10 @@ namespace Host
         }
 
         /// <summary>3, a station: the passengers' results when the train arrives, a shop, and
-        /// the train door on.</summary>
+        /// the train door on; the platform goes on past the door (the briefing).</summary>
         public static void Station()
         {
-            var scene = GameScene.Build(SceneType.CivilStation, 30f, 3f);
+            var scene = GameScene.Build(SceneType.CivilStation, 45f, 3f);
             scene.Sequence(0, new ShowPassangersResult(), new ShowSceneInfoPanel());
             scene.Sequence(1, new LoadLevel { SceneToLoad = SceneToLoad.Next });
             var shop = Make.Go("Shop", scene.Static);
@@ -180,6 +182,46 @@ namespace Host
             };
             scene.Door("Train Door", 25f, 1);
             Train.Outside(scene.Static, 16f);
+            StationPeople(scene);
+        }
+
+        /// <summary>Scene 3's people: a guard to talk to (x 6); past the train door a zone (x 29)
+        /// starts the briefing (Boss, then Aide), which ends in a cutscene (sequence 2): in the
+        /// dark the hero is hidden and a porter comes in; the camera holds on him while he walks
+        /// and acts and the boss leaves; then the hero stands at the mark, walks on, and has input
+        /// back.</summary>
+        private static void StationPeople(GameScene scene)
+        {
+            var guard = scene.Talker("Guard", 6f).gameObject;
+            Make.Animator(guard, Make.Controller("Guard", "Idle"));
+            guard.AddComponent<DelayedAnimation>().Delay = 1f;
+            var briefing = scene.Conversation("Briefing", 2, ("Boss", 33f), ("Aide", 34.5f));
+            scene.Zone("Briefing Zone", 29f, briefing.gameObject);
+            var offstage = Make.Go("Offstage", scene.Static);
+            offstage.SetActive(false);
+            var porter = scene.Npc("Porter", 37f, offstage.transform, new[] { 35.5f, 39f }, 2,
+                new NPCMove { WaypointIndex = 0 }, new NPCAction { Action = 1 }, new NPCMove { WaypointIndex = 1 }).gameObject;
+            var mark = Make.Go("Briefing Mark", scene.Static);
+            mark.transform.position = new Vector3(30f, 0f, 0f);
+            var exit = Make.Go("Briefing Exit", scene.Static);
+            exit.transform.position = new Vector3(37f, 0f, 0f);
+            var boss = briefing.transform.Find("Boss").gameObject;
+            var aide = briefing.transform.Find("Aide").gameObject;
+            scene.Sequence(2, new ChangePlayerInputState { Enabled = false },
+                new ScreenFade { FadeIn = true, FastFade = true, WaitTillFinished = true },
+                new SetPlayerActive { Active = false },
+                new SetParent { Child = porter.transform, Parent = scene.Static },
+                new SetCameraFollowBy { FollowBy = porter, Instant = true },
+                new ScreenFade { FadeIn = false, FastFade = true, WaitTillFinished = true },
+                new TweenTo { ToTween = boss, TweenToPosition = exit, TimeToDistance = 2.5f, WaitTillFinished = true },
+                new TweenToOffset { ToTween = aide, OffsetX = 1.5f, TimeToTween = 0.5f, WaitTillFinished = true },
+                new PlayAnimation { GOWithAnimator = porter, AnimationName = "Action2" },
+                new SetPosition { TranslatePlayer = true, TranslateToPosition = mark },
+                new SetPlayerActive { Active = true },
+                new SetCameraFollowBy { FollowByPlayer = true },
+                new MoveCreatureTo { MovePlayer = true, MoveTo = mark, OffsetX = 1.5f, KeepInputDisabled = true, WaitTillFinished = true },
+                new SetPlayerLookDirection { LookAtRight = false },
+                new ChangePlayerInputState { Enabled = true });
         }
 
         /// <summary>4, a hostile level: a zombie, a container of items, a bird before the
