@@ -17,7 +17,9 @@ namespace Host
         {
             if (Items.TryGetValue(type, out var prefab)) return prefab;
             prefab = Make.Prefab(type.ToString());
-            Make.Renderer(Make.Go("Sprite", prefab.transform), type.ToString(), "MiddlePlus");
+            var sprite = Make.Go("Sprite", prefab.transform);
+            Make.Renderer(sprite, type.ToString(), "MiddlePlus");
+            Make.Box(sprite, 0.4f, 0.4f);
             prefab.AddComponent<global::Item>().ItemType = type;
             return Items[type] = prefab;
         }
@@ -46,6 +48,7 @@ namespace Host
             stats.Automatic = automatic;
 
             var shell = Make.Prefab(name + " Shell", typeof(Rigidbody2D));
+            shell.GetComponent<Rigidbody2D>().drag = 2f;
             Make.Renderer(shell, name + " Shell");
             Make.Box(shell, 0.1f, 0.05f);
 
@@ -77,10 +80,11 @@ namespace Host
         }
 
         /// <summary>The zombie (GlobalReferences' enemies): sight and melee ranges, the animation
-        /// events its clips carry (CastStep while walking, DamageInflicted in the attack) and its
-        /// behaviour tree: the TaskSelector with its children in TaskType order (Return: chase the
-        /// hero and attack in melee range; Idle: stand, chasing once the hero is seen; Walk: the
-        /// selector's own walking; Roar).</summary>
+        /// states (Idle and Walk switched by Speed; a hit or a kick back to Idle), the events its
+        /// clips carry (CastStep while walking, DamageInflicted in the attack, ResetState after a
+        /// hit) and its behaviour tree: the TaskSelector with its children in TaskType order
+        /// (Return: chase the hero and attack in melee range; Idle: stand, chasing once the hero
+        /// is seen; Walk: the selector's own walking; Roar).</summary>
         private static void CreateEnemies()
         {
             Enemy = Make.Prefab("Zombie", typeof(Rigidbody2D), typeof(UniqueName));
@@ -88,9 +92,14 @@ namespace Host
             Enemy.layer = LayerMask.NameToLayer("CharsCollision");
             Make.Box(Enemy, 0.6f, 1.8f);
             Make.Renderer(Enemy, "Zombie", "Middleground");
-            var controller = Make.Controller("Zombie", "Idle", "Damage", "Kick", "Dead", "Dead Headshot", "GrabHit");
+            var controller = Make.Controller("Zombie", "Idle", "Dead", "Dead Headshot", "GrabHit");
             controller.AddState("Walk", 1f, true, null, new AnimationEvent(0.25f, "CastStep"), new AnimationEvent(0.75f, "CastStep"));
             controller.AddState("Attack", 0.8f, false, "Idle", new AnimationEvent(0.4f, "DamageInflicted"));
+            // A hit or a kick ends the stun as its clip ends (ResetState(EnemyState.Normal), 2).
+            controller.AddState("Damage", 0.3f, false, "Idle", new AnimationEvent(0.3f, "ResetState", 2));
+            controller.AddState("Kick", 0.3f, false, "Idle", new AnimationEvent(0.3f, "ResetState", 2));
+            controller.AddTransition("Idle", "Walk", "Speed", 0.1f, true);
+            controller.AddTransition("Walk", "Idle", "Speed", 0.1f, false);
             Make.Animator(Enemy, controller);
 
             var sight = Make.Go("Sight Range", Enemy.transform);

@@ -4,9 +4,9 @@ using UnityEngine.SceneManagement;
 namespace Host
 {
     /// <summary>
-    /// The project settings the player reads: layers, and the build list (index, scene name,
-    /// builder). A scene name's first word is its id and that word's digits its number
-    /// (SceneControlManager.CurrentSceneId / CurrentSceneNumber).
+    /// The project settings the player reads: layers and their collision matrix, and the build
+    /// list (index, scene name, builder). A scene name's first word is its id and that word's
+    /// digits its number (SceneControlManager.CurrentSceneId / CurrentSceneNumber).
     /// </summary>
     public static class BuildList
     {
@@ -14,6 +14,16 @@ namespace Host
         {
             string[] layers = { "Obstacle", "ObstacleIgnore", "Player", "DeadEnemy", "BulletCollision", "NoCharsAndBulletsCollision", "NoCharsCollision", "CharsCollision" };
             for (var i = 0; i < layers.Length; i++) LayerMask.DefineLayer(8 + i, layers[i]);
+            // The layer collision matrix, as the names say: ObstacleIgnore passes obstacles; the
+            // decorative layers and dead enemies pass characters.
+            Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("ObstacleIgnore"), LayerMask.NameToLayer("Obstacle"));
+            foreach (var layer in new[] { "NoCharsCollision", "NoCharsAndBulletsCollision", "DeadEnemy" })
+            {
+                foreach (var character in new[] { "Player", "ObstacleIgnore", "CharsCollision" })
+                {
+                    Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer(layer), LayerMask.NameToLayer(character));
+                }
+            }
             Assets.Create();
             SceneManager.RegisterScene(0, "Main Menu", MainMenuScene.Build);
             SceneManager.RegisterScene(1, "A01 Home Station", Scenes.First);

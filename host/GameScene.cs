@@ -53,7 +53,25 @@ namespace Host
             scene.Background = background.AddComponent<BController>()
                 .Set("_levelLength", roadLength).Set("_leftLevelBorder", 0f).Set("_rightLevelBorder", width);
             Make.Go("Far Layer", background.transform).AddComponent<BLayer>().SpeedRaito = 0.5f;
+            scene.Ground(width, type == SceneType.Road ? FloorType.Indoor : FloorType.Outdoor);
             return scene;
+        }
+
+        /// <summary>The ground along the level (its top is the ground line y -0.9, where the
+        /// creatures' feet are; on a road the train's floor) and a wall at each end.</summary>
+        private void Ground(float width, FloorType type)
+        {
+            Floor("Ground", width / 2f, -1.4f, width + 2f, 1f).FloorType = type;
+            Floor("Left Wall", -0.5f, 3f, 1f, 10f).FloorType = FloorType.Wall;
+            Floor("Right Wall", width + 0.5f, 3f, 1f, 10f).FloorType = FloorType.Wall;
+        }
+
+        private global::Floor Floor(string name, float x, float y, float width, float height)
+        {
+            var go = Make.Go(name, Static);
+            go.transform.position = new Vector3(x, y, 0f);
+            Make.Box(go, width, height);
+            return go.AddComponent<global::Floor>();
         }
 
         /// <summary>A logic sequence of the scene (Scene.EnableLogicSequence(group)): a tree
@@ -103,7 +121,8 @@ namespace Host
             var effects = Make.Go("Effects", root.transform).AddComponent<EffectsManager>();
             effects.SplashWall = Assets.Splash;
             effects.SplashEnemy = Assets.Splash;
-            Make.Go("Audio", root.transform).AddComponent<AudioManager>();
+            var footsteps = Sound.Wrap(AudioClip.Create("Zombie Footstep", 0.3f)).Set("_type", "Footsteps/Zombie");
+            Make.Go("Audio", root.transform).AddComponent<AudioManager>().Set("_library", new[] { footsteps });
             Make.Go("Savegame", root.transform).AddComponent<SavegameManager>();
             Make.Go("Scene Control", root.transform).AddComponent<SceneControlManager>();
             var items = Make.Go("Items", root.transform).AddComponent<ItemsManager>();
@@ -122,6 +141,7 @@ namespace Host
             references.DefaultOutdoorTheme = Assets.Themes["Outdoor"];
             references.DefaultRoadTheme = Assets.Themes["Road"];
             references.CraftItemColor = Color.yellow;
+            references.MaterialWall = new PhysicsMaterial2D("Wall");
             references.LayerShootingMask = LayerMask.GetMask("Obstacle", "CharsCollision");
             references.LayerShootingObstacleMask = LayerMask.GetMask("Obstacle");
             references.LayerExplosionMask = LayerMask.GetMask("Obstacle", "CharsCollision", "Player");

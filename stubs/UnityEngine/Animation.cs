@@ -19,6 +19,7 @@ namespace UnityEngine
         public int intParameter;
         public float floatParameter;
         public string stringParameter;
+        public Object objectReferenceParameter;
 
         public AnimationEvent()
         {
@@ -93,6 +94,8 @@ namespace UnityEngine
             public string To;
             public string Parameter;
             public bool Value;
+            public bool Number;
+            public float Threshold;
         }
 
         public List<string> Layers = new List<string> { "Base Layer" };
@@ -120,6 +123,13 @@ namespace UnityEngine
         public void AddTransition(string from, string to, string parameter, bool value = true)
         {
             Transitions.Add(new Transition { From = from, To = to, Parameter = parameter, Value = value });
+        }
+
+        /// <summary>From a state (or any state, for null) to another when a float or int parameter
+        /// is greater (or, with greater false, less) than the threshold.</summary>
+        public void AddTransition(string from, string to, string parameter, float threshold, bool greater)
+        {
+            Transitions.Add(new Transition { From = from, To = to, Parameter = parameter, Value = greater, Number = true, Threshold = threshold });
         }
 
         internal State Find(int hash)
@@ -280,7 +290,12 @@ namespace UnityEngine
                 if (layer.State != null && layer.State.Name == t.To) continue;
                 var hash = StringToHash(t.Parameter);
                 bool fired;
-                if (_triggers.Contains(hash))
+                if (t.Number)
+                {
+                    var number = _floats.TryGetValue(hash, out var f) ? f : _ints.TryGetValue(hash, out var n) ? n : 0f;
+                    fired = t.Value ? number > t.Threshold : number < t.Threshold;
+                }
+                else if (_triggers.Contains(hash))
                 {
                     fired = t.Value;
                     if (fired) _triggers.Remove(hash);
@@ -359,7 +374,8 @@ namespace UnityEngine
                     if (Messages.Find(mb.GetType(), evt.functionName, 1) is var withArg && withArg != null)
                     {
                         var p = withArg.GetParameters()[0].ParameterType;
-                        object arg = p == typeof(int) ? evt.intParameter : p == typeof(float) ? evt.floatParameter : p == typeof(string) ? (object)evt.stringParameter : evt;
+                        object arg = p == typeof(int) ? evt.intParameter : p == typeof(float) ? evt.floatParameter : p == typeof(string) ? (object)evt.stringParameter
+                            : p.IsEnum ? Enum.ToObject(p, evt.intParameter) : typeof(Object).IsAssignableFrom(p) ? evt.objectReferenceParameter : evt;
                         Messages.Send(mb, evt.functionName, arg);
                     }
                     else

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Physics2D (Unity engine, not available here): ray and area queries
-// against the enabled box and circle colliders of the loaded scene, and the ignore table.
+// against the enabled box and circle colliders of the loaded scene, gravity, the ignore table and
+// the layer collision matrix.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,6 +11,11 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+
+        private static readonly int[] _ignoredLayers = new int[32];
+
+        /// <summary>The acceleration of dynamic bodies (times their gravityScale).</summary>
+        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
         // --- rays ---
 
@@ -96,6 +102,28 @@ namespace UnityEngine
         {
             if (collider1 == null || collider2 == null) throw new ArgumentNullException(collider1 == null ? "collider1" : "collider2");
             PhysicsWorld.SetIgnored(collider1, collider2, ignore);
+        }
+
+        /// <summary>The layer collision matrix (a project setting the host sets once): colliders
+        /// on the two layers neither touch nor stop each other. It filters contacts, not
+        /// queries.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore)
+            {
+                _ignoredLayers[layer1] |= 1 << layer2;
+                _ignoredLayers[layer2] |= 1 << layer1;
+            }
+            else
+            {
+                _ignoredLayers[layer1] &= ~(1 << layer2);
+                _ignoredLayers[layer2] &= ~(1 << layer1);
+            }
+        }
+
+        internal static bool IgnoresLayers(int layer1, int layer2)
+        {
+            return (_ignoredLayers[layer1] & (1 << layer2)) != 0;
         }
     }
 

@@ -1,6 +1,7 @@
-// Part of the Unity engine stand-in: the 2D physics step. Each fixed step moves the bodies, then
+// Part of the Unity engine stand-in: the 2D physics step. Each fixed step moves the bodies (a
+// dynamic body axis by axis, stopping where it would move into a static solid collider), then
 // finds the overlapping collider pairs and sends OnTriggerEnter2D/Stay2D/Exit2D and
-// OnCollisionEnter2D/Stay2D/Exit2D as Unity does (no contact solving).
+// OnCollisionEnter2D/Stay2D/Exit2D as Unity does (no friction, bounce or rotation solving).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -67,11 +68,44 @@ namespace UnityEngine
         private static void Step()
         {
             var dt = Time.fixedDeltaTime;
+            var statics = LiveColliders().Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
             foreach (var body in Object.FindObjectsOfType<Rigidbody2D>())
             {
-                if (!body._destroyed && body.simulated) body.Step(dt);
+                if (!body._destroyed && body.simulated) body.Step(dt, statics);
             }
             UpdateContacts();
+        }
+
+        /// <summary>How far along one axis (0 x, 1 y) the solid colliders can move by delta before
+        /// one meets a static solid collider that it collides with. A collider already overlapping
+        /// a static one is not held by it, so it can move out.</summary>
+        public static float Sweep(List<Collider2D> own, List<Collider2D> statics, int axis, float delta)
+        {
+            const float skin = 1e-4f;
+            var move = Math.Abs(delta);
+            foreach (var a in own)
+            {
+                Vector2 ac = a.Center, ah = a.HalfExtents;
+                foreach (var b in statics)
+                {
+                    if (Ignored(a, b)) continue;
+                    Vector2 bc = b.Center, bh = b.HalfExtents;
+                    var side = axis == 0 ? Math.Abs(ac.y - bc.y) - ah.y - bh.y : Math.Abs(ac.x - bc.x) - ah.x - bh.x;
+                    float from = axis == 0 ? ac.x : ac.y, to = axis == 0 ? bc.x : bc.y, reach = axis == 0 ? bh.x + ah.x : bh.y + ah.y;
+                    // The free distance up to the touching position (computed from that position,
+                    // so a body comes to rest exactly on it).
+                    var free = delta > 0f ? (to - reach) - from : from - (to + reach);
+                    if (side > -skin || free < -skin || free >= move) continue;
+                    move = Math.Max(free, 0f);
+                }
+            }
+            return delta < 0f ? -move : move;
+        }
+
+        /// <summary>A pair kept apart by IgnoreCollision or the layer collision matrix.</summary>
+        private static bool Ignored(Collider2D a, Collider2D b)
+        {
+            return _ignored.Contains(Key(a, b)) || Physics2D.IgnoresLayers(a.gameObject.layer, b.gameObject.layer);
         }
 
         private static void UpdateContacts()
@@ -132,8 +166,7 @@ namespace UnityEngine
             if (bodyA != null && bodyA == bodyB) return null;
             var trigger = a.isTrigger || b.isTrigger;
             if (!trigger && !IsDynamic(bodyA) && !IsDynamic(bodyB)) return null;
-            if (_ignored.Contains(Key(a, b))) return null;
-            if (!Shapes.Overlaps(a, b)) return null;
+            if (Ignored(a, b) || !Shapes.Overlaps(a, b)) return null;
             return new Contact { A = a, B = b, BodyA = bodyA, BodyB = bodyB, Trigger = trigger };
         }
 

@@ -1,7 +1,10 @@
 // Stand-in for UnityEngine.Rigidbody2D and ForceMode2D (Unity engine, not available here): a body
-// that moves its transform by its velocity each fixed step, with forces, impulses, torque and
-// drag; no gravity, friction or contact solving.
+// that moves its transform by its velocity each fixed step, with gravity, forces, impulses, torque
+// and drag; a dynamic body stops at static solid colliders (no friction, bounce or rotation
+// solving).
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -62,7 +65,7 @@ namespace UnityEngine
             set { _angularDrag = Math.Max(value, 0f); }
         }
 
-        /// <summary>Kept as set; the stand-in applies no gravity.</summary>
+        /// <summary>The share of Physics2D.gravity a dynamic body falls with.</summary>
         public float gravityScale
         {
             get { return _gravityScale; }
@@ -140,11 +143,14 @@ namespace UnityEngine
             return Math.Max(inertia, 0.0001f);
         }
 
-        internal void Step(float dt)
+        /// <summary>A dynamic body moves along x, then along y, each as far as the static solid
+        /// colliders let it; the velocity along an axis where it was stopped (resting on a floor,
+        /// held by a wall) becomes zero.</summary>
+        internal void Step(float dt, List<Collider2D> statics)
         {
             if (!_isKinematic)
             {
-                _velocity += _pendingForce / _mass * dt;
+                _velocity += (_pendingForce / _mass + Physics2D.gravity * _gravityScale) * dt;
                 _angularVelocity += _pendingTorque / Inertia() * Mathf.Rad2Deg * dt;
                 _velocity *= 1f / (1f + _drag * dt);
                 _angularVelocity *= 1f / (1f + _angularDrag * dt);
@@ -157,6 +163,16 @@ namespace UnityEngine
             {
                 _hasMoveTarget = false;
                 t.position = new Vector3(_moveTarget.x, _moveTarget.y, p.z);
+            }
+            else if (!_isKinematic)
+            {
+                var own = GetComponentsInChildren<Collider2D>().Where(c => c.IsLive && !c.isTrigger && c.attachedRigidbody == this).ToList();
+                var dx = PhysicsWorld.Sweep(own, statics, 0, _velocity.x * dt);
+                if (dx != _velocity.x * dt) _velocity.x = 0f;
+                if (dx != 0f) t.position = new Vector3(p.x + dx, p.y, p.z);
+                var dy = PhysicsWorld.Sweep(own, statics, 1, _velocity.y * dt);
+                if (dy != _velocity.y * dt) _velocity.y = 0f;
+                if (dy != 0f) t.position = new Vector3(p.x + dx, p.y + dy, p.z);
             }
             else if (_velocity.x != 0f || _velocity.y != 0f)
             {
