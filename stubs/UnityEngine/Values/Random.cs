@@ -1,11 +1,12 @@
 // Stand-in for UnityEngine.Random (Unity engine, not available here): the members the game's scripts use.
 namespace UnityEngine
 {
-    // Static random numbers from one shared generator.
+    // Static random numbers from one shared generator, seeded alike on every start so that a run
+    // of the host repeats itself (the stand-in is deterministic).
     public static class Random
     {
         private const int Steps = 1 << 24;
-        private static readonly System.Random s_Generator = new System.Random();
+        private static readonly System.Random s_Generator = new System.Random(0);
 
         // A float in [0, 1], both ends included.
         public static float value
