@@ -40,6 +40,7 @@ namespace Host
             Interface = CreateInterfaceSettings();
             CreateWeapons();
             CreateEnemies();
+            CreateEffects();
         }
 
         /// <summary>Every item type with a price range (the shop's and the garbage payout's

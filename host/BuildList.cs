@@ -15,9 +15,10 @@ namespace Host
             string[] layers = { "Obstacle", "ObstacleIgnore", "Player", "DeadEnemy", "BulletCollision", "NoCharsAndBulletsCollision", "NoCharsCollision", "CharsCollision" };
             for (var i = 0; i < layers.Length; i++) LayerMask.DefineLayer(8 + i, layers[i]);
             // The layer collision matrix, as the names say: ObstacleIgnore passes obstacles; the
-            // decorative layers and dead enemies pass characters.
+            // decorative layers, dead enemies and what only bullets hit (barrels and crates until
+            // thrown onto CharsCollision) pass characters.
             Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("ObstacleIgnore"), LayerMask.NameToLayer("Obstacle"));
-            foreach (var layer in new[] { "NoCharsCollision", "NoCharsAndBulletsCollision", "DeadEnemy" })
+            foreach (var layer in new[] { "NoCharsCollision", "NoCharsAndBulletsCollision", "DeadEnemy", "BulletCollision" })
             {
                 foreach (var character in new[] { "Player", "ObstacleIgnore", "CharsCollision" })
                 {

@@ -175,14 +175,17 @@ namespace Host
             references.DefaultRoadTheme = Assets.Themes["Road"];
             references.CraftItemColor = Color.yellow;
             references.MaterialWall = new PhysicsMaterial2D("Wall");
-            references.LayerShootingMask = LayerMask.GetMask("Obstacle", "CharsCollision");
+            references.LayerShootingMask = LayerMask.GetMask("Obstacle", "CharsCollision", "BulletCollision");
             references.LayerShootingObstacleMask = LayerMask.GetMask("Obstacle");
-            references.LayerExplosionMask = LayerMask.GetMask("Obstacle", "CharsCollision", "Player");
+            references.LayerExplosionMask = LayerMask.GetMask("Obstacle", "CharsCollision", "Player", "BulletCollision");
             references.LayerEnemyHitMask = LayerMask.GetMask("Player", "Obstacle");
             references.LayerEnemyRaycast = LayerMask.GetMask("Player", "Obstacle", "CharsCollision");
             references.HitSwooshHeavy = Sound.Wrap(AudioClip.Create("Swoosh Heavy", 0.4f));
             references.ArmoredZombieHit = Sound.Wrap(AudioClip.Create("Armored Hit", 0.4f));
             references.WriteCodeSound = Sound.Wrap(AudioClip.Create("Write Code", 0.4f));
+            references.LightingManager = Assets.Lighting;
+            references.DefaultDiffuse = new Material { name = "Default Diffuse" };
+            references.ShadowDiffuse = new Material { name = "Shadow Diffuse" };
             references.Set("_slowZombie", Assets.Enemy).Set("_fastZombie", Assets.Enemy).Set("_armoredZombie", Assets.Enemy);
         }
 

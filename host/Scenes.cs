@@ -261,6 +261,7 @@ namespace Host
             ThemeZone(scene, "Depot Inside", 17f, AmbientThemeType.Indoor);
             DepotFore(scene, DepotDoor(scene));
             Popups(scene);
+            Breakables(scene);
         }
 
         /// <summary>The depot's door (x 14): the hero uses it (E) repeatedly; its listeners hear
@@ -335,6 +336,78 @@ namespace Host
             Make.Animator(go, controller);
             var bird = go.AddComponent<global::Bird>();
             bird.FlySpeed = 3f;
+        }
+
+        /// <summary>Scene 4's breakables and creatures, lit by the lighting system: a crate (x 5)
+        /// that only kicks break, its pieces scattering; a rat (28) that runs from the hero; a
+        /// barrel (36) that a shot sets burning until it blows, popping the lamp over it (38); a
+        /// jammed gate (40, a Blocker) that rattles when tried.</summary>
+        private static void Breakables(GameScene scene)
+        {
+            scene.Scene.Set("_enableLightingSystem", true);
+            var crate = Breakable(scene, "Crate", 5f, 0.8f);
+            crate.OnlyMleeEffected = true;
+            crate.Partickles = new SpriteRenderer[3];
+            for (var i = 0; i < crate.Partickles.Length; i++)
+            {
+                var piece = Make.Go("Crate Piece", crate.transform);
+                piece.transform.localPosition = new Vector3(0.25f * (i - 1), 0.2f * (i - 1), 0f);
+                crate.Partickles[i] = Make.Renderer(piece, "Crate Piece", "Middleground");
+                Make.Box(piece, 0.3f, 0.2f);
+            }
+            var curve = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+            Breakable(scene, "Barrel", 36f, 1.2f).gameObject.AddComponent<Explodable>().Set("_blowCurve", curve)
+                .Set("_blowEffect", Assets.BlowEffect).Set("_explosionSound", Sound.Wrap(AudioClip.Create("Explosion", 3f)));
+
+            var lamp = Make.Go("Lamp", scene.Static);
+            lamp.layer = LayerMask.NameToLayer("BulletCollision");
+            lamp.transform.position = new Vector3(38f, 1.5f, 0f);
+            Make.Renderer(lamp, "Lamp On", "Middleground");
+            Make.Box(lamp, 0.4f, 0.4f);
+            Make.Animator(lamp, Make.Controller("Lamp", "Idle", "Play"));
+            var light = lamp.AddComponent<Lamp>().Set("_pop", Sound.Wrap(AudioClip.Create("Lamp Pop", 1.5f)));
+            light.LampOn = Make.Sprite("Lamp On");
+            light.LampOff = Make.Sprite("Lamp Off");
+
+            var rat = Make.Go("Rat", scene.Dynamic, typeof(UniqueName));
+            rat.layer = LayerMask.NameToLayer("CharsCollision");
+            rat.transform.position = new Vector3(28f, -0.8f, 0f);
+            Make.Renderer(rat, "Rat", "Middleground");
+            Make.Box(rat, 0.4f, 0.2f, true);
+            var states = Make.Controller("Rat", "Idle", "Stand", "Dead");
+            states.AddState("Run", 0.5f, true);
+            Make.Animator(rat, states);
+            var escape = rat.AddComponent<Rat>();
+            escape.PointToRun = new Vector3(31.5f, -0.8f, 0f);
+            escape.LeftPointToEscape = new Vector3(25.5f, -0.8f, 0f);
+            escape.RightPointToEscape = new Vector3(34.5f, -0.8f, 0f);
+
+            var gate = Make.Go("Blocker", scene.Static, typeof(InteractiveTrigger));
+            gate.transform.position = new Vector3(40f, 0f, 0f);
+            Make.Renderer(gate, "Blocker", "Middleground");
+            gate.AddComponent<Interactive>().ReadyByDefault = true;
+            var rattle = Make.Controller("Blocker", "Idle");
+            rattle.AddState("Stuck", 0.5f, false, "Idle", new AnimationEvent(0.1f, "PlaySound"));
+            Make.Animator(gate, rattle);
+            gate.AddComponent<InteractiveAnimation>().Cases = new[]
+            {
+                new InteractiveAnimation.InteractiveAnimationCase { ListenKey = 0, Animation = "Stuck", Interruptable = true }
+            };
+            gate.AddComponent<Blocker>().Set("_stackSound", Sound.Wrap(AudioClip.Create("Gate Rattle", 0.5f)));
+        }
+
+        /// <summary>A breakable standing on the ground (DestroyableObstackle, on the layer shots
+        /// hit and characters pass).</summary>
+        private static DestroyableObstackle Breakable(GameScene scene, string name, float x, float height)
+        {
+            var go = Make.Go(name, scene.Dynamic, typeof(UniqueName));
+            go.layer = LayerMask.NameToLayer("BulletCollision");
+            go.transform.position = new Vector3(x, height / 2f - 0.9f, 0f);
+            Make.Renderer(go, name, "Middleground");
+            Make.Box(go, 0.8f, height);
+            var breakable = go.AddComponent<DestroyableObstackle>();
+            breakable.DestroySound = Sound.Wrap(AudioClip.Create(name + " Break", 0.5f));
+            return breakable;
         }
 
         private static void ThemeZone(GameScene scene, string name, float x, AmbientThemeType theme)

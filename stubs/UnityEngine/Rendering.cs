@@ -132,6 +132,15 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
+        private static readonly Material DefaultMaterial = new Material { name = "Sprites-Default" };
+
+        /// <summary>As in Unity, a new sprite renderer draws with the default sprite
+        /// material.</summary>
+        public SpriteRenderer()
+        {
+            sharedMaterial = DefaultMaterial;
+        }
+
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
