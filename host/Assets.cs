@@ -80,7 +80,19 @@ namespace Host
             State("Dead Headshot", 1f, false, null, false, false, false);
             State("Heal", 1f, false, "Idle", true, false, false, new AnimationEvent(0.8f, "HealAnimationEvent"));
             foreach (var name in new[] { "Cough", "Smoke", "01" }) State(name, 2f, false, "Idle", true, false, true);
-            foreach (var name in new[] { "Ladder Iddle", "Ladder Climb Down", "Ladder Climb Up" }) State(name, 1f, true, null, false, false, false);
+            // On a side ladder: Ladder Iddle grabs it and steps while on it (left when OnLadder
+            // goes off); the dismount at the top and the mount from the top move the hero by the
+            // frames that PlayerOnLadder switches on, 0 first and -1 last.
+            AnimationEvent[] Frames(string method, params int[] frames)
+            {
+                var events = new AnimationEvent[frames.Length];
+                for (var i = 0; i < frames.Length; i++) events[i] = new AnimationEvent(0.1f * i, method, frames[i]);
+                return events;
+            }
+            State("Ladder Iddle", 0.6f, true, null, false, false, false, new AnimationEvent(0f, "GrabLadder"), new AnimationEvent(0.3f, "LadderClimbSound"));
+            State("Ladder Climb Up", 0.6f, false, "Idle", false, false, false, Frames("ProcessClimbUpAnimation", 0, 666, 1, 2, 3, 4, -1));
+            State("Ladder Climb Down", 0.4f, false, "Ladder Iddle", false, false, false, Frames("ProcessClimbDownAnimation", 0, 1, 2, 3, -1));
+            hero.AddTransition("Ladder Iddle", "Idle", "OnLadder", false);
             foreach (var weapon in new[] { "Pistol", "Rifle" })
             {
                 State("Reload " + weapon, 0.8f, false, "Idle", true, false, true, new AnimationEvent(0.5f, "FillClip"));

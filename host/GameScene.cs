@@ -236,7 +236,7 @@ namespace Host
             Make.Go("Hand", go.transform).AddComponent<PlayerHand>();
             Make.Go("Touch Zone", go.transform).AddComponent<PlayerTouchZone>()
                 .Set("_pointA", new Vector2(-1f, -1f)).Set("_pointB", new Vector2(1f, 1f));
-            go.AddComponent<PlayerOnLadder>().Set("_footsPosition", foots);
+            go.AddComponent<PlayerOnLadder>().Set("_footsPosition", foots).ClimbSounds = Sound.Wrap(AudioClip.Create("Ladder Step", 0.3f));
             var player = go.AddComponent<global::Player>();
             player.RunSpeed = 3f;
             player.Set("_runBackSpeed", 2f);

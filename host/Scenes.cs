@@ -261,17 +261,37 @@ namespace Host
             ThemeZone(scene, "Depot Inside", 17f, AmbientThemeType.Indoor);
             DepotFore(scene, DepotDoor(scene));
             Popups(scene);
+            Passages(scene, depot);
         }
 
         /// <summary>The depot's door (x 14): the hero uses it (E) repeatedly; its listeners hear
-        /// key 0.</summary>
+        /// key 0, and it takes him inside (x 25) behind a fade.</summary>
         private static GameObject DepotDoor(GameScene scene)
         {
             var door = Make.Go("Depot Door", scene.Static, typeof(InteractiveTrigger));
             door.transform.position = new Vector3(14f, 0f, 0f);
             Make.Renderer(door, "Depot Door", "Middleground");
             door.AddComponent<Interactive>().ReadyByDefault = true;
+            var inside = Make.Go("Depot Inside Point", scene.Static).transform;
+            inside.position = new Vector3(25f, 0f, 0f);
+            door.AddComponent<InteractiveTeleport>().Destination = inside;
             return door;
+        }
+
+        /// <summary>Scene 4's ways: a central ladder (x 6.5) to a loft, a side ladder (x 33) at
+        /// the edge of its loft; inside the depot (the zone where the door lands, x 25, sequence
+        /// 16) the camera holds on the building, the hero goes behind it (MiddleMinus) and passes
+        /// obstacles; out of it (x 26, sequence 17) the three are undone.</summary>
+        private static void Passages(GameScene scene, GameObject depot)
+        {
+            scene.Ladder("Ladder", 6.5f, 3.1f, LadderOrientation.Central, 5.5f, 7.5f);
+            scene.Ladder("Side Ladder", 33f, 3.1f, LadderOrientation.PlayerAtLeft, 33f, 35.5f);
+            scene.Sequence(16, new SetCameraFollowBy { FollowBy = depot },
+                new ChangeSortingLayer { SortingLayer = PlayerSortingLayer.MiddleMinus }, new PlayerObstacleIgnore { On = true });
+            scene.Sequence(17, new SetCameraFollowBy { FollowByPlayer = true },
+                new ChangeSortingLayer { SortingLayer = PlayerSortingLayer.Default }, new PlayerObstacleIgnore { On = false });
+            scene.Zone("Depot In Zone", 25f, scene.Scene.gameObject).NotificationKey = 16;
+            scene.Zone("Depot Out Zone", 26f, scene.Scene.gameObject).NotificationKey = 17;
         }
 
         /// <summary>The cover over the depot building: it clears once the hero goes through the
