@@ -26,6 +26,21 @@ namespace Host
 
         private static readonly Dictionary<ItemType, GameObject> Items = new Dictionary<ItemType, GameObject>();
 
+        /// <summary>A pickable item that the hero throws (the left button) and that breaks where
+        /// it lands (DestroyableObstackle with its Damagable), such as a bottle.</summary>
+        public static GameObject Throwable(ItemType type)
+        {
+            var prefab = Make.Prefab(type.ToString(), typeof(UniqueName));
+            var sprite = Make.Go(type.ToString(), prefab.transform);
+            Make.Renderer(sprite, type.ToString(), "MiddlePlus");
+            Make.Box(sprite, 0.4f, 0.4f);
+            prefab.AddComponent<global::Item>().ItemType = type;
+            var obstacle = prefab.AddComponent<DestroyableObstackle>();
+            obstacle.Partickles = new SpriteRenderer[0];
+            obstacle.DestroySound = Sound.Wrap(AudioClip.Create(type + " Break", 0.5f));
+            return prefab;
+        }
+
         private static void CreateWeapons()
         {
             Weapons[ItemType.Pistol] = WeaponPrefab(ItemType.Pistol, ItemType.PistolAmmo, 8, 1, false);

@@ -261,6 +261,28 @@ namespace Host
             ThemeZone(scene, "Depot Inside", 17f, AmbientThemeType.Indoor);
             DepotFore(scene, DepotDoor(scene));
             Popups(scene);
+            Yard(scene);
+        }
+
+        /// <summary>The way to the yard: a key box (x 18.5) holding key A, the yard gate (x 20.5)
+        /// that needs the key and takes it (its sequence 20 plays the gate's sound) and a bottle
+        /// to throw (x 22.5).</summary>
+        private static void Yard(GameScene scene)
+        {
+            var box = Make.Go("Key Box", scene.Dynamic, typeof(UniqueName));
+            box.transform.position = new Vector3(18.5f, 0f, 0f);
+            Make.Renderer(box, "Key Box", "Middleground");
+            box.AddComponent<Container>().Items = new[] { new ItemEntry { Name = "KeyA", Amount = 1 } };
+            var gate = scene.Door("Yard Gate", 20.5f, 20).gameObject;
+            gate.transform.SetParent(scene.Dynamic);
+            gate.AddComponent<UniqueName>();
+            var required = gate.AddComponent<RequiredItem>();
+            required.ItemType = ItemType.KeyA;
+            required.RemoveOnUse = true;
+            scene.Sequence(20, new PlaySound { SoundToPlay = AudioClip.Create("Gate Open", 1f) });
+            var bottle = Object.Instantiate(Assets.Throwable(ItemType.BottleOfBeer), scene.Dynamic);
+            bottle.name = "Bottle";
+            bottle.transform.position = new Vector3(22.5f, 0f, 0f);
         }
 
         /// <summary>The depot's door (x 14): the hero uses it (E) repeatedly; its listeners hear

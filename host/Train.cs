@@ -144,7 +144,7 @@ namespace Host
             go.AddComponent<TrainSystemElectricity>().Set("_powerTreshold", Thresholds())
                 .Set("_electicityShadow", Make.Renderer(Make.Go("Electricity Shadow", go.transform), "Shadow", "Foreground"))
                 .Set("_foodExtractor", Extractor(go.transform, "Food Extractor", ItemType.Food))
-                .Set("_medkitsExtractor", Extractor(go.transform, "Medkit Extractor", ItemType.MedKit))
+                .Set("_medkitsExtractor", Extractor(go.transform, "Medkit Extractor", ItemType.MedKit, 4f))
                 .Set("_radio", Source("Radio"));
             go.AddComponent<TrainSystemLights>().Set("_powerTreshold", Thresholds())
                 .Set("_lightsShadow", Make.Renderer(Make.Go("Lights Shadow", go.transform), "Shadow", "Foreground"));
@@ -152,9 +152,10 @@ namespace Host
                 .Set("_ventObject", Make.Go("Vent", go.transform).transform);
         }
 
-        private static PickableItemsSpawner Extractor(Transform parent, string name, ItemType type)
+        private static PickableItemsSpawner Extractor(Transform parent, string name, ItemType type, float x = 0f)
         {
             var go = Make.Go(name, parent);
+            go.transform.position = new Vector3(x, 0f, 0f);
             Make.Renderer(go, name, "Middleground");
             Make.Animator(go, Make.Controller(name, "Idle"));
             var spawner = go.AddComponent<PickableItemsSpawner>();
