@@ -15,7 +15,7 @@ namespace Game.Tests
             var data = HostRun.NewDataFolder();
             Save.Write(data, 4);
             var commands = new List<string> { "wait 1400", "click Continue", "wait 600", "mouse 1900 560", "hold A 120", "show", "hold D 400", "wait 120" };
-            for (var i = 0; i < 7; i++) commands.AddRange(new[] { "press Mouse0", "wait 20" });
+            for (var i = 0; i < 15; i++) commands.AddRange(i == 7 ? new[] { "press R", "wait 60" } : new[] { "press Mouse0", "wait 20" });
             commands.AddRange(new[] { "wait 60", "show", "hold A 60", "show", "quit" });
             var (exit, output) = HostRun.Run(data, commands.ToArray());
 
