@@ -70,6 +70,9 @@ namespace Host
                 behaviour.TurnEnabled = turn;
                 behaviour.Healing = name == "Heal";
                 behaviour.ReloadInsertSound = events.Length > 0 && events[0].functionName == "BulletInserted";
+                // A reload opens the weapon as it starts; a clip put in at once (FillClip) closes it too.
+                behaviour.ReloadOpenSound = name.StartsWith("Reload ");
+                behaviour.ReloadCloseSound = events.Length > 0 && events[0].functionName == "FillClip";
                 hero.AddState(name, length, loop, next, events).Behaviours.Add(behaviour);
             }
             State("Idle", 1f, true, null, true, true, true);

@@ -31,6 +31,11 @@ namespace Host
             Weapons[ItemType.Pistol] = WeaponPrefab(ItemType.Pistol, ItemType.PistolAmmo, 8, 1, false);
             Weapons[ItemType.Shotgun] = WeaponPrefab(ItemType.Shotgun, ItemType.ShotgunAmmo, 2, 5, false);
             Weapons[ItemType.Rifle] = WeaponPrefab(ItemType.Rifle, ItemType.PistolAmmo, 20, 1, true);
+            Mod(Weapons[ItemType.Pistol], ItemType.ModPistolLaserSight, "_laserSight");
+            Mod(Weapons[ItemType.Pistol], ItemType.ModPistolReload, "_toggleReloadSpeed", "_reloadSpeedFactor", 1.5f);
+            Mod(Weapons[ItemType.Pistol], ItemType.ModPistolPiercing, "_togglePiercing", "_pienceFactor", 3f);
+            Mod(Weapons[ItemType.Shotgun], ItemType.ModShotgunLaserSight, "_laserSight");
+            Mod(Weapons[ItemType.Shotgun], ItemType.ModShotgunReload, "_toggleReloadSpeed", "_reloadSpeedFactor", 1.5f);
             Splash = Make.Prefab("Splash");
             Make.Renderer(Splash, "Splash", "Foreground");
             Make.Animator(Splash, Make.Controller("Splash", "None", "Play"));
@@ -63,6 +68,14 @@ namespace Host
             weapon.Stats = stats;
             weapon.Shell = shell;
             weapon.ShootSounds = Sound.Wrap(AudioClip.Create(name + " Shot", 0.5f));
+            Sound Cue(string clip) => Sound.Wrap(AudioClip.Create(name + " " + clip, 0.4f));
+            weapon.MleeKickSounds = Cue("Kick");
+            weapon.EmptyKickSounds = Cue("Swoosh");
+            weapon.EmptySound = Cue("Empty");
+            weapon.EquipSound = Cue("Equip");
+            weapon.ReloadBeforeInsertSounds = Cue("Reload Open");
+            weapon.ReloadInsertSounds = Cue("Reload Insert");
+            weapon.ReloadAfterInsertSounds = Cue("Reload Close");
             weapon.Set("_rotate", rotate.transform)
                 .Set("_shootPoint", Point("Shoot Point", rotate.transform, 0.4f))
                 .Set("_barrelPoint", Point("Barrel Point", rotate.transform, 0.8f))
@@ -70,6 +83,14 @@ namespace Host
                 .Set("_meleeStartClip", AnimationClip.Create("Melee " + name + " Start", 0.3f))
                 .Set("_meleeEndClip", AnimationClip.Create("Melee " + name + " Hit", 0.3f));
             return go;
+        }
+
+        /// <summary>A modification (WeaponMod) under the weapon, kept while its item is owned:
+        /// the toggle it sets and, when it has one, its factor.</summary>
+        private static void Mod(GameObject weapon, ItemType item, string toggle, string factor = null, float value = 1f)
+        {
+            var mod = Make.Go(item.ToString(), weapon.transform).AddComponent<WeaponMod>().Set("_modificationItem", item).Set(toggle, true);
+            if (factor != null) mod.Set(factor, value);
         }
 
         private static Transform Point(string name, Transform parent, float x)
@@ -117,6 +138,12 @@ namespace Host
             enemy.MinDamage = 10f;
             enemy.MaxDamage = 20f;
             enemy.Set("_inSightRange", sight.GetComponent<InRangeDetector>()).Set("_inMleeRange", melee.GetComponent<InRangeDetector>());
+            // A shot into the head box (a little wider than the body, so that it is hit first)
+            // plays the headshot death.
+            var head = Make.Go("Head", Enemy.transform);
+            head.layer = Enemy.layer;
+            Make.Box(head, 0.7f, 0.4f).offset = new Vector2(0f, 0.7f);
+            enemy.Set("_headshotAnimation", true);
 
             var chaseRange = new BehaviorDesigner.Runtime.SharedFloat { Value = 0.8f };
             var tree = Enemy.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>();

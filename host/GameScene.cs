@@ -239,7 +239,8 @@ namespace Host
             go.AddComponent<PlayerOnLadder>().Set("_footsPosition", foots);
             var player = go.AddComponent<global::Player>();
             player.RunSpeed = 3f;
-            player.Set("_runBackSpeed", 2f);
+            player.Set("_runBackSpeed", 2f).Set("_healSound", Sound.Wrap(AudioClip.Create("Hero Heal", 1f)))
+                .Set("_deathSound", Sound.Wrap(AudioClip.Create("Hero Death", 1f)));
             player.GetComponent<PlayerAnimatorHandler>().Set("_legsAnimator", legsAnimator);
             return player;
         }

@@ -207,11 +207,11 @@ public class GameManager : MonoBehaviour
 
     private void Start()
     {
-        // The flag is cleared before loading so a later Start does not load the savegame again.
+        // The flag is cleared so a later Start (a new game) writes the default state; the
+        // savegame itself is loaded once, by SceneControlManager's OnSceneStart.
         if (Settings.LoadSavegame)
         {
             Settings.LoadSavegame = false;
-            Savegame.LoadGame(false);
         }
         else
         {
