@@ -95,7 +95,7 @@ namespace Host
         /// <summary>The screen's and the speakers' stand-in: the scene; what a player would see
         /// of the interface: panels (canvas groups), buttons and toggles ("&gt;" marks the
         /// selected one) and texts, indented by depth (what a faded-out canvas group holds is not
-        /// shown); the sprites in the camera's view with their position; the sounds playing with
+        /// shown); the sprites in the camera's view with their position (and the animation state playing); the sounds playing with
         /// the volume heard.</summary>
         private void Show()
         {
@@ -128,7 +128,11 @@ namespace Host
                 var view = camera.WorldToViewportPoint(sprite.transform.position);
                 if (view.x < 0f || view.x > 1f || view.y < 0f || view.y > 1f) continue;
                 var p = sprite.transform.position;
-                _out.WriteLine("[sprite] " + sprite.name + " at " + p.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.0", CultureInfo.InvariantCulture));
+                var animator = sprite.GetComponent<Animator>();
+                var hash = animator == null ? 0 : animator.GetCurrentAnimatorStateInfo(0).shortNameHash;
+                var state = animator?.runtimeAnimatorController?.States.FirstOrDefault(s => Animator.StringToHash(s.Name) == hash);
+                _out.WriteLine("[sprite] " + sprite.name + " at " + p.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.0", CultureInfo.InvariantCulture)
+                    + (state == null ? "" : " (" + state.Name + ")"));
             }
             foreach (var source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
             {
