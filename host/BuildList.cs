@@ -31,6 +31,8 @@ namespace Host
             SceneManager.RegisterScene(3, "A03 Station", Scenes.Station);
             SceneManager.RegisterScene(4, "A04 Depot", Scenes.Hostile);
             SceneManager.RegisterScene(15, "A08 Road", () => Scenes.Road(true));
+            SceneManager.RegisterScene(16, "C25 Road", () => Scenes.Road(true));
+            SceneManager.RegisterScene(17, "D35 Road", () => Scenes.Road(true));
             SceneManager.RegisterScene(52, "H52 Home", Scenes.Home);
         }
     }

@@ -131,6 +131,17 @@ namespace Host
             return button;
         }
 
+        /// <summary>An entry of the control's EventTrigger (added once), as a scene stores it: on the
+        /// UI event, a method of a target object, with an optional fixed argument.</summary>
+        public static void Trigger(Component control, UnityEngine.EventSystems.EventTriggerType id, UnityEngine.Object target, string method, object argument = null)
+        {
+            var trigger = control.GetComponent<UnityEngine.EventSystems.EventTrigger>() ?? control.gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>();
+            var entry = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = id };
+            if (argument == null) entry.callback.AddPersistentListener(target, method);
+            else entry.callback.AddPersistentListener(target, method, argument);
+            trigger.triggers.Add(entry);
+        }
+
         /// <summary>Makes the button a row changed with left/right while selected (the row's
         /// method gets the fixed argument of that side).</summary>
         public static Button SideSwitch(Button button, UnityEngine.Object target, string method, object left, object right)

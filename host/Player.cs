@@ -11,7 +11,8 @@ namespace Host
 {
     /// <summary>
     /// The engine player: registers the build list, loads scene 0 and runs the commands
-    /// `wait N`, `press KEY`, `hold KEY N`, `mouse X Y`, `click NAME`, `show` and `quit`.
+    /// `wait N`, `press KEY`, `hold KEY N` (KEY a key, or a control's name: the pointer held on
+    /// it), `mouse X Y`, `click NAME`, `show` and `quit`.
     /// </summary>
     public sealed class Player
     {
@@ -48,15 +49,21 @@ namespace Host
                     PlayerLoop.RunFrame();
                     break;
                 case "hold":
-                    Input.PressKey(Key(parts[1]), false);
-                    PlayerLoop.RunFrames(int.Parse(parts[2]));
-                    Input.ReleaseKey(Key(parts[1]));
+                    var held = string.Join(" ", parts.Skip(1).Take(parts.Length - 2));
+                    var frames = int.Parse(parts[parts.Length - 1]);
+                    if (Enum.TryParse(held, true, out KeyCode key) && !held.Contains(" "))
+                    {
+                        Input.PressKey(key, false);
+                        PlayerLoop.RunFrames(frames);
+                        Input.ReleaseKey(key);
+                    }
+                    else Click(held, frames);
                     break;
                 case "mouse":
                     Input.mousePosition = new Vector3(float.Parse(parts[1]), float.Parse(parts[2]), 0f);
                     break;
                 case "click":
-                    Click(string.Join(" ", parts.Skip(1)));
+                    Click(string.Join(" ", parts.Skip(1)), 0);
                     break;
                 case "show":
                     Show();
@@ -75,27 +82,29 @@ namespace Host
             return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
         }
 
-        /// <summary>A left click on the active button or toggle of that name: the pointer goes
-        /// down (selecting it), then clicks, as the input module does; then a frame runs.</summary>
-        private void Click(string name)
+        /// <summary>A left click on the active control (any Selectable) of that name: the pointer
+        /// goes down (selecting it), stays down for the given frames (a press and hold), goes up
+        /// and clicks, as the input module does; then a frame runs.</summary>
+        private void Click(string name, int frames)
         {
-            var target = UnityEngine.Object.FindObjectsOfType<Selectable>()
-                .FirstOrDefault(s => s.name == name && (s is Button || s is Toggle));
+            var target = UnityEngine.Object.FindObjectsOfType<Selectable>().FirstOrDefault(s => s.name == name);
             if (target == null)
             {
-                _out.WriteLine("click: no active button named " + name);
+                _out.WriteLine("click: no active control named " + name);
                 return;
             }
             var data = new PointerEventData(EventSystem.current);
             ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerDownHandler);
+            PlayerLoop.RunFrames(frames);
+            ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerClickHandler);
             PlayerLoop.RunFrame();
         }
 
         /// <summary>The screen's and the speakers' stand-in: the scene; what a player would see
-        /// of the interface: panels (canvas groups), buttons and toggles ("&gt;" marks the
-        /// selected one) and texts, indented by depth (what a faded-out canvas group holds is not
-        /// shown); the sprites in the camera's view with their position; the sounds playing with
+        /// of the interface: panels (canvas groups), buttons, toggles and sliders ("&gt;" marks
+        /// the selected one), gauges (filled images) and texts, indented by depth (what a
+        /// faded-out canvas group holds is not shown); the sprites in the camera's view with their position; the sounds playing with
         /// the volume heard.</summary>
         private void Show()
         {
@@ -111,13 +120,18 @@ namespace Host
                 var indent = new string(' ', depth * 2);
                 if (go.GetComponent<CanvasGroup>() != null) _out.WriteLine(indent + "[panel] " + go.name);
                 var selectable = go.GetComponent<Selectable>();
-                if (selectable is Button || selectable is Toggle)
+                if (selectable != null)
                 {
                     var state = selectable.IsInteractable() ? "" : " (disabled)";
                     if (selectable is Toggle toggle) state += toggle.isOn ? " [x]" : " [ ]";
-                    _out.WriteLine(indent + (go == selected ? "> " : "") + "[button] " + go.name + state);
+                    if (selectable is Slider slider) state += " " + Mathf.RoundToInt(slider.normalizedValue * 100f) + "%";
+                    _out.WriteLine(indent + (go == selected ? "> " : "") + (selectable is Slider ? "[slider] " : "[button] ") + go.name + state);
                 }
                 var graphic = go.GetComponent<Graphic>();
+                if (graphic is Image gauge && gauge.type == Image.Type.Filled && gauge.color.a > 0.01f)
+                {
+                    _out.WriteLine(indent + "[gauge] " + go.name + " " + Mathf.RoundToInt(gauge.fillAmount * 100f) + "%");
+                }
                 var text = (graphic as Text)?.text ?? (graphic as TMPro.TMP_Text)?.text;
                 if (!string.IsNullOrEmpty(text) && graphic.color.a > 0.01f) _out.WriteLine(indent + "\"" + text + "\"");
             }

@@ -108,8 +108,8 @@ namespace Host
             Road(false);
         }
 
-        /// <summary>A road as 2; the demo's last road (15) has no lever: near its end the demo
-        /// ends (DemoEnd).</summary>
+        /// <summary>A road as 2; the demo's last road (15) and the roads beyond it (16, 17: the
+        /// Type3 and Type4 trains) have no lever: near its end the demo ends (DemoEnd).</summary>
         public static void Road(bool demoEnd)
         {
             var scene = GameScene.Build(SceneType.Road, 20f, 2f, 1200f);

@@ -1,15 +1,17 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UiEvent = UnityEngine.EventSystems.EventTriggerType;
 
 namespace Host
 {
     /// <summary>
     /// The train of a road scene, as its prefab would be: the TrainController with its systems
     /// (speed, electricity, lights, vents; each with its power thresholds per train type), the
-    /// depreciation and vent panels, the cargo panels (inactive: the first roads run an empty
-    /// train), the baked states per train type, the food and medkit extractors, the console with
-    /// its panel, the passengers, and the arrival lever. Breakdowns are off on this road
-    /// (_activeStations 0). Left running past the lever, the train breaks down (BreakTrain, on a
+    /// depreciation and vent panels, the cargo panels, the baked states per train type (which
+    /// cargo panel the type carries), the food and medkit extractors, the console with its panel,
+    /// the passengers, and the arrival lever. Each panel wears on the roads of its stations
+    /// (_activeStations): the brake lock and the vents on the empty train's roads, each cargo panel
+    /// on a road of its type. Left running past the lever, the train breaks down (BreakTrain, on a
     /// road's signal with BreakdownKey). At a station the train stands outside (Outside).
     /// </summary>
     public static class Train
@@ -34,21 +36,13 @@ namespace Host
             train.Set("_defaultDisabledChatContacts", new int[0]).Set("_lastChatContactDialogs", new int[0])
                 .Set("_cargoPowerConsumption", PerType4).Set("_consolePowerConsumption", new[] { 10, 10, 10, 10 })
                 .Set("_batteryAmount", new[] { 100, 100, 100, 100 })
-                .Set("_toBake", new Transform[0]).Set("_leftBorder", leftBorder).Set("_rightBorder", rightBorder);
-            train.BakedStates = new TrainBakedState[4];
-            for (var i = 0; i < 4; i++)
-            {
-                train.BakedStates[i] = (TrainBakedState)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(TrainBakedState));
-                train.BakedStates[i].Objects = new TrainBakedObjectState[0];
-            }
+                .Set("_leftBorder", leftBorder).Set("_rightBorder", rightBorder);
 
             Systems(go);
             var panels = Make.Ui("Panels", go.transform, typeof(Canvas)).transform;
             Depreciation(panels);
             Vents(panels);
-            Cargo<TrainCargoOnePanel>(panels, "Cargo One Panel");
-            Cargo<TrainCargoTwoPanel>(panels, "Cargo Two Panel");
-            Cargo<TrainCargoThreePanel>(panels, "Cargo Three Panel");
+            Bake(train, panels, CargoOne(panels), null, CargoTwo(panels), CargoThree(panels));
             Console(go, left + 6f);
             Passengers(go.transform, left + 11f);
             Breakdown(go);
@@ -120,11 +114,37 @@ namespace Host
                 .Set("_soundToPlay", Sound.Wrap(AudioClip.Create("Stop Handle", 1f)));
         }
 
-        private static int[] Thresholds()
+        /// <summary>The bit of a road's scene in a panel's _activeStations (as
+        /// TrainController.SystemIsBroken reads it).</summary>
+        private static int Station(int sceneNumber)
         {
-            return new[] { 1000, 1000, 1000, 1000 };
+            return 1 << (sceneNumber / 2 - 1);
         }
 
+        /// <summary>The baked state of each train type (Type1, Empty, Type3, Type4): the brake lock
+        /// and the vents in every train, and the cargo panel of that type alone.</summary>
+        private static void Bake(TrainController train, Transform panels, params Component[] cargoByType)
+        {
+            train.Set("_toBake", new[] { panels });
+            train.BakedStates = new TrainBakedState[cargoByType.Length];
+            for (var i = 0; i < cargoByType.Length; i++)
+            {
+                var state = (TrainBakedState)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(TrainBakedState));
+                state.Objects = new TrainBakedObjectState[panels.childCount];
+                for (var c = 0; c < panels.childCount; c++)
+                {
+                    var child = panels.GetChild(c);
+                    var cargo = System.Array.FindIndex(cargoByType, p => p != null && p.transform == child);
+                    state.Objects[c] = new TrainBakedObjectState(child) { IsEnabled = cargo < 0 || cargo == i };
+                }
+                train.BakedStates[i] = state;
+            }
+        }
+
+        /// <summary>The systems, each on while the train's draw stays under its threshold for the
+        /// train's type (Type1, Empty, Type3, Type4): a fresh train draws 30 (40 with cargo); as the
+        /// panels wear, the lights go off first, then the electricity (the console's tabs), the
+        /// vents, and last the speed.</summary>
         private static void Systems(GameObject go)
         {
             var sounds = Make.Go("Sounds", go.transform);
@@ -139,16 +159,16 @@ namespace Host
             }
             Wheels(go.transform);
             go.AddComponent<TrainSystemSpeed>().Set("_trainSound", Source("Train")).Set("_trainBigSound", Source("Train Big"))
-                .Set("_trainWheelsSound", Source("Wheels")).Set("_powerTreshold", Thresholds());
+                .Set("_trainWheelsSound", Source("Wheels")).Set("_powerTreshold", new[] { 68, 85, 68, 68 });
 
-            go.AddComponent<TrainSystemElectricity>().Set("_powerTreshold", Thresholds())
+            go.AddComponent<TrainSystemElectricity>().Set("_powerTreshold", new[] { 55, 45, 50, 55 })
                 .Set("_electicityShadow", Make.Renderer(Make.Go("Electricity Shadow", go.transform), "Shadow", "Foreground"))
                 .Set("_foodExtractor", Extractor(go.transform, "Food Extractor", ItemType.Food))
                 .Set("_medkitsExtractor", Extractor(go.transform, "Medkit Extractor", ItemType.MedKit))
                 .Set("_radio", Source("Radio"));
-            go.AddComponent<TrainSystemLights>().Set("_powerTreshold", Thresholds())
+            go.AddComponent<TrainSystemLights>().Set("_powerTreshold", new[] { 50, 40, 45, 50 })
                 .Set("_lightsShadow", Make.Renderer(Make.Go("Lights Shadow", go.transform), "Shadow", "Foreground"));
-            go.AddComponent<TrainSystemVents>().Set("_powerTreshold", Thresholds())
+            go.AddComponent<TrainSystemVents>().Set("_powerTreshold", new[] { 60, 50, 55, 60 })
                 .Set("_ventObject", Make.Go("Vent", go.transform).transform);
         }
 
@@ -180,11 +200,27 @@ namespace Host
             var bars = Make.Ui("Bars", go.transform).AddComponent<VerticalLayoutGroup>();
             var locked = new Image[3];
             for (var i = 0; i < locked.Length; i++) locked[i] = Make.Image("Locked Bar " + (i + 1), bars.transform);
-            go.AddComponent<TrainDepreciationPanel>().Set("_activeStations", 0).Set("_secondsToLock", new[] { 60f, 60f, 60f, 60f })
-                .Set("_handle", handle).Set("_fillSlider", Make.Image("Fill", go.transform)).Set("_barsPanel", bars)
+            var top = Make.Ui("Top", go.transform).transform;
+            top.localPosition = new Vector3(0f, 100f, 0f);
+            var panel = go.AddComponent<TrainDepreciationPanel>().Set("_activeStations", Station(2) | Station(6))
+                .Set("_secondsToLock", new[] { 60f, 60f, 60f, 60f }).Set("_handleDragFactor", 2f)
+                .Set("_handle", handle).Set("_fillSlider", Gauge("Fill", go.transform, 0f)).Set("_barsPanel", bars)
                 .Set("_spacingFree", 2f).Set("_spacingClamp", -1f).Set("_lockedBars", locked)
-                .Set("_topMark", Make.Ui("Top", go.transform).transform).Set("_bottomMark", Make.Ui("Bottom", go.transform).transform)
+                .Set("_topMark", top).Set("_bottomMark", Make.Ui("Bottom", go.transform).transform)
                 .Set("_sparks", Make.Go("Sparks", go.transform));
+            Make.Trigger(handle, UiEvent.PointerDown, panel, "OnHandleDrag", true);
+            Make.Trigger(handle, UiEvent.PointerUp, panel, "OnHandleDrag", false);
+            Make.Trigger(handle, UiEvent.Submit, panel, "OnHandleSubmit");
+            Make.Trigger(handle, UiEvent.Move, panel, "OnHandleMove");
+        }
+
+        /// <summary>A gauge: an image drawn filled to its fill amount.</summary>
+        private static Image Gauge(string name, Transform parent, float fill)
+        {
+            var image = Make.Image(name, parent);
+            image.type = Image.Type.Filled;
+            image.fillAmount = fill;
+            return image;
         }
 
         private static void Vents(Transform parent)
@@ -196,22 +232,79 @@ namespace Host
             var panel = go.AddComponent<TrainVentPanel>();
             for (var i = 0; i < 4; i++)
             {
-                vents[i] = Make.Image("Vent " + (i + 1), go.transform);
-                vents[i].fillAmount = 0.5f;
-                buttons[i] = Make.Button("Vent Button " + (i + 1), go.transform, "Vent", panel, "VentOnSubmit", i);
+                vents[i] = Gauge("Vent " + (i + 1), go.transform, 0.5f);
+                buttons[i] = Make.Button("Vent Button " + (i + 1), go.transform, "Vent");
+                Make.Trigger(buttons[i], UiEvent.PointerDown, panel, "VentButtonOn", i);
+                Make.Trigger(buttons[i], UiEvent.PointerUp, panel, "VentButtonOff", i);
+                Make.Trigger(buttons[i], UiEvent.Submit, panel, "VentOnSubmit", i);
             }
-            panel.Set("_activeStations", 0).Set("_percentsPerSecOnPressed", new[] { 20f, 20f, 20f, 20f })
+            panel.Set("_activeStations", Station(2) | Station(6)).Set("_percentsPerSecOnPressed", new[] { 40f, 40f, 40f, 40f })
                 .Set("_secondsToHeat", new[] { 30f, 30f, 30f, 30f }).Set("_percentsOnSubmit", new[] { 10f, 10f, 10f, 10f })
                 .Set("_vents", vents).Set("_buttons", buttons).Set("_highColor", Color.red).Set("_lowColor", Color.blue)
                 .Set("_sparks", Make.Go("Sparks", go.transform));
         }
 
-        private static void Cargo<T>(Transform parent, string name) where T : Component
+        /// <summary>A cargo panel (inactive until its train type's state is restored): it wears in the
+        /// given seconds on the road of its station.</summary>
+        private static T Cargo<T>(Transform parent, string name, int sceneNumber, float seconds) where T : Component
         {
             var go = Make.Ui(name, parent);
             go.SetActive(false);
             Consumer(go);
-            go.AddComponent<T>();
+            return go.AddComponent<T>().Set("_activeStations", Station(sceneNumber)).Set("_secondsToLock", new[] { seconds, seconds, seconds, seconds })
+                .Set("_sparks", Make.Go("Sparks", go.transform));
+        }
+
+        /// <summary>Type1's cargo: two sliders; the left one drifts off, the Up and Down buttons
+        /// (held) bring the right one to it.</summary>
+        private static TrainCargoOnePanel CargoOne(Transform parent)
+        {
+            var panel = Cargo<TrainCargoOnePanel>(parent, "Cargo One Panel", 8, 20f);
+            var up = Make.Button("Cargo Up", panel.transform, "Up");
+            var down = Make.Button("Cargo Down", panel.transform, "Down");
+            foreach (var (button, direction) in new[] { (up, 1), (down, -1) })
+            {
+                Make.Trigger(button, UiEvent.PointerDown, panel, "OnButtonOn", direction);
+                Make.Trigger(button, UiEvent.PointerUp, panel, "OnButtonOff");
+                Make.Trigger(button, UiEvent.Submit, panel, "OnSubmit", direction);
+            }
+            return panel.Set("_wheelSpeed", new[] { 40f, 40f, 40f, 40f }).Set("_maxOffset", 100)
+                .Set("_sliderLeft", Make.Image("Left Slider", panel.transform).rectTransform)
+                .Set("_sliderRight", Make.Image("Right Slider", panel.transform).rectTransform)
+                .Set("_buttonUp", up).Set("_buttonDown", down);
+        }
+
+        /// <summary>Type3's cargo: a crystal whose four sides heat in turn; the handle turns it (a
+        /// submit turns it a side on), the button cools the side in front.</summary>
+        private static TrainCargoTwoPanel CargoTwo(Transform parent)
+        {
+            var panel = Cargo<TrainCargoTwoPanel>(parent, "Cargo Two Panel", 25, 40f);
+            var handle = Make.Ui("Crystal Handle", panel.transform).AddComponent<Slider>();
+            Make.Trigger(handle, UiEvent.PointerDown, panel, "OnHandleDrag");
+            Make.Trigger(handle, UiEvent.PointerUp, panel, "OnHandleRelease");
+            Make.Trigger(handle, UiEvent.Submit, panel, "OnHandleSubmit");
+            Make.Trigger(handle, UiEvent.Move, panel, "OnHandleMove");
+            var cool = Make.Button("Cool Crystal", panel.transform, "Cool");
+            Make.Trigger(cool, UiEvent.PointerClick, panel, "OnButtonClick");
+            Make.Trigger(cool, UiEvent.Submit, panel, "OnButtonSubmit");
+            var crystal = Make.Image("Crystal", panel.transform);
+            crystal.sprite = Make.Sprite("Crystal");
+            var lights = new Image[4];
+            for (var i = 0; i < lights.Length; i++) lights[i] = Make.Image("Crystal Light " + (i + 1), panel.transform);
+            return panel.Set("_crystalImage", crystal).Set("_crystalFillImage", Make.Image("Crystal Fill", crystal.transform))
+                .Set("_crystalTurnImage", Make.Sprite("Crystal Turn")).Set("_lightsImages", lights).Set("_sliderHandle", handle);
+        }
+
+        /// <summary>Type4's cargo: red dots heat on a strip that a line sweeps (Start); a hit
+        /// cools the dots under the line.</summary>
+        private static TrainCargoThreePanel CargoThree(Transform parent)
+        {
+            var panel = Cargo<TrainCargoThreePanel>(parent, "Cargo Three Panel", 35, 20f);
+            var dots = Make.Ui("Red Dots", panel.transform).transform;
+            for (var i = 0; i < 17; i++) Make.Image("Dot " + (i + 1), dots).rectTransform.anchoredPosition = new Vector2(-143f + i * 13.4f, 0f);
+            Make.Button("Start Line", panel.transform, "Start", panel, "OnPlayButtonClick");
+            return panel.Set("_movingLine", Make.Image("Line", panel.transform).rectTransform).Set("_redDotsParent", dots)
+                .Set("_hitButton", Make.Button("Hit Line", panel.transform, "Hit", panel, "OnHitButtonClick"));
         }
 
         /// <summary>The console in the cabin and its screen: the reactor and speed page (Net)

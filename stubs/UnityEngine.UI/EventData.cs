@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.EventSystems' event data (Unity engine's UI package, not available
-// here): BaseEventData and PointerEventData, the arguments of the UI handlers.
+// here): BaseEventData, PointerEventData and AxisEventData (a move's direction), the arguments of
+// the UI handlers.
 namespace UnityEngine.EventSystems
 {
     public class BaseEventData
@@ -24,5 +25,23 @@ namespace UnityEngine.EventSystems
         }
 
         public InputButton button { get; set; }
+    }
+
+    public enum MoveDirection
+    {
+        Left = 0,
+        Up = 1,
+        Right = 2,
+        Down = 3,
+        None = 4
+    }
+
+    public class AxisEventData : BaseEventData
+    {
+        public AxisEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+        }
+
+        public MoveDirection moveDir { get; set; }
     }
 }

@@ -1,9 +1,9 @@
 // Stand-in for UnityEngine.EventSystems' EventSystem and input modules (Unity engine's UI package,
 // not available here): the current event system, its selection (sending OnDeselect/OnSelect to the
 // objects' handlers), and a StandaloneInputModule that selects firstSelectedGameObject when it is
-// activated and each frame moves the selection on an arrow key (WASD, the pad's left stick) along
-// the selected Selectable's navigation and submits it on Enter (the pad's action button). Pointer
-// input is fed by the host through ExecuteEvents, not read here.
+// activated and each frame sends a move on an arrow key (WASD, the pad's left stick) to the selected
+// object and moves the selection along its navigation, and submits it on Enter (the pad's action
+// button). Pointer input is fed by the host through ExecuteEvents, not read here.
 using System;
 using System.Collections.Generic;
 using InControl;
@@ -161,8 +161,8 @@ namespace UnityEngine.EventSystems
             eventSystem.SetSelectedGameObject(toSelect, new BaseEventData(eventSystem));
         }
 
-        /// <summary>A move (a direction pressed this frame) selects the Selectable the selected
-        /// one navigates to; else Enter sends it a submit.</summary>
+        /// <summary>A move (a direction pressed this frame) is sent to the selected object, then
+        /// selects the Selectable it navigates to; else Enter sends it a submit.</summary>
         public override void Process()
         {
             var selected = eventSystem.currentSelectedGameObject;
@@ -170,10 +170,19 @@ namespace UnityEngine.EventSystems
             var selectable = selected.GetComponent<Selectable>();
             Selectable next = null;
             if (selectable == null) return;
-            if (Pressed(KeyCode.UpArrow, KeyCode.W, InputControlType.LeftStickUp)) next = selectable.FindSelectableOnUp();
-            else if (Pressed(KeyCode.DownArrow, KeyCode.S, InputControlType.LeftStickDown)) next = selectable.FindSelectableOnDown();
-            else if (Pressed(KeyCode.LeftArrow, KeyCode.A, InputControlType.LeftStickLeft)) next = selectable.FindSelectableOnLeft();
-            else if (Pressed(KeyCode.RightArrow, KeyCode.D, InputControlType.LeftStickRight)) next = selectable.FindSelectableOnRight();
+            var move = MoveDirection.None;
+            if (Pressed(KeyCode.UpArrow, KeyCode.W, InputControlType.LeftStickUp)) move = MoveDirection.Up;
+            else if (Pressed(KeyCode.DownArrow, KeyCode.S, InputControlType.LeftStickDown)) move = MoveDirection.Down;
+            else if (Pressed(KeyCode.LeftArrow, KeyCode.A, InputControlType.LeftStickLeft)) move = MoveDirection.Left;
+            else if (Pressed(KeyCode.RightArrow, KeyCode.D, InputControlType.LeftStickRight)) move = MoveDirection.Right;
+            if (move != MoveDirection.None)
+            {
+                ExecuteEvents.Execute(selected, new AxisEventData(eventSystem) { moveDir = move }, ExecuteEvents.moveHandler);
+            }
+            if (move == MoveDirection.Up) next = selectable.FindSelectableOnUp();
+            else if (move == MoveDirection.Down) next = selectable.FindSelectableOnDown();
+            else if (move == MoveDirection.Left) next = selectable.FindSelectableOnLeft();
+            else if (move == MoveDirection.Right) next = selectable.FindSelectableOnRight();
             else if (Pressed(KeyCode.Return, KeyCode.KeypadEnter, InputControlType.Action1))
             {
                 ExecuteEvents.Execute(selected, new BaseEventData(eventSystem), ExecuteEvents.submitHandler);

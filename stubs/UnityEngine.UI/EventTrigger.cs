@@ -29,7 +29,7 @@ namespace UnityEngine.EventSystems
     }
 
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler,
-        IPointerClickHandler, ISelectHandler, IDeselectHandler, ISubmitHandler
+        IPointerUpHandler, IPointerClickHandler, ISelectHandler, IDeselectHandler, ISubmitHandler, IMoveHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -80,6 +80,11 @@ namespace UnityEngine.EventSystems
             Execute(EventTriggerType.PointerDown, eventData);
         }
 
+        public virtual void OnPointerUp(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.PointerUp, eventData);
+        }
+
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             Execute(EventTriggerType.PointerClick, eventData);
@@ -98,6 +103,11 @@ namespace UnityEngine.EventSystems
         public virtual void OnSubmit(BaseEventData eventData)
         {
             Execute(EventTriggerType.Submit, eventData);
+        }
+
+        public virtual void OnMove(AxisEventData eventData)
+        {
+            Execute(EventTriggerType.Move, eventData);
         }
     }
 }

@@ -25,6 +25,11 @@ namespace UnityEngine.EventSystems
         void OnPointerDown(PointerEventData eventData);
     }
 
+    public interface IPointerUpHandler : IEventSystemHandler
+    {
+        void OnPointerUp(PointerEventData eventData);
+    }
+
     public interface IPointerClickHandler : IEventSystemHandler
     {
         void OnPointerClick(PointerEventData eventData);
@@ -45,6 +50,11 @@ namespace UnityEngine.EventSystems
         void OnSubmit(BaseEventData eventData);
     }
 
+    public interface IMoveHandler : IEventSystemHandler
+    {
+        void OnMove(AxisEventData eventData);
+    }
+
     public static class ExecuteEvents
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
@@ -52,10 +62,12 @@ namespace UnityEngine.EventSystems
         private static readonly EventFunction<IPointerEnterHandler> _pointerEnterHandler = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
         private static readonly EventFunction<IPointerExitHandler> _pointerExitHandler = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
         private static readonly EventFunction<IPointerDownHandler> _pointerDownHandler = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
+        private static readonly EventFunction<IPointerUpHandler> _pointerUpHandler = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
         private static readonly EventFunction<IPointerClickHandler> _pointerClickHandler = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
         private static readonly EventFunction<ISelectHandler> _selectHandler = (h, d) => h.OnSelect(d);
         private static readonly EventFunction<IDeselectHandler> _deselectHandler = (h, d) => h.OnDeselect(d);
         private static readonly EventFunction<ISubmitHandler> _submitHandler = (h, d) => h.OnSubmit(d);
+        private static readonly EventFunction<IMoveHandler> _moveHandler = (h, d) => h.OnMove(ValidateEventData<AxisEventData>(d));
 
         public static EventFunction<IPointerEnterHandler> pointerEnterHandler
         {
@@ -70,6 +82,11 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerDownHandler> pointerDownHandler
         {
             get { return _pointerDownHandler; }
+        }
+
+        public static EventFunction<IPointerUpHandler> pointerUpHandler
+        {
+            get { return _pointerUpHandler; }
         }
 
         public static EventFunction<IPointerClickHandler> pointerClickHandler
@@ -90,6 +107,11 @@ namespace UnityEngine.EventSystems
         public static EventFunction<ISubmitHandler> submitHandler
         {
             get { return _submitHandler; }
+        }
+
+        public static EventFunction<IMoveHandler> moveHandler
+        {
+            get { return _moveHandler; }
         }
 
         public static T ValidateEventData<T>(BaseEventData data) where T : class

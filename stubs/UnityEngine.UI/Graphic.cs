@@ -1,5 +1,5 @@
 // Stand-in for Unity UI's graphics (Unity engine's UI package, not available here): Graphic,
-// MaskableGraphic, Image and Text keep colour, sprite, fill and text; nothing is drawn.
+// MaskableGraphic, Image and Text keep colour, sprite, type, fill and text; nothing is drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -27,13 +27,29 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
+        public enum Type
+        {
+            Simple = 0,
+            Sliced = 1,
+            Tiled = 2,
+            Filled = 3
+        }
+
         [SerializeField] private Sprite _sprite;
+        [SerializeField] private Type _type;
         [SerializeField] private float _fillAmount = 1f;
 
         public Sprite sprite
         {
             get { return _sprite; }
             set { _sprite = value; }
+        }
+
+        /// <summary>How the sprite is drawn; a Filled image shows fillAmount of it (a gauge).</summary>
+        public Type type
+        {
+            get { return _type; }
+            set { _type = value; }
         }
 
         /// <summary>Kept within 0..1, as in Unity.</summary>
