@@ -33,7 +33,7 @@ namespace Host
             var seat = Make.Go("HeroSitPoint", go.transform).transform;
             seat.position = new Vector3(left + 2f, 0f, 0f);
 
-            train.Set("_defaultDisabledChatContacts", new int[0]).Set("_lastChatContactDialogs", new int[0])
+            train.Set("_defaultDisabledChatContacts", new int[0]).Set("_lastChatContactDialogs", new[] { 1 })
                 .Set("_cargoPowerConsumption", PerType4).Set("_consolePowerConsumption", new[] { 10, 10, 10, 10 })
                 .Set("_batteryAmount", new[] { 100, 100, 100, 100 })
                 .Set("_leftBorder", leftBorder).Set("_rightBorder", rightBorder);
@@ -161,14 +161,14 @@ namespace Host
             go.AddComponent<TrainSystemSpeed>().Set("_trainSound", Source("Train")).Set("_trainBigSound", Source("Train Big"))
                 .Set("_trainWheelsSound", Source("Wheels")).Set("_powerTreshold", new[] { 68, 85, 68, 68 });
 
-            go.AddComponent<TrainSystemElectricity>().Set("_powerTreshold", new[] { 55, 45, 50, 55 })
+            go.AddComponent<TrainSystemElectricity>().Set("_powerTreshold", new[] { 55, 53, 50, 55 })
                 .Set("_electicityShadow", Make.Renderer(Make.Go("Electricity Shadow", go.transform), "Shadow", "Foreground"))
                 .Set("_foodExtractor", Extractor(go.transform, "Food Extractor", ItemType.Food))
                 .Set("_medkitsExtractor", Extractor(go.transform, "Medkit Extractor", ItemType.MedKit, 4f))
                 .Set("_radio", Source("Radio"));
-            go.AddComponent<TrainSystemLights>().Set("_powerTreshold", new[] { 50, 40, 45, 50 })
+            go.AddComponent<TrainSystemLights>().Set("_powerTreshold", new[] { 50, 48, 45, 50 })
                 .Set("_lightsShadow", Make.Renderer(Make.Go("Lights Shadow", go.transform), "Shadow", "Foreground"));
-            go.AddComponent<TrainSystemVents>().Set("_powerTreshold", new[] { 60, 50, 55, 60 })
+            go.AddComponent<TrainSystemVents>().Set("_powerTreshold", new[] { 60, 60, 55, 60 })
                 .Set("_ventObject", Make.Go("Vent", go.transform).transform);
         }
 
@@ -204,7 +204,7 @@ namespace Host
             var top = Make.Ui("Top", go.transform).transform;
             top.localPosition = new Vector3(0f, 100f, 0f);
             var panel = go.AddComponent<TrainDepreciationPanel>().Set("_activeStations", Station(2) | Station(6))
-                .Set("_secondsToLock", new[] { 60f, 60f, 60f, 60f }).Set("_handleDragFactor", 2f)
+                .Set("_secondsToLock", new[] { 60f, 60f, 60f, 60f }).Set("_handleDragFactor", 3f)
                 .Set("_handle", handle).Set("_fillSlider", Gauge("Fill", go.transform, 0f)).Set("_barsPanel", bars)
                 .Set("_spacingFree", 2f).Set("_spacingClamp", -1f).Set("_lockedBars", locked)
                 .Set("_topMark", top).Set("_bottomMark", Make.Ui("Bottom", go.transform).transform)
@@ -239,7 +239,7 @@ namespace Host
                 Make.Trigger(buttons[i], UiEvent.PointerUp, panel, "VentButtonOff", i);
                 Make.Trigger(buttons[i], UiEvent.Submit, panel, "VentOnSubmit", i);
             }
-            panel.Set("_activeStations", Station(2) | Station(6)).Set("_percentsPerSecOnPressed", new[] { 40f, 40f, 40f, 40f })
+            panel.Set("_activeStations", Station(2) | Station(6)).Set("_percentsPerSecOnPressed", new[] { 60f, 60f, 60f, 60f })
                 .Set("_secondsToHeat", new[] { 30f, 30f, 30f, 30f }).Set("_percentsOnSubmit", new[] { 10f, 10f, 10f, 10f })
                 .Set("_vents", vents).Set("_buttons", buttons).Set("_highColor", Color.red).Set("_lowColor", Color.blue)
                 .Set("_sparks", Make.Go("Sparks", go.transform));
@@ -309,10 +309,11 @@ namespace Host
         }
 
         /// <summary>The console in the cabin and its screen: the reactor and speed page (Net)
-        /// and the chat, code and map pages, chosen by the toggles.</summary>
+        /// and the chat, code and map pages (ConsolePages), chosen by the toggles of one group.</summary>
         private static void Console(GameObject train, float x)
         {
-            var screen = Make.Panel("Console Panel", train.transform, typeof(Canvas), typeof(GraphicRaycaster));
+            var console = Make.Go("Console", train.transform);
+            var screen = Make.Panel("Console Panel", console.transform, typeof(Canvas), typeof(GraphicRaycaster), typeof(ToggleGroup));
             var panel = screen.gameObject.AddComponent<TrainConsolePanel>();
             var pages = new CanvasGroup[4];
             foreach (TrainConsolePage page in new[] { TrainConsolePage.Net, TrainConsolePage.Chat, TrainConsolePage.Code, TrainConsolePage.Map })
@@ -328,15 +329,19 @@ namespace Host
                 .Set("_ventSystemImage", Make.Image("Vents", net))
                 .Set("_bigGreen", Make.Sprite("Big Green")).Set("_bigRed", Make.Sprite("Big Red"))
                 .Set("_smallGreen", Make.Sprite("Small Green")).Set("_smallRed", Make.Sprite("Small Red"));
+            ConsolePages.Chat(pages[(int)TrainConsolePage.Chat].transform);
+            ConsolePages.Craft(pages[(int)TrainConsolePage.Code].transform);
+            ConsolePages.Map(pages[(int)TrainConsolePage.Map].transform);
 
             Toggle Tab(string name, TrainConsolePage page)
             {
                 var toggle = Make.Ui(name, screen.transform, typeof(Image)).AddComponent<Toggle>();
                 Make.Label("Text", toggle.transform, name);
                 toggle.onValueChanged.AddPersistentListener(panel, "SetPage", (int)page);
+                toggle.group = screen.GetComponent<ToggleGroup>();
                 return toggle;
             }
-            var misc = Tab("Net", TrainConsolePage.Net);
+            var misc = Tab("Net", TrainConsolePage.Net).Set("_isOn", true);
             panel.Pages = pages;
             panel.Set("_miscButton", misc).Set("_chatButton", Tab("Chat", TrainConsolePage.Chat))
                 .Set("_codeButton", Tab("Code", TrainConsolePage.Code)).Set("_mapButton", Tab("Map", TrainConsolePage.Map))
@@ -347,7 +352,6 @@ namespace Host
                 .Set("_miscBlinkSprite", Make.Sprite("Net Blink")).Set("_miscRegularSprite", Make.Sprite("Net"));
             var close = Make.Button("Close Console", screen.transform, "Close");
 
-            var console = Make.Go("Console", train.transform);
             console.transform.position = new Vector3(x, 0f, 0f);
             Make.Renderer(console, "Console", "Middleground");
             console.AddComponent<TrainConsole>().Set("_panelInstance", panel).Set("_closeButton", close);

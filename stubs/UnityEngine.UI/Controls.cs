@@ -1,7 +1,9 @@
-// Stand-in for Unity UI's Button, Toggle, Slider and ScrollRect (Unity engine's UI package, not
-// available here): clicks and submits reach onClick or flip a toggle only while the control is
-// active and interactable; values fire onValueChanged when they change; nothing is drawn.
+// Stand-in for Unity UI's Button, Toggle, ToggleGroup, Slider and ScrollRect (Unity engine's UI
+// package, not available here): clicks and submits reach onClick or flip a toggle only while the
+// control is active and interactable; a toggle turned on turns the others of its group off;
+// values fire onValueChanged when they change; nothing is drawn.
 using System;
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -48,10 +50,13 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private bool _isOn;
+        [SerializeField] private ToggleGroup _group;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
-        /// <summary>Setting a new value fires onValueChanged, as in Unity.</summary>
+        /// <summary>Setting a new value fires onValueChanged, as in Unity; in an active group, a
+        /// toggle turned on turns the others off first, and the last one on stays on unless the
+        /// group allows switching off.</summary>
         public bool isOn
         {
             get { return _isOn; }
@@ -59,8 +64,34 @@ namespace UnityEngine.UI
             {
                 if (_isOn == value) return;
                 _isOn = value;
+                if (_group != null && _group.isActiveAndEnabled && IsActive() && (_isOn || (!_group.AnyTogglesOn() && !_group.allowSwitchOff)))
+                {
+                    _isOn = true;
+                    _group.NotifyToggleOn(this);
+                }
                 onValueChanged.Invoke(_isOn);
             }
+        }
+
+        public ToggleGroup group
+        {
+            get { return _group; }
+            set
+            {
+                if (_group != null) _group.UnregisterToggle(this);
+                _group = value;
+                if (_group != null && IsActive()) _group.RegisterToggle(this);
+            }
+        }
+
+        private void OnEnable()
+        {
+            if (_group != null) _group.RegisterToggle(this);
+        }
+
+        private void OnDisable()
+        {
+            if (_group != null) _group.UnregisterToggle(this);
         }
 
         private void InternalToggle()
@@ -78,6 +109,42 @@ namespace UnityEngine.UI
         public virtual void OnSubmit(BaseEventData eventData)
         {
             InternalToggle();
+        }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        [SerializeField] private bool _allowSwitchOff;
+        [NonSerialized] private readonly List<Toggle> _toggles = new List<Toggle>();
+
+        public bool allowSwitchOff
+        {
+            get { return _allowSwitchOff; }
+            set { _allowSwitchOff = value; }
+        }
+
+        public void RegisterToggle(Toggle toggle)
+        {
+            if (!_toggles.Contains(toggle)) _toggles.Add(toggle);
+        }
+
+        public void UnregisterToggle(Toggle toggle)
+        {
+            _toggles.Remove(toggle);
+        }
+
+        /// <summary>Turns the group's other toggles off.</summary>
+        public void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (var other in _toggles.ToArray())
+            {
+                if (other != toggle) other.isOn = false;
+            }
+        }
+
+        public bool AnyTogglesOn()
+        {
+            return _toggles.Exists(t => t.isOn);
         }
     }
 
