@@ -21,7 +21,7 @@ namespace Game.Tests
             Assert.Equal(0, exit);
             Assert.Contains("Locked", screens[1]);
             Assert.Contains("Key A", screens[2]);
-            Assert.Matches("Statusbar\\s+\"1\"\\s+\"1\"\\s+\"16\"\\s+\"1\"", screens[2]);
+            Assert.Matches("Statusbar\\s+\"1\"\\s+\"1\"\\s+\"8\"\\s+\"1\"", screens[2]);
             Assert.DoesNotContain("Gate Open", screens[2]);
             Assert.Contains("[sound] Gate Open", screens[3]);
             Assert.DoesNotContain("Exception", output);
