@@ -80,6 +80,7 @@ namespace Host
             State("Dead Headshot", 1f, false, null, false, false, false);
             State("Heal", 1f, false, "Idle", true, false, false, new AnimationEvent(0.8f, "HealAnimationEvent"));
             foreach (var name in new[] { "Cough", "Smoke", "01" }) State(name, 2f, false, "Idle", true, false, true);
+            foreach (var name in new[] { "SFalling", "STurn" }) State(name, 1f, false, null, false, false, false);
             foreach (var name in new[] { "Ladder Iddle", "Ladder Climb Down", "Ladder Climb Up" }) State(name, 1f, true, null, false, false, false);
             foreach (var weapon in new[] { "Pistol", "Rifle" })
             {

@@ -30,6 +30,7 @@ namespace Host
             SceneManager.RegisterScene(2, "A02 Road", Scenes.Road);
             SceneManager.RegisterScene(3, "A03 Station", Scenes.Station);
             SceneManager.RegisterScene(4, "A04 Depot", Scenes.Hostile);
+            SceneManager.RegisterScene(14, "E51 Home", StoryScenes.Ending);
             SceneManager.RegisterScene(15, "A08 Road", () => Scenes.Road(true));
             SceneManager.RegisterScene(52, "H52 Home", Scenes.Home);
         }
