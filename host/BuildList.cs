@@ -30,6 +30,15 @@ namespace Host
             SceneManager.RegisterScene(2, "A02 Road", Scenes.Road);
             SceneManager.RegisterScene(3, "A03 Station", Scenes.Station);
             SceneManager.RegisterScene(4, "A04 Depot", Scenes.Hostile);
+            SceneManager.RegisterScene(5, "A05 Level", StoryScenes.A05);
+            SceneManager.RegisterScene(6, "A06 Road", Scenes.Road);
+            SceneManager.RegisterScene(7, "A07 Station", StoryScenes.A07);
+            SceneManager.RegisterScene(8, "A17 Metro", StoryScenes.A17);
+            SceneManager.RegisterScene(9, "B19 Level", StoryScenes.B19);
+            SceneManager.RegisterScene(10, "B27 Level", StoryScenes.B27);
+            SceneManager.RegisterScene(11, "D31 Level", StoryScenes.D31);
+            SceneManager.RegisterScene(12, "E43 Level", StoryScenes.E43);
+            SceneManager.RegisterScene(13, "E49 Level", StoryScenes.E49);
             SceneManager.RegisterScene(14, "E51 Home", StoryScenes.Ending);
             SceneManager.RegisterScene(15, "A08 Road", () => Scenes.Road(true));
             SceneManager.RegisterScene(52, "H52 Home", Scenes.Home);
