@@ -83,6 +83,7 @@ namespace Host
             State("Dead Headshot", 1f, false, null, false, false, false);
             State("Heal", 1f, false, "Idle", true, false, false, new AnimationEvent(0.8f, "HealAnimationEvent"));
             foreach (var name in new[] { "Cough", "Smoke", "01" }) State(name, 2f, false, "Idle", true, false, true);
+            foreach (var name in new[] { "SFalling", "STurn" }) State(name, 1f, false, null, false, false, false);
             // On a side ladder: Ladder Iddle grabs it and steps while on it (left when OnLadder
             // goes off); the dismount at the top and the mount from the top move the hero by the
             // frames that PlayerOnLadder switches on, 0 first and -1 last.
