@@ -18,6 +18,7 @@ namespace Host
         public static Dictionary<string, AreaTheme> Themes { get; } = new Dictionary<string, AreaTheme>();
         public static RuntimeAnimatorController HeroController { get; private set; }
         public static RuntimeAnimatorController LegsController { get; private set; }
+        public static Sound Click { get; private set; }
 
         public static void Create()
         {
@@ -34,6 +35,8 @@ namespace Host
                 area.Set("_ambient", Sound.Wrap(AudioClip.Create(theme + " Ambience", 30f)));
                 Themes[theme] = area;
             }
+            Themes["Outdoor"].Set("_randomSounds", new[] { new RandomSound { Sound = Sound.Wrap(AudioClip.Create("Crow", 3f)), MinInterval = 10f, MaxInterval = 30f } });
+            Click = Sound.Wrap(AudioClip.Create("Click", 0.2f));
             HeroController = CreateHeroController();
             LegsController = Make.Controller("Legs", "Idle", "Walk");
             CreatePassengers();
@@ -193,6 +196,7 @@ namespace Host
             var button = Make.Button(name, parent, name, target, method, argument);
             button.gameObject.AddComponent<PauseMenuButton>().Set("_buttonImage", button.GetComponent<Image>())
                 .Set("_textElements", button.GetComponentsInChildren<TMPro.TextMeshProUGUI>());
+            button.gameObject.AddComponent<ButtonSoundCaster>().OnClick = Click;
             return button;
         }
 

@@ -38,6 +38,7 @@ namespace Host
             var obstacle = prefab.AddComponent<DestroyableObstackle>();
             obstacle.Partickles = new SpriteRenderer[0];
             obstacle.DestroySound = Sound.Wrap(AudioClip.Create(type + " Break", 0.5f));
+            prefab.AddComponent<CollisionSound>().Sounds = Sound.Wrap(AudioClip.Create(type + " Thud", 0.3f));
             return prefab;
         }
 

@@ -237,6 +237,8 @@ namespace Host
             Make.Go("Touch Zone", go.transform).AddComponent<PlayerTouchZone>()
                 .Set("_pointA", new Vector2(-1f, -1f)).Set("_pointB", new Vector2(1f, 1f));
             go.AddComponent<PlayerOnLadder>().Set("_footsPosition", foots);
+            // Heard by the enemies near the hero when he climbs (PlayerOnLadder.LadderClimbSound).
+            Make.Go("Sound Caster", go.transform).AddComponent<SoundCaster>().Range = 8f;
             var player = go.AddComponent<global::Player>();
             player.RunSpeed = 3f;
             player.Set("_runBackSpeed", 2f);

@@ -17,6 +17,8 @@ namespace Host
             var camera = Make.Add<Camera>("Main Camera");
             camera.tag = "MainCamera";
             var events = Make.Go("EventSystem", null, typeof(EventSystem), typeof(StandaloneInputModule));
+            // The buttons' clicks play through the scene's own AudioManager (GameManager.Audio).
+            Make.Add<AudioManager>("Audio");
 
             var canvas = Make.Ui("Canvas", null, typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster)).transform;
             var background = Make.Ui("Background", canvas).AddComponent<Image>();
@@ -102,6 +104,7 @@ namespace Host
             button.gameObject.AddComponent<MainMenuButton>().Set("_button", button)
                 .Set("_buttonImage", button.GetComponent<Image>())
                 .Set("_textElements", button.GetComponentsInChildren<TMPro.TextMeshProUGUI>());
+            button.gameObject.AddComponent<ButtonSoundCaster>().OnClick = Assets.Click;
             return button;
         }
     }

@@ -95,8 +95,8 @@ namespace Host
         /// <summary>The screen's and the speakers' stand-in: the scene; what a player would see
         /// of the interface: panels (canvas groups), buttons and toggles ("&gt;" marks the
         /// selected one) and texts, indented by depth (what a faded-out canvas group holds is not
-        /// shown); the sprites in the camera's view with their position; the sounds playing with
-        /// the volume heard.</summary>
+        /// shown); the sprites in the camera's view with their position (and state, if
+        /// animated); the sounds playing with the volume heard.</summary>
         private void Show()
         {
             var scene = SceneManager.GetActiveScene();
@@ -128,7 +128,7 @@ namespace Host
                 var view = camera.WorldToViewportPoint(sprite.transform.position);
                 if (view.x < 0f || view.x > 1f || view.y < 0f || view.y > 1f) continue;
                 var p = sprite.transform.position;
-                _out.WriteLine("[sprite] " + sprite.name + " at " + p.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.0", CultureInfo.InvariantCulture));
+                _out.WriteLine("[sprite] " + sprite.name + " at " + p.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.0", CultureInfo.InvariantCulture) + State(sprite.GetComponent<Animator>()));
             }
             foreach (var source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
             {
@@ -136,6 +136,15 @@ namespace Host
                 var volume = source.mute || (AudioListener.pause && !source.ignoreListenerPause) ? 0f : source.volume * AudioListener.volume;
                 _out.WriteLine("[sound] " + source.clip.name + (source.loop ? " (loop)" : "") + " volume " + volume.ToString("0.00", CultureInfo.InvariantCulture));
             }
+        }
+
+        /// <summary>The state that an animated sprite plays (its placeholder art's
+        /// animation).</summary>
+        private static string State(Animator animator)
+        {
+            var hash = animator == null ? 0 : animator.GetCurrentAnimatorStateInfo(0).shortNameHash;
+            var state = animator?.runtimeAnimatorController?.States.Find(s => Animator.StringToHash(s.Name) == hash);
+            return state == null ? "" : " (" + state.Name + ")";
         }
 
         private static bool FadedOut(GameObject go)

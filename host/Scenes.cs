@@ -245,6 +245,7 @@ namespace Host
                 new ItemEntry { Name = "Coins", Amount = 3 }
             };
             box.AddComponent<PauseInput>();
+            box.AddComponent<InteractiveSoundCaster>().SoundToPlay = Sound.Wrap(AudioClip.Create("Locker Open", 1f));
             Bird(scene.Dynamic, 10.5f);
             var checkpoint = Make.Go("Checkpoint", scene.Dynamic, typeof(UniqueName));
             checkpoint.tag = "EventTrigger";
@@ -262,6 +263,17 @@ namespace Host
             DepotFore(scene, DepotDoor(scene));
             Popups(scene);
             Yard(scene);
+            CoughZone(scene);
+        }
+
+        /// <summary>Behind the start (x 0.2..1.0): the air makes the hero cough, once.</summary>
+        private static void CoughZone(GameScene scene)
+        {
+            var zone = scene.Zone("Cough Zone", 0.6f).gameObject;
+            zone.transform.SetParent(scene.Dynamic);
+            zone.AddComponent<UniqueName>();
+            zone.GetComponent<BoxCollider2D>().size = new Vector2(0.8f, 4f);
+            zone.AddComponent<PlayerCoughTrigger>().Set("_animationName", "Cough");
         }
 
         /// <summary>The way to the yard: a key box (x 18.5) holding key A, the yard gate (x 20.5)

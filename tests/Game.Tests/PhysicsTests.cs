@@ -8,13 +8,14 @@ namespace Game.Tests
     {
         /// <summary>Issue 13: the wall at the level's start holds the hero; the zombie that sees
         /// him comes, is shot dead and lies on the floor (shots push it, gravity brings it back):
-        /// it stays where it fell while the hero backs away.</summary>
+        /// it stays where it fell while the hero backs away. (The wall is in the cough zone, issue
+        /// 30: the hero walks on once his cough is over.)</summary>
         [Fact]
         public void ShotZombieLiesOnTheFloorAndTheWallHoldsTheHero()
         {
             var data = HostRun.NewDataFolder();
             Save.Write(data, 4);
-            var commands = new List<string> { "wait 1400", "click Continue", "wait 600", "mouse 1900 560", "hold A 120", "show", "hold D 400", "wait 120" };
+            var commands = new List<string> { "wait 1400", "click Continue", "wait 600", "mouse 1900 560", "hold A 120", "show", "wait 600", "hold D 400", "wait 120" };
             for (var i = 0; i < 7; i++) commands.AddRange(new[] { "press Mouse0", "wait 20" });
             commands.AddRange(new[] { "wait 60", "show", "hold A 60", "show", "quit" });
             var (exit, output) = HostRun.Run(data, commands.ToArray());
