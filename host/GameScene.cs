@@ -236,7 +236,7 @@ namespace Host
             Make.Go("Hand", go.transform).AddComponent<PlayerHand>();
             Make.Go("Touch Zone", go.transform).AddComponent<PlayerTouchZone>()
                 .Set("_pointA", new Vector2(-1f, -1f)).Set("_pointB", new Vector2(1f, 1f));
-            go.AddComponent<PlayerOnLadder>().Set("_footsPosition", foots);
+            go.AddComponent<PlayerOnLadder>().Set("_footsPosition", foots).ClimbSounds = Sound.Wrap(AudioClip.Create("Ladder Step", 0.3f));
             // Heard by the enemies near the hero when he climbs (PlayerOnLadder.LadderClimbSound).
             Make.Go("Sound Caster", go.transform).AddComponent<SoundCaster>().Range = 8f;
             var player = go.AddComponent<global::Player>();
