@@ -143,11 +143,7 @@ namespace Host
                 var view = camera.WorldToViewportPoint(sprite.transform.position);
                 if (view.x < 0f || view.x > 1f || view.y < 0f || view.y > 1f) continue;
                 var p = sprite.transform.position;
-                var animator = sprite.GetComponent<Animator>();
-                var hash = animator == null ? 0 : animator.GetCurrentAnimatorStateInfo(0).shortNameHash;
-                var state = animator?.runtimeAnimatorController?.States.FirstOrDefault(s => Animator.StringToHash(s.Name) == hash);
-                _out.WriteLine("[sprite] " + sprite.name + " at " + p.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.0", CultureInfo.InvariantCulture)
-                    + (state == null ? "" : " (" + state.Name + ")"));
+                _out.WriteLine("[sprite] " + sprite.name + " at " + p.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.0", CultureInfo.InvariantCulture) + State(sprite.GetComponent<Animator>()));
             }
             foreach (var source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
             {
@@ -155,6 +151,15 @@ namespace Host
                 var volume = source.mute || (AudioListener.pause && !source.ignoreListenerPause) ? 0f : source.volume * AudioListener.volume;
                 _out.WriteLine("[sound] " + source.clip.name + (source.loop ? " (loop)" : "") + " volume " + volume.ToString("0.00", CultureInfo.InvariantCulture));
             }
+        }
+
+        /// <summary>The state that an animated sprite plays (its placeholder art's
+        /// animation).</summary>
+        private static string State(Animator animator)
+        {
+            var hash = animator == null ? 0 : animator.GetCurrentAnimatorStateInfo(0).shortNameHash;
+            var state = animator?.runtimeAnimatorController?.States.Find(s => Animator.StringToHash(s.Name) == hash);
+            return state == null ? "" : " (" + state.Name + ")";
         }
 
         private static bool FadedOut(GameObject go)
