@@ -18,6 +18,21 @@ namespace Host
         {
             PassengerPrefabs.Add(PassengerPrefab("Doctor", new PassangerReward { MoneyReward = 30, Type = ItemType.MedKit, Amount = 2 }, PassangerIdentity.Female));
             PassengerPrefabs.Add(PassengerPrefab("Mechanic", new PassangerReward { MoneyReward = 20, Type = ItemType.Food, Amount = 3 }, PassangerIdentity.Male));
+            PassengerPrefabs.Add(PassengerPrefab("Teacher", new PassangerReward { MoneyReward = 25, Type = ItemType.PistolAmmo, Amount = 6 }, PassangerIdentity.Male));
+        }
+
+        /// <summary>A passenger waiting in a level, looking as its prefab does (the same name):
+        /// E boards them (PassangerToSeat, once) onto the roster.</summary>
+        public static GameObject WaitingPassenger(string name, Transform parent, float x)
+        {
+            var go = Make.Go(name, parent, typeof(UniqueName));
+            go.transform.position = new Vector3(x, 0f, 0f);
+            Make.Renderer(go, name, "Middleground");
+            var interactive = go.AddComponent<Interactive>();
+            interactive.ReadyByDefault = true;
+            interactive.InteractOnce = true;
+            go.AddComponent<PassangerToSeat>().NotificationKey = interactive.DefaultNotificationKey;
+            return go;
         }
 
         private static PassangerController PassengerPrefab(string name, PassangerReward reward, PassangerIdentity identity)

@@ -118,6 +118,7 @@ namespace Host
             var train = Train.Build(scene.Static, 0f, 20f);
             if (demoEnd) Make.Add<DemoEnd>("Demo End", scene.Static);
             else RoadEnd(scene, train.gameObject);
+            if (demoEnd) KillPassengers(scene, train.transform);
             Scenery(scene);
             var trees = Make.Go("Trees", scene.Background.transform.GetChild(0), typeof(SpriteRenderer), typeof(BItem));
             trees.GetComponent<SpriteRenderer>().sprite = Sprite.Placeholder("Trees", 400, 300);
@@ -143,6 +144,25 @@ namespace Host
             var notifier = signals.AddComponent<BLayerNotifier>();
             notifier.Key = Train.BreakdownKey;
             notifier.Percent = 97f;
+        }
+
+        /// <summary>The demo's last road: at half way a signal (key 3) kills the chosen passengers
+        /// (KillPassangers): they leave the train and the roster, and what is left of them
+        /// shows.</summary>
+        private static void KillPassengers(GameScene scene, Transform train)
+        {
+            var chosen = System.Array.FindAll(train.GetComponentsInChildren<Passangers.PassangerController>(), p => p.name != "Doctor");
+            var killer = Make.Go("Kill Passangers", train);
+            var guro = Make.Go("Guro", killer.transform);
+            guro.transform.position = new Vector3(13f, 0f, 0f);
+            Make.Renderer(guro, "Guro", "Middleground");
+            killer.AddComponent<KillPassangers>().Set("_byKey", 3).Set("_passangers", chosen).Set("_guro", guro);
+            var signals = Make.Go("Kill Signals", scene.Background.transform);
+            signals.AddComponent<BLayer>();
+            signals.AddComponent<InteractiveTrigger>().Listeners = new[] { killer };
+            var notifier = signals.AddComponent<BLayerNotifier>();
+            notifier.Key = 3;
+            notifier.Percent = 50f;
         }
 
         /// <summary>Scenery that changes with the road's progress: the far layer sinks
@@ -262,6 +282,7 @@ namespace Host
             DepotFore(scene, DepotDoor(scene));
             Popups(scene);
             Yard(scene);
+            Assets.WaitingPassenger("Teacher", scene.Dynamic, 27f);
         }
 
         /// <summary>The way to the yard: a key box (x 18.5) holding key A, the yard gate (x 20.5)
