@@ -18,6 +18,7 @@ namespace Host
         public static Dictionary<string, AreaTheme> Themes { get; } = new Dictionary<string, AreaTheme>();
         public static RuntimeAnimatorController HeroController { get; private set; }
         public static RuntimeAnimatorController LegsController { get; private set; }
+        public static Sound Click { get; private set; }
 
         public static void Create()
         {
@@ -34,6 +35,8 @@ namespace Host
                 area.Set("_ambient", Sound.Wrap(AudioClip.Create(theme + " Ambience", 30f)));
                 Themes[theme] = area;
             }
+            Themes["Outdoor"].Set("_randomSounds", new[] { new RandomSound { Sound = Sound.Wrap(AudioClip.Create("Crow", 3f)), MinInterval = 10f, MaxInterval = 30f } });
+            Click = Sound.Wrap(AudioClip.Create("Click", 0.2f));
             HeroController = CreateHeroController();
             LegsController = Make.Controller("Legs", "Idle", "Walk");
             CreatePassengers();
@@ -71,6 +74,9 @@ namespace Host
                 behaviour.TurnEnabled = turn;
                 behaviour.Healing = name == "Heal";
                 behaviour.ReloadInsertSound = events.Length > 0 && events[0].functionName == "BulletInserted";
+                // A reload opens the weapon as it starts; a clip put in at once (FillClip) closes it too.
+                behaviour.ReloadOpenSound = name.StartsWith("Reload ");
+                behaviour.ReloadCloseSound = events.Length > 0 && events[0].functionName == "FillClip";
                 hero.AddState(name, length, loop, next, events).Behaviours.Add(behaviour);
             }
             State("Idle", 1f, true, null, true, true, true);
@@ -81,7 +87,20 @@ namespace Host
             State("Dead Headshot", 1f, false, null, false, false, false);
             State("Heal", 1f, false, "Idle", true, false, false, new AnimationEvent(0.8f, "HealAnimationEvent"));
             foreach (var name in new[] { "Cough", "Smoke", "01" }) State(name, 2f, false, "Idle", true, false, true);
-            foreach (var name in new[] { "Ladder Iddle", "Ladder Climb Down", "Ladder Climb Up" }) State(name, 1f, true, null, false, false, false);
+            foreach (var name in new[] { "SFalling", "STurn" }) State(name, 1f, false, null, false, false, false);
+            // On a side ladder: Ladder Iddle grabs it and steps while on it (left when OnLadder
+            // goes off); the dismount at the top and the mount from the top move the hero by the
+            // frames that PlayerOnLadder switches on, 0 first and -1 last.
+            AnimationEvent[] Frames(string method, params int[] frames)
+            {
+                var events = new AnimationEvent[frames.Length];
+                for (var i = 0; i < frames.Length; i++) events[i] = new AnimationEvent(0.1f * i, method, frames[i]);
+                return events;
+            }
+            State("Ladder Iddle", 0.6f, true, null, false, false, false, new AnimationEvent(0f, "GrabLadder"), new AnimationEvent(0.3f, "LadderClimbSound"));
+            State("Ladder Climb Up", 0.6f, false, "Idle", false, false, false, Frames("ProcessClimbUpAnimation", 0, 666, 1, 2, 3, 4, -1));
+            State("Ladder Climb Down", 0.4f, false, "Ladder Iddle", false, false, false, Frames("ProcessClimbDownAnimation", 0, 1, 2, 3, -1));
+            hero.AddTransition("Ladder Iddle", "Idle", "OnLadder", false);
             foreach (var weapon in new[] { "Pistol", "Rifle" })
             {
                 State("Reload " + weapon, 0.8f, false, "Idle", true, false, true, new AnimationEvent(0.5f, "FillClip"));
@@ -194,6 +213,7 @@ namespace Host
             var button = Make.Button(name, parent, name, target, method, argument);
             button.gameObject.AddComponent<PauseMenuButton>().Set("_buttonImage", button.GetComponent<Image>())
                 .Set("_textElements", button.GetComponentsInChildren<TMPro.TextMeshProUGUI>());
+            button.gameObject.AddComponent<ButtonSoundCaster>().OnClick = Click;
             return button;
         }
 

@@ -239,10 +239,13 @@ namespace Host
             Make.Go("Hand", go.transform).AddComponent<PlayerHand>();
             Make.Go("Touch Zone", go.transform).AddComponent<PlayerTouchZone>()
                 .Set("_pointA", new Vector2(-1f, -1f)).Set("_pointB", new Vector2(1f, 1f));
-            go.AddComponent<PlayerOnLadder>().Set("_footsPosition", foots);
+            go.AddComponent<PlayerOnLadder>().Set("_footsPosition", foots).ClimbSounds = Sound.Wrap(AudioClip.Create("Ladder Step", 0.3f));
+            // Heard by the enemies near the hero when he climbs (PlayerOnLadder.LadderClimbSound).
+            Make.Go("Sound Caster", go.transform).AddComponent<SoundCaster>().Range = 8f;
             var player = go.AddComponent<global::Player>();
             player.RunSpeed = 3f;
-            player.Set("_runBackSpeed", 2f);
+            player.Set("_runBackSpeed", 2f).Set("_healSound", Sound.Wrap(AudioClip.Create("Hero Heal", 1f)))
+                .Set("_deathSound", Sound.Wrap(AudioClip.Create("Hero Death", 1f)));
             player.GetComponent<PlayerAnimatorHandler>().Set("_legsAnimator", legsAnimator);
             return player;
         }
