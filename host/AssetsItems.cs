@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 
 namespace Host
@@ -10,6 +12,8 @@ namespace Host
         public static Dictionary<ItemType, GameObject> Weapons { get; } = new Dictionary<ItemType, GameObject>();
         public static GameObject Splash { get; private set; }
         public static GameObject Enemy { get; private set; }
+        public static GameObject FastEnemy { get; private set; }
+        public static GameObject ExplosiveEnemy { get; private set; }
 
         /// <summary>A pickable item (carried in the hand), such as the extractors' food and
         /// medkits.</summary>
@@ -94,15 +98,27 @@ namespace Host
             return point;
         }
 
-        /// <summary>The zombie (GlobalReferences' enemies): sight and melee ranges, the animation
-        /// states (Idle and Walk switched by Speed; a hit or a kick back to Idle), the events its
-        /// clips carry (CastStep while walking, DamageInflicted in the attack, ResetState after a
-        /// hit) and its behaviour tree: the TaskSelector with its children in TaskType order
-        /// (Return: chase the hero and attack in melee range; Idle: stand, chasing once the hero
-        /// is seen; Walk: the selector's own walking; Roar).</summary>
+        /// <summary>The zombies (GlobalReferences' enemies by type, and those placed in scenes):
+        /// the slow one, the fast one and the explosive one, each the zombie with a few
+        /// differences.</summary>
         private static void CreateEnemies()
         {
-            Enemy = Make.Prefab("Zombie", typeof(Rigidbody2D), typeof(UniqueName));
+            Enemy = Zombie();
+            FastEnemy = FastZombie();
+            ExplosiveEnemy = ExplosiveZombie();
+        }
+
+        /// <summary>The zombie: sight and melee ranges, the animation states (Idle and Walk
+        /// switched by Speed; a hit or a kick back to Idle), the events its clips carry (CastStep
+        /// while walking, DamageInflicted in the attack, ResetState after a hit) and its behaviour
+        /// tree: the TaskSelector with its children in TaskType order (Return: the first that
+        /// succeeds of: calm down when the hero is lost on a ladder; stand at a restrictor zone
+        /// ahead, a hard one calming every enemy; the variant's own close attacks; chase the hero
+        /// and attack in melee range. Idle: stand, chasing once the hero is seen; Walk: the
+        /// selector's own walking; Roar).</summary>
+        private static GameObject Zombie(params Task[] closeAttacks)
+        {
+            var Enemy = Make.Prefab("Zombie", typeof(Rigidbody2D), typeof(UniqueName));
             Enemy.tag = "Enemy";
             Enemy.layer = LayerMask.NameToLayer("CharsCollision");
             Make.Box(Enemy, 0.6f, 1.8f);
@@ -141,12 +157,76 @@ namespace Host
                 RoarChance = 0.2f,
                 Children =
                 {
-                    new BehaviorDesigner.Runtime.Tasks.Sequence { Children = { new ChasePlayer { AttackRange = chaseRange }, new IsInMleeRange(), new Attack() } },
+                    new Selector { Children = Return(chaseRange, closeAttacks) },
                     new ChasePlayer { AttackRange = chaseRange },
                     new Walk(),
                     new PlaySound { SoundToPlay = AudioClip.Create("Zombie Roar", 1.5f) }
                 }
             };
+            return Enemy;
+        }
+
+        private static List<Task> Return(SharedFloat chaseRange, Task[] closeAttacks)
+        {
+            var tasks = new List<Task>
+            {
+                new Sequence { Children = { new IsLostOnLadder(), new DropAgression() } },
+                new Sequence { Children = { new IsRestricted { OnlyHardRestriction = true }, new RunCloser(), new DropEnemiesAgression() } },
+                new Sequence { Children = { new IsRestricted(), new RunCloser() } }
+            };
+            tasks.AddRange(closeAttacks);
+            tasks.Add(new Sequence { Children = { new ChasePlayer { AttackRange = chaseRange }, new IsInMleeRange(), new Attack() } });
+            return tasks;
+        }
+
+        /// <summary>The fast zombie: it runs; from its jump range it jumps at the hero (Jump: the
+        /// stun as it crouches, JumpForce, the stun's end) and on reaching him grabs him (Grab;
+        /// GrabHit when hit), hitting him until one of them dies.</summary>
+        private static GameObject FastZombie()
+        {
+            var range = new SharedFloat { Value = 2.5f };
+            var go = Zombie(new Sequence { Children = { new IsPlayerInRange { Range = range }, new Jump() } });
+            go.name = "Fast Zombie";
+            var enemy = go.GetComponent<global::Enemy>().Set("_health", 30f);
+            enemy.Type = EnemyType.FastZombie;
+            enemy.RunSpeed = 5f;
+            enemy.MinDamage = 5f;
+            enemy.MaxDamage = 10f;
+            // Its bites while it clings come slower than a hit stuns the hero, so he can kick.
+            enemy.AttackTime = 3f;
+            go.AddComponent<EnemyJumper>().Set("_jumpRange", range.Value).Set("_applyPlayerRunOffset", true).Set("_onlyInRange", true);
+            go.AddComponent<EnemyGrabber>();
+            var controller = go.GetComponent<Animator>().runtimeAnimatorController;
+            // ResetState(EnemyState.Jumping), 1, as it crouches; (Normal), 2, as it lands.
+            controller.AddState("Jump", 0.6f, false, "Idle", new AnimationEvent(0f, "ResetState", 1), new AnimationEvent(0.2f, "JumpForce"), new AnimationEvent(0.6f, "ResetState", 2));
+            controller.AddState("Grab", 1f, true);
+            controller.States.Find(s => s.Name == "GrabHit").Next = "Grab";
+            return go;
+        }
+
+        /// <summary>The explosive zombie: it walks slowly; hit, it burns (the Damaged layer, a
+        /// burning loop), runs and blows up a little later; it blows up at once when it dies,
+        /// when its attack lands (ExplodeOnAttack) or when the hero comes right up to it
+        /// (Explode).</summary>
+        private static GameObject ExplosiveZombie()
+        {
+            var go = Zombie(new Sequence { Children = { new IsPlayerInRange { Range = 0.5f }, new Explode() } });
+            go.name = "Explosive Zombie";
+            var enemy = go.GetComponent<global::Enemy>().Set("_health", 10f);
+            enemy.Type = EnemyType.ExplosiveZombie;
+            enemy.RunSpeed = 1.5f;
+            var controller = go.GetComponent<Animator>().runtimeAnimatorController;
+            controller.Layers.Add("Damaged");
+            controller.States.Find(s => s.Name == "Attack").Clip.events = new[] { new AnimationEvent(0.4f, "ExplodeOnAttack") };
+            var burning = go.AddComponent<AudioSource>();
+            burning.clip = AudioClip.Create("Zombie Burning", 1f);
+            burning.loop = true;
+            var blast = Make.Prefab("Explosion");
+            Make.Renderer(blast, "Explosion", "Foreground");
+            go.AddComponent<Explodable>().Set("_blowCurve", new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)))
+                .Set("_blowEffect", blast).Set("_explosionSound", Sound.Wrap(AudioClip.Create("Explosion", 2f)));
+            go.AddComponent<EnemyExplodable>();
+            return go;
         }
     }
 }

@@ -183,7 +183,7 @@ namespace Host
             references.HitSwooshHeavy = Sound.Wrap(AudioClip.Create("Swoosh Heavy", 0.4f));
             references.ArmoredZombieHit = Sound.Wrap(AudioClip.Create("Armored Hit", 0.4f));
             references.WriteCodeSound = Sound.Wrap(AudioClip.Create("Write Code", 0.4f));
-            references.Set("_slowZombie", Assets.Enemy).Set("_fastZombie", Assets.Enemy).Set("_armoredZombie", Assets.Enemy);
+            references.Set("_slowZombie", Assets.Enemy).Set("_fastZombie", Assets.FastEnemy).Set("_armoredZombie", Assets.Enemy);
         }
 
         /// <summary>The in-game interface: the main canvas with the status bar, the code patch

@@ -234,6 +234,7 @@ namespace Host
             zombie.name = "Zombie 1";
             zombie.transform.position = new Vector3(30f, 0f, 0f);
             zombie.GetComponent<global::Enemy>().SightOrientation = SightOrientation.Left;
+            Enemies(scene);
             var box = Make.Go("Locker", scene.Dynamic, typeof(UniqueName));
             box.transform.position = new Vector3(8f, 0f, 0f);
             Make.Renderer(box, "Locker", "Middleground");
@@ -283,6 +284,39 @@ namespace Host
             var bottle = Object.Instantiate(Assets.Throwable(ItemType.BottleOfBeer), scene.Dynamic);
             bottle.name = "Bottle";
             bottle.transform.position = new Vector3(22.5f, 0f, 0f);
+        }
+
+        /// <summary>Scene 4's enemies past the depot (x 42..58): a spawner (x 42.5) that lets two
+        /// zombies out behind the hero when he walks into its zone (x 45); a restrictor zone
+        /// (x 46) that zombies chasing him stop at; an explosive zombie (x 56) turned away and a
+        /// fast zombie (x 58) facing the way he comes.</summary>
+        private static void Enemies(GameScene scene)
+        {
+            var spawner = Make.Go("Enemy Spawner", scene.Static, typeof(InteractiveTrigger));
+            spawner.transform.position = new Vector3(42.5f, 0f, 0f);
+            spawner.GetComponent<InteractiveTrigger>().Listeners = new[] { spawner };
+            var point = Make.Go("Spawn Point", spawner.transform);
+            point.transform.localPosition = new Vector3(-0.5f, 0f, 0f);
+            spawner.AddComponent<EnemySpawner>().Set("_slowZombie", 2).Set("_spawnPoint", point.transform)
+                .Set("_enemyMoveDirection", BController.Direction.Right);
+            scene.Zone("Spawner Zone", 45f, spawner);
+
+            var restrictor = Make.Go("Enemy Restrictor", scene.Static);
+            restrictor.tag = "EventTrigger";
+            restrictor.transform.position = new Vector3(46f, 0f, 0f);
+            Make.Box(restrictor, 1f, 4f, true);
+            restrictor.AddComponent<EventTrigger>().Type = EventTriggerType.EnemySoftRestrictor;
+
+            PlaceEnemy(scene, Assets.ExplosiveEnemy, "Explosive Zombie", 56f, SightOrientation.Right);
+            PlaceEnemy(scene, Assets.FastEnemy, "Fast Zombie", 58f, SightOrientation.Left);
+        }
+
+        private static void PlaceEnemy(GameScene scene, GameObject prefab, string name, float x, SightOrientation orientation)
+        {
+            var enemy = Object.Instantiate(prefab, scene.Enemies);
+            enemy.name = name;
+            enemy.transform.position = new Vector3(x, 0f, 0f);
+            enemy.GetComponent<global::Enemy>().SightOrientation = orientation;
         }
 
         /// <summary>The depot's door (x 14): the hero uses it (E) repeatedly; its listeners hear

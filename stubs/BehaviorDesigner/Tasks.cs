@@ -1,6 +1,6 @@
 // Stand-in for Behavior Designer (a Unity plug-in, not available here): the task classes of
 // BehaviorDesigner.Runtime.Tasks (Task, Action, Conditional, ParentTask, Composite and the stock
-// Sequence composite), TaskStatus and the task attributes.
+// Sequence and Selector composites), TaskStatus and the task attributes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -182,6 +182,36 @@ namespace BehaviorDesigner.Runtime.Tasks
         public override bool CanExecute()
         {
             return _currentChildIndex < Children.Count && _executionStatus != TaskStatus.Failure;
+        }
+
+        public override void OnChildExecuted(TaskStatus childStatus)
+        {
+            _currentChildIndex++;
+            _executionStatus = childStatus;
+        }
+
+        public override void OnEnd()
+        {
+            _executionStatus = TaskStatus.Inactive;
+            _currentChildIndex = 0;
+        }
+    }
+
+    /// <summary>Runs its children in order until one succeeds.</summary>
+    [TaskDescription("The selector task is similar to an \"or\" operation. It will return success as soon as one of its child tasks return success.")]
+    public class Selector : Composite
+    {
+        [NonSerialized] private int _currentChildIndex;
+        [NonSerialized] private TaskStatus _executionStatus = TaskStatus.Inactive;
+
+        public override int CurrentChildIndex()
+        {
+            return _currentChildIndex;
+        }
+
+        public override bool CanExecute()
+        {
+            return _currentChildIndex < Children.Count && _executionStatus != TaskStatus.Success;
         }
 
         public override void OnChildExecuted(TaskStatus childStatus)

@@ -159,19 +159,23 @@ namespace UnityEngine
             _pendingTorque = 0f;
             var t = transform;
             var p = t.position;
-            if (_hasMoveTarget)
+            if (_hasMoveTarget && _isKinematic)
             {
                 _hasMoveTarget = false;
                 t.position = new Vector3(_moveTarget.x, _moveTarget.y, p.z);
             }
             else if (!_isKinematic)
             {
+                // MovePosition takes a dynamic body towards its target as its velocity would:
+                // static colliders stop it too.
+                var move = _hasMoveTarget ? new Vector2(_moveTarget.x - p.x, _moveTarget.y - p.y) : _velocity * dt;
+                _hasMoveTarget = false;
                 var own = GetComponentsInChildren<Collider2D>().Where(c => c.IsLive && !c.isTrigger && c.attachedRigidbody == this).ToList();
-                var dx = PhysicsWorld.Sweep(own, statics, 0, _velocity.x * dt);
-                if (dx != _velocity.x * dt) _velocity.x = 0f;
+                var dx = PhysicsWorld.Sweep(own, statics, 0, move.x);
+                if (dx != move.x) _velocity.x = 0f;
                 if (dx != 0f) t.position = new Vector3(p.x + dx, p.y, p.z);
-                var dy = PhysicsWorld.Sweep(own, statics, 1, _velocity.y * dt);
-                if (dy != _velocity.y * dt) _velocity.y = 0f;
+                var dy = PhysicsWorld.Sweep(own, statics, 1, move.y);
+                if (dy != move.y) _velocity.y = 0f;
                 if (dy != 0f) t.position = new Vector3(p.x + dx, p.y + dy, p.z);
             }
             else if (_velocity.x != 0f || _velocity.y != 0f)
