@@ -108,8 +108,8 @@ namespace Host
             Road(false);
         }
 
-        /// <summary>A road as 2; the demo's last road (15) has no lever: near its end the demo
-        /// ends (DemoEnd).</summary>
+        /// <summary>A road as 2; the demo's last road (15) and the roads beyond it (16, 17: the
+        /// Type3 and Type4 trains) have no lever: near its end the demo ends (DemoEnd).</summary>
         public static void Road(bool demoEnd)
         {
             var scene = GameScene.Build(SceneType.Road, 20f, 2f, 1200f);
@@ -118,6 +118,7 @@ namespace Host
             var train = Train.Build(scene.Static, 0f, 20f);
             if (demoEnd) Make.Add<DemoEnd>("Demo End", scene.Static);
             else RoadEnd(scene, train.gameObject);
+            if (demoEnd) KillPassengers(scene, train.transform);
             Scenery(scene);
             var trees = Make.Go("Trees", scene.Background.transform.GetChild(0), typeof(SpriteRenderer), typeof(BItem));
             trees.GetComponent<SpriteRenderer>().sprite = Sprite.Placeholder("Trees", 400, 300);
@@ -143,6 +144,25 @@ namespace Host
             var notifier = signals.AddComponent<BLayerNotifier>();
             notifier.Key = Train.BreakdownKey;
             notifier.Percent = 97f;
+        }
+
+        /// <summary>The demo's last road: at half way a signal (key 3) kills the chosen passengers
+        /// (KillPassangers): they leave the train and the roster, and what is left of them
+        /// shows.</summary>
+        private static void KillPassengers(GameScene scene, Transform train)
+        {
+            var chosen = System.Array.FindAll(train.GetComponentsInChildren<Passangers.PassangerController>(), p => p.name != "Doctor");
+            var killer = Make.Go("Kill Passangers", train);
+            var guro = Make.Go("Guro", killer.transform);
+            guro.transform.position = new Vector3(13f, 0f, 0f);
+            Make.Renderer(guro, "Guro", "Middleground");
+            killer.AddComponent<KillPassangers>().Set("_byKey", 3).Set("_passangers", chosen).Set("_guro", guro);
+            var signals = Make.Go("Kill Signals", scene.Background.transform);
+            signals.AddComponent<BLayer>();
+            signals.AddComponent<InteractiveTrigger>().Listeners = new[] { killer };
+            var notifier = signals.AddComponent<BLayerNotifier>();
+            notifier.Key = 3;
+            notifier.Percent = 50f;
         }
 
         /// <summary>Scenery that changes with the road's progress: the far layer sinks
@@ -246,6 +266,7 @@ namespace Host
                 new ItemEntry { Name = "Coins", Amount = 3 }
             };
             box.AddComponent<PauseInput>();
+            box.AddComponent<InteractiveSoundCaster>().SoundToPlay = Sound.Wrap(AudioClip.Create("Locker Open", 1f));
             Bird(scene.Dynamic, 10.5f);
             var checkpoint = Make.Go("Checkpoint", scene.Dynamic, typeof(UniqueName));
             checkpoint.tag = "EventTrigger";
@@ -262,7 +283,20 @@ namespace Host
             ThemeZone(scene, "Depot Inside", 17f, AmbientThemeType.Indoor);
             DepotFore(scene, DepotDoor(scene));
             Popups(scene);
+            Passages(scene, depot);
             Yard(scene);
+            CoughZone(scene);
+            Assets.WaitingPassenger("Teacher", scene.Dynamic, 27f);
+        }
+
+        /// <summary>Behind the start (x 0.2..1.0): the air makes the hero cough, once.</summary>
+        private static void CoughZone(GameScene scene)
+        {
+            var zone = scene.Zone("Cough Zone", 0.6f).gameObject;
+            zone.transform.SetParent(scene.Dynamic);
+            zone.AddComponent<UniqueName>();
+            zone.GetComponent<BoxCollider2D>().size = new Vector2(0.8f, 4f);
+            zone.AddComponent<PlayerCoughTrigger>().Set("_animationName", "Cough");
         }
 
         /// <summary>The way to the yard: a key box (x 18.5) holding key A, the yard gate (x 20.5)
@@ -320,14 +354,33 @@ namespace Host
         }
 
         /// <summary>The depot's door (x 14): the hero uses it (E) repeatedly; its listeners hear
-        /// key 0.</summary>
+        /// key 0, and it takes him inside (x 25) behind a fade.</summary>
         private static GameObject DepotDoor(GameScene scene)
         {
             var door = Make.Go("Depot Door", scene.Static, typeof(InteractiveTrigger));
             door.transform.position = new Vector3(14f, 0f, 0f);
             Make.Renderer(door, "Depot Door", "Middleground");
             door.AddComponent<Interactive>().ReadyByDefault = true;
+            var inside = Make.Go("Depot Inside Point", scene.Static).transform;
+            inside.position = new Vector3(25f, 0f, 0f);
+            door.AddComponent<InteractiveTeleport>().Destination = inside;
             return door;
+        }
+
+        /// <summary>Scene 4's ways: a central ladder (x 6.5) to a loft, a side ladder (x 33) at
+        /// the edge of its loft; inside the depot (the zone where the door lands, x 25, sequence
+        /// 16) the camera holds on the building, the hero goes behind it (MiddleMinus) and passes
+        /// obstacles; out of it (x 26, sequence 17) the three are undone.</summary>
+        private static void Passages(GameScene scene, GameObject depot)
+        {
+            scene.Ladder("Ladder", 6.5f, 3.1f, LadderOrientation.Central, 5.5f, 7.5f);
+            scene.Ladder("Side Ladder", 33f, 3.1f, LadderOrientation.PlayerAtLeft, 33f, 35.5f);
+            scene.Sequence(16, new SetCameraFollowBy { FollowBy = depot },
+                new ChangeSortingLayer { SortingLayer = PlayerSortingLayer.MiddleMinus }, new PlayerObstacleIgnore { On = true });
+            scene.Sequence(17, new SetCameraFollowBy { FollowByPlayer = true },
+                new ChangeSortingLayer { SortingLayer = PlayerSortingLayer.Default }, new PlayerObstacleIgnore { On = false });
+            scene.Zone("Depot In Zone", 25f, scene.Scene.gameObject).NotificationKey = 16;
+            scene.Zone("Depot Out Zone", 26f, scene.Scene.gameObject).NotificationKey = 17;
         }
 
         /// <summary>The cover over the depot building: it clears once the hero goes through the
