@@ -322,8 +322,8 @@ namespace Host
 
         /// <summary>Scene 4's enemies past the depot (x 42..58): a spawner (x 42.5) that lets two
         /// zombies out behind the hero when he walks into its zone (x 45); a restrictor zone
-        /// (x 46) that zombies chasing him stop at; an explosive zombie (x 56) turned away and a
-        /// fast zombie (x 58) facing the way he comes.</summary>
+        /// (x 46) that zombies chasing him rightwards stop at; an explosive zombie (x 56) turned
+        /// away and a fast zombie (x 58) facing the way he comes.</summary>
         private static void Enemies(GameScene scene)
         {
             var spawner = Make.Go("Enemy Spawner", scene.Static, typeof(InteractiveTrigger));

@@ -34,10 +34,11 @@ namespace UnityEngine
             set { _sharedMaterial = value; }
         }
 
-        /// <summary>The Rigidbody2D on this object or the nearest parent, as in Unity.</summary>
+        /// <summary>The Rigidbody2D on this object or the nearest parent, as in Unity; none while
+        /// the collider is disabled or its object inactive (it is then off the body).</summary>
         public Rigidbody2D attachedRigidbody
         {
-            get { return GetComponentInParent<Rigidbody2D>(); }
+            get { return IsLive ? GetComponentInParent<Rigidbody2D>() : null; }
         }
 
         /// <summary>The world box around the shape; empty when the collider is disabled or its
