@@ -42,8 +42,8 @@ namespace Host
             CreatePassengers();
             Interface = CreateInterfaceSettings();
             CreateWeapons();
-            CreateEnemies();
             CreateEffects();
+            CreateEnemies();
         }
 
         /// <summary>Every item type with a price range (the shop's and the garbage payout's

@@ -186,7 +186,7 @@ namespace Host
             references.LightingManager = Assets.Lighting;
             references.DefaultDiffuse = new Material { name = "Default Diffuse" };
             references.ShadowDiffuse = new Material { name = "Shadow Diffuse" };
-            references.Set("_slowZombie", Assets.Enemy).Set("_fastZombie", Assets.Enemy).Set("_armoredZombie", Assets.Enemy);
+            references.Set("_slowZombie", Assets.Enemy).Set("_fastZombie", Assets.FastEnemy).Set("_armoredZombie", Assets.Enemy);
         }
 
         /// <summary>The in-game interface: the main canvas with the status bar, the code patch
