@@ -14,16 +14,17 @@ namespace Game.Tests
         public void ShotZombieLiesOnTheFloorAndTheWallHoldsTheHero()
         {
             var data = HostRun.NewDataFolder();
-            Save.Write(data, 4);
-            var commands = new List<string> { "wait 1400", "click Continue", "wait 600", "mouse 1900 560", "hold A 120", "show", "wait 600", "hold D 400", "wait 120" };
-            for (var i = 0; i < 15; i++) commands.AddRange(i == 7 ? new[] { "press R", "wait 60" } : new[] { "press Mouse0", "wait 20" });
+            Save.Write(data, 4, items: new Dictionary<ItemType, int> { [ItemType.PistolAmmo] = 40 });
+            var commands = new List<string> { "wait 1400", "click Continue", "wait 600", "mouse 1900 560", "hold A 120", "show", "wait 600", "hold D 400" };
+            // Aim and damage are random: enough shots (an empty clip reloads on the next) to kill it.
+            for (var i = 0; i < 30; i++) commands.AddRange(new[] { "press Mouse0", "wait 20" });
             commands.AddRange(new[] { "wait 60", "show", "hold A 60", "show", "quit" });
             var (exit, output) = HostRun.Run(data, commands.ToArray());
 
             var screens = Regex.Split(output, "== scene ");
             Assert.Equal(0, exit);
             Assert.Contains("[sprite] Player at 0.3, 0.0", screens[1]);
-            var zombie = Regex.Match(screens[2], @"\[sprite\] Zombie 1 at \d+\.\d, 0\.0").Value;
+            var zombie = Regex.Match(screens[2], @"\[sprite\] Zombie 1 at \d+\.\d, 0\.0 \(Dead").Value;
             Assert.NotEmpty(zombie);
             Assert.Contains(zombie, screens[3]);
             Assert.DoesNotContain(Regex.Match(screens[2], @"\[sprite\] Player at .*").Value, screens[3]);
