@@ -169,40 +169,34 @@ namespace BehaviorDesigner.Runtime.Tasks
 
     /// <summary>Runs its children in order until one fails.</summary>
     [TaskDescription("The sequence task is similar to an \"and\" operation. It will return failure as soon as one of its child tasks return failure.")]
-    public class Sequence : Composite
+    public class Sequence : InOrder
     {
-        [NonSerialized] private int _currentChildIndex;
-        [NonSerialized] private TaskStatus _executionStatus = TaskStatus.Inactive;
-
-        public override int CurrentChildIndex()
+        public Sequence() : base(TaskStatus.Failure)
         {
-            return _currentChildIndex;
-        }
-
-        public override bool CanExecute()
-        {
-            return _currentChildIndex < Children.Count && _executionStatus != TaskStatus.Failure;
-        }
-
-        public override void OnChildExecuted(TaskStatus childStatus)
-        {
-            _currentChildIndex++;
-            _executionStatus = childStatus;
-        }
-
-        public override void OnEnd()
-        {
-            _executionStatus = TaskStatus.Inactive;
-            _currentChildIndex = 0;
         }
     }
 
     /// <summary>Runs its children in order until one succeeds.</summary>
     [TaskDescription("The selector task is similar to an \"or\" operation. It will return success as soon as one of its child tasks return success.")]
-    public class Selector : Composite
+    public class Selector : InOrder
     {
+        public Selector() : base(TaskStatus.Success)
+        {
+        }
+    }
+
+    /// <summary>The stand-in's common part of Sequence and Selector: children run in order until
+    /// one ends with the status that stops the run.</summary>
+    public abstract class InOrder : Composite
+    {
+        private readonly TaskStatus _stopOn;
         [NonSerialized] private int _currentChildIndex;
         [NonSerialized] private TaskStatus _executionStatus = TaskStatus.Inactive;
+
+        protected InOrder(TaskStatus stopOn)
+        {
+            _stopOn = stopOn;
+        }
 
         public override int CurrentChildIndex()
         {
@@ -211,7 +205,7 @@ namespace BehaviorDesigner.Runtime.Tasks
 
         public override bool CanExecute()
         {
-            return _currentChildIndex < Children.Count && _executionStatus != TaskStatus.Success;
+            return _currentChildIndex < Children.Count && _executionStatus != _stopOn;
         }
 
         public override void OnChildExecuted(TaskStatus childStatus)
