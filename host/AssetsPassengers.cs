@@ -19,6 +19,9 @@ namespace Host
             PassengerPrefabs.Add(PassengerPrefab("Doctor", new PassangerReward { MoneyReward = 30, Type = ItemType.MedKit, Amount = 2 }, PassangerIdentity.Female));
             PassengerPrefabs.Add(PassengerPrefab("Mechanic", new PassangerReward { MoneyReward = 20, Type = ItemType.Food, Amount = 3 }, PassangerIdentity.Male));
             PassengerPrefabs.Add(PassengerPrefab("Teacher", new PassangerReward { MoneyReward = 25, Type = ItemType.PistolAmmo, Amount = 6 }, PassangerIdentity.Male));
+            PassengerPrefabs.Add(PassengerPrefab("Nurse", new PassangerReward { MoneyReward = 25, Type = ItemType.MedKit, Amount = 1 }, PassangerIdentity.Female));
+            PassengerPrefabs.Add(PassengerPrefab("Driver", new PassangerReward { MoneyReward = 20, Type = ItemType.Food, Amount = 2 }, PassangerIdentity.Male));
+            PassengerPrefabs.Add(PassengerPrefab("Student", new PassangerReward { MoneyReward = 15, Type = ItemType.PistolAmmo, Amount = 4 }, PassangerIdentity.Female));
         }
 
         /// <summary>A passenger waiting in a level, looking as its prefab does (the same name):

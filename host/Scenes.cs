@@ -346,7 +346,7 @@ namespace Host
             PlaceEnemy(scene, Assets.FastEnemy, "Fast Zombie", 58f, SightOrientation.Left);
         }
 
-        private static void PlaceEnemy(GameScene scene, GameObject prefab, string name, float x, SightOrientation orientation)
+        internal static void PlaceEnemy(GameScene scene, GameObject prefab, string name, float x, SightOrientation orientation)
         {
             var enemy = Object.Instantiate(prefab, scene.Enemies);
             enemy.name = name;
@@ -424,11 +424,13 @@ namespace Host
             hint.AddComponent<TextPopupTriggerListener>();
         }
 
-        /// <summary>A bird on the ground: it pecks and eats while idle; a sound near it (a shot)
-        /// sets Disturbed, and the take-off clip's Fly event sends it up.</summary>
+        /// <summary>A bird on the ground (on the layer shots hit and characters pass): it pecks
+        /// and eats while idle; a sound near it (a shot) sets Disturbed, and the take-off clip's
+        /// Fly event sends it up; a shot that hits it kills it.</summary>
         private static void Bird(Transform parent, float x)
         {
             var go = Make.Go("Bird", parent, typeof(UniqueName), typeof(SoundListener));
+            go.layer = LayerMask.NameToLayer("BulletCollision");
             go.transform.position = new Vector3(x, 0f, 0f);
             Make.Renderer(go, "Bird", "Middleground");
             Make.Box(go, 0.4f, 0.4f, true);
@@ -505,7 +507,7 @@ namespace Host
 
         /// <summary>A breakable standing on the ground (DestroyableObstackle, on the layer shots
         /// hit and characters pass).</summary>
-        private static DestroyableObstackle Breakable(GameScene scene, string name, float x, float height)
+        internal static DestroyableObstackle Breakable(GameScene scene, string name, float x, float height)
         {
             var go = Make.Go(name, scene.Dynamic, typeof(UniqueName));
             go.layer = LayerMask.NameToLayer("BulletCollision");

@@ -167,7 +167,7 @@ namespace Host
 
         /// <summary>13 (hostile): two key panels (x 8, 12); once both are used the gate (x 20)
         /// opens (its Open clip disables it, which takes its bar away) and the way to the train
-        /// door is free.</summary>
+        /// door is open, past the zombies behind the gate.</summary>
         public static void E49()
         {
             var scene = Station(SceneType.Hostile, false, false);
@@ -187,6 +187,21 @@ namespace Host
                 panel.AddComponent<Interactive>().ReadyByDefault = true;
                 panel.AddComponent<E49KeyPanel>().Set("_toActivate", listener);
             }
+            Blasts(scene);
+        }
+
+        /// <summary>E49's zombies behind the gate, turned away: an explosive zombie (x 21) with
+        /// three fast ones at its back (shot, they come at the hero and the gate's bar holds them
+        /// in its blast); out of earshot of that, a barrel (27.5) that one shot blows, with four
+        /// fast zombies at its back.</summary>
+        private static void Blasts(GameScene scene)
+        {
+            Scenes.PlaceEnemy(scene, Assets.ExplosiveEnemy, "Explosive Zombie", 21f, SightOrientation.Right);
+            foreach (var x in new[] { 21.7f, 22.2f, 22.7f }) Scenes.PlaceEnemy(scene, Assets.FastEnemy, "Fast Zombie " + x, x, SightOrientation.Right);
+            var barrel = Scenes.Breakable(scene, "Barrel", 27.5f, 1.2f);
+            barrel.Health = 5f;
+            Assets.AddExplodable(barrel.gameObject);
+            foreach (var x in new[] { 28.3f, 28.7f, 29.1f, 29.5f }) Scenes.PlaceEnemy(scene, Assets.FastEnemy, "Fast Zombie " + x, x, SightOrientation.Right);
         }
 
         /// <summary>14, the ending (SequenceE51): walking home the hero slows (zone at 6), coughs

@@ -98,7 +98,7 @@ namespace Host
                 var passenger = Object.Instantiate(prefab.gameObject, chatter.transform);
                 passenger.name = prefab.name;
                 passenger.transform.position = new Vector3(x, 0f, 0f);
-                x += 2f;
+                x += 1.5f;
             }
         }
 

@@ -49,16 +49,17 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 9: a shot near the bird sends it flying; the checkpoint reached just
-        /// after saves it, still in view, as notified; restarting from that checkpoint (pause
-        /// menu) restores the checkpoint and the notification removes the bird.</summary>
+        /// <summary>Issue 9: a shot over the bird (one that hits it kills it) sends it flying; the
+        /// checkpoint reached just after saves it, still in view, as notified; restarting from
+        /// that checkpoint (pause menu) restores the checkpoint and the notification removes the
+        /// bird.</summary>
         [Fact]
         public void CheckpointRemovesABirdThatHasFlown()
         {
             var data = HostRun.NewDataFolder();
             Save.Write(data, 4);
             var (exit, output) = HostRun.Run(data,
-                "wait 1400", "click Continue", "wait 600", "mouse 1900 540", "hold D 140", "show",
+                "wait 1400", "click Continue", "wait 600", "mouse 1900 800", "hold D 140", "show",
                 "press Mouse0", "hold D 30", "show",
                 "press Escape", "wait 60", "click Restart Checkpoint", "wait 600", "show", "quit");
 
