@@ -16,22 +16,12 @@ namespace Game.Tests
             var data = HostRun.NewDataFolder();
             Save.Write(data, 4);
             var commands = new List<string> { "wait 1400", "click Continue", "wait 600", "hold D 56", "mouse 20 560" };
-            void Press(string key, int times, int wait)
-            {
-                for (var i = 0; i < times; i++) commands.AddRange(new[] { "press " + key, "wait " + wait });
-            }
-            Press("Mouse1", 4, 40);
+            commands.AddRange(HostRun.Presses("Mouse1", 4, 40));
             commands.AddRange(new[] { "show", "mouse 1900 560", "hold D 310", "wait 120" });
-            for (var i = 0; i < 4; i++)
-            {
-                Press("Mouse1", 1, 30);
-                Press("Mouse0", 2, 30);
-            }
-            Press("R", 1, 90);
-            Press("Mouse0", 4, 20);
+            commands.AddRange(HostRun.DownZombie1());
             commands.AddRange(new[] { "hold D 180", "mouse 1900 500" });
-            Press("R", 1, 90);
-            Press("Mouse0", 3, 20);
+            commands.AddRange(HostRun.Presses("R", 1, 90));
+            commands.AddRange(HostRun.Presses("Mouse0", 3, 20));
             commands.AddRange(new[] { "wait 150", "show", "quit" });
             var (exit, output) = HostRun.Run(data, commands.ToArray());
 

@@ -15,21 +15,11 @@ namespace Game.Tests
             var data = HostRun.NewDataFolder();
             Save.Write(data, 4);
             var commands = new List<string> { "wait 1400", "click Continue", "wait 600", "mouse 1900 560", "hold D 350", "wait 120" };
-            void Press(string key, int times, int wait)
-            {
-                for (var i = 0; i < times; i++) commands.AddRange(new[] { "press " + key, "wait " + wait });
-            }
-            for (var i = 0; i < 4; i++)
-            {
-                Press("Mouse1", 1, 30);
-                Press("Mouse0", 2, 30);
-            }
-            Press("R", 1, 90);
-            Press("Mouse0", 4, 20);
+            commands.AddRange(HostRun.DownZombie1());
             commands.AddRange(new[] { "hold D 610", "show" });
-            Press("Mouse1", 16, 30);
-            Press("R", 1, 90);
-            Press("Mouse0", 6, 15);
+            commands.AddRange(HostRun.Presses("Mouse1", 16, 30));
+            commands.AddRange(HostRun.Presses("R", 1, 90));
+            commands.AddRange(HostRun.Presses("Mouse0", 6, 15));
             commands.AddRange(new[] { "wait 15", "show", "wait 120", "show", "quit" });
             var (exit, output) = HostRun.Run(data, commands.ToArray());
 

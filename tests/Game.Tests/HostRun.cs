@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
@@ -10,6 +12,21 @@ namespace Game.Tests
     /// folder, feeding it commands; gives back what it printed.</summary>
     public static class HostRun
     {
+        /// <summary>A key pressed the given times, each press followed by a wait of the given
+        /// frames.</summary>
+        public static IEnumerable<string> Presses(string key, int times, int wait)
+        {
+            return Enumerable.Repeat(new[] { "press " + key, "wait " + wait }, times).SelectMany(press => press);
+        }
+
+        /// <summary>Scene 4's Zombie 1 put down as it comes at the hero (facing it): kicks and
+        /// shots, a reload, more shots.</summary>
+        public static IEnumerable<string> DownZombie1()
+        {
+            return Enumerable.Range(0, 4).SelectMany(_ => Presses("Mouse1", 1, 30).Concat(Presses("Mouse0", 2, 30)))
+                .Concat(Presses("R", 1, 90)).Concat(Presses("Mouse0", 4, 20));
+        }
+
         public static string NewDataFolder()
         {
             var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));

@@ -17,7 +17,7 @@ namespace Game.Tests
             Save.Write(data, 4, items: new Dictionary<ItemType, int> { [ItemType.PistolAmmo] = 40 });
             var commands = new List<string> { "wait 1400", "click Continue", "wait 600", "mouse 1900 560", "hold A 120", "show", "wait 600", "hold D 400" };
             // Aim and damage are random: enough shots (an empty clip reloads on the next) to kill it.
-            for (var i = 0; i < 30; i++) commands.AddRange(new[] { "press Mouse0", "wait 20" });
+            commands.AddRange(HostRun.Presses("Mouse0", 30, 20));
             commands.AddRange(new[] { "wait 60", "show", "hold A 60", "show", "quit" });
             var (exit, output) = HostRun.Run(data, commands.ToArray());
 

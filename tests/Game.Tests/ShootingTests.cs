@@ -16,9 +16,9 @@ namespace Game.Tests
             var data = HostRun.NewDataFolder();
             Save.Write(data, 4);
             var commands = new List<string> { "wait 1400", "click Continue", "wait 600", "mouse 1900 560", "show" };
-            for (var i = 0; i < 8; i++) commands.AddRange(new[] { "press Mouse0", "wait 20" });
+            commands.AddRange(HostRun.Presses("Mouse0", 8, 20));
             commands.AddRange(new[] { "show", "press Mouse0", "wait 90", "show" });
-            for (var i = 0; i < 9; i++) commands.AddRange(new[] { "press Mouse0", "wait 20" });
+            commands.AddRange(HostRun.Presses("Mouse0", 9, 20));
             commands.AddRange(new[] { "show", "quit" });
             var (exit, output) = HostRun.Run(data, commands.ToArray());
 
