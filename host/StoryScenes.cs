@@ -192,8 +192,9 @@ namespace Host
 
         /// <summary>E49's zombies behind the gate, turned away: an explosive zombie (x 21) with
         /// three fast ones at its back (shot, they come at the hero and the gate's bar holds them
-        /// in its blast); out of earshot of that, a barrel (27.5) that one shot blows, with four
-        /// fast zombies at its back.</summary>
+        /// in its blast); out of earshot of that, past the train door, a barrel (27.5) with four
+        /// fast zombies at its back: reached once the gate is open, one shot from behind them
+        /// blows it (from the bar it lies at the pistol's reach, and shots there are heard).</summary>
         private static void Blasts(GameScene scene)
         {
             Scenes.PlaceEnemy(scene, Assets.ExplosiveEnemy, "Explosive Zombie", 21f, SightOrientation.Right);
