@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using I2.Loc;
 using UnityEngine;
@@ -134,19 +135,19 @@ public class DialogMessageData
     
     /// <summary>
     /// Terms look like
-    /// "Dialog/&lt;scene&gt;/&lt;object&gt;_&lt;percent&gt;_&lt;number&gt;|N|&lt;duration&gt;". An
-    /// object name with '_' in it would shift the later fields.
+    /// "Dialog/&lt;scene&gt;/&lt;object&gt;_&lt;percent&gt;_&lt;number&gt;|N|&lt;duration&gt;". The
+    /// percent and number are the last two '_' fields, so an object name may hold '_'.
     /// </summary>
     public String SceneNumber { get { return Term.Term.Split('/')[1]; } }
-    public String ObjectName { get { return Term.Term.Split('/')[2].Split('_')[0]; } }
+    public String ObjectName { get { var f = Term.Term.Split('/')[2].Split('_'); return String.Join("_", f.Take(f.Length - 2)); } }
 
     public Single PercentOrIndex
     {
         get
         {  
-            // Parsed with the current culture, so a term written with a comma decimal separator
-            // reads back differently.
-            return Single.Parse(Term.Term.Split('/')[2].Split('_')[1]); 
+            // Parsed with the invariant culture, as the index mark is written.
+            var f = Term.Term.Split('/')[2].Split('_');
+            return Single.Parse(f[f.Length - 2], CultureInfo.InvariantCulture); 
         }
         set
         {
@@ -187,7 +188,7 @@ public class DialogMessageData
         }
     }
 
-    public Int32 MessageNumber { get { return Int32.Parse((Term.Term.Split('/')[2].Split('_')[2]).Split('|')[0]); } }
+    public Int32 MessageNumber { get { return Int32.Parse((Term.Term.Split('/')[2].Split('_').Last()).Split('|')[0]); } }
 
     private string UpdatedTermData(Single indexMark, Boolean notifier, Int32 duration)
     {
@@ -197,14 +198,14 @@ public class DialogMessageData
         if (duration > 0 && duration < 600)
             options += "|" + duration;
 
-        // The index mark is formatted with the current culture, so a fraction such as 0.5 can come
-        // out as "0,5".
-        return "Dialog/" + SceneNumber + "/" + ObjectName + "_" + indexMark + "_" + MessageNumber + options;
+        // The index mark is formatted with the invariant culture, so a fraction such as 0.5 is
+        // written "0.5" on every machine.
+        return "Dialog/" + SceneNumber + "/" + ObjectName + "_" + indexMark.ToString(CultureInfo.InvariantCulture) + "_" + MessageNumber + options;
     }
 
     private string NewTermData(string stationNumber, string objectName, float indexMark, int messageNumber)
     {
-        return "Dialog/" + stationNumber + "/" + objectName + "_" + indexMark + "_" + messageNumber;
+        return "Dialog/" + stationNumber + "/" + objectName + "_" + indexMark.ToString(CultureInfo.InvariantCulture) + "_" + messageNumber;
     }
 
     private void UpdateTerm(String term)

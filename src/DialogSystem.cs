@@ -197,6 +197,8 @@ public class DialogSystem : MonoBehaviour, IInteractive
     private IEnumerator CheckDialogsIsReady()
     {
         bool roadScene = GameManager.CurrentScene.Type == SceneType.Road;
+        // Kept across frames: set when a dialog becomes current, read each frame it stays current.
+        bool enableCountdown = false;
         while(!_disabled && (Dialogs.Length > 0 || CurrentDialog != null))
         {
 		    // ready-check
@@ -214,7 +216,6 @@ public class DialogSystem : MonoBehaviour, IInteractive
             }
             
             // load
-            bool enableCountdown = false;
             var newReadyDialogs = Dialogs.Where(d => d.Ready).ToList();
             if(newReadyDialogs.Any())
             {
@@ -223,7 +224,7 @@ public class DialogSystem : MonoBehaviour, IInteractive
                 CurrentDialog = newReadyDialogs.Last();
                 int duration = CurrentDialog.Duration;
                 // Durations of 0 or 600 and above never expire. A shorter one clears the dialog
-                // only if no message has been said yet.
+                // only if the player has not begun to talk to it.
                 enableCountdown = duration > 0 && duration < 600;
                 Dialogs = Dialogs.Except(newReadyDialogs).ToArray();
             }
@@ -232,7 +233,7 @@ public class DialogSystem : MonoBehaviour, IInteractive
             if(CurrentDialog != null)
             {
                 CurrentDialog.TimeElapsed += Time.deltaTime;
-                if(enableCountdown && CurrentDialog.TimeElapsed >= CurrentDialog.Duration && CurrentDialog.CurrentIndex == 0)
+                if(enableCountdown && !_saying && CurrentDialog.TimeElapsed >= CurrentDialog.Duration && CurrentDialog.CurrentIndex == 0)
                 {
                     CurrentDialog = null;
                 }

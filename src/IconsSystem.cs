@@ -72,14 +72,14 @@ public class IconsSystem : MonoBehaviour
 
         if (_currentIcon.Key != icon)
         {
-            // Started and stopped by name; only a string-started coroutine can be stopped this
-            // way.
-            StopCoroutine("IconsController");
+            // Started and stopped through _iconsController, as RemoveIcon does, so either can stop
+            // the other's controller.
+            if (_iconsController != null) StopCoroutine(_iconsController);
             // The replaced icon becomes the fallback, dropping whatever was there before.
             _latestIcon = _currentIcon;
 
             _currentIcon = new KeyValuePair<Icon, bool>(icon, blink);
-            StartCoroutine("IconsController");
+            _iconsController = StartCoroutine(IconsController());
         }
 
         if (toInterface)

@@ -309,8 +309,9 @@ public class TrainCargoTwoPanel : MonoBehaviour
 		float elapsed = 0;
 		float timeToCool = 1;
 		float coolAmount = 0.25f;
-		// Cools the side currently facing the player; a turning crystal reports -1 here.
-		int sideIndex = GetVisibleSide();
+		// Cools the side last seen facing the player, so a turning crystal cools the side it shows
+		// before the turn.
+		int sideIndex = _latestVisibleSide;
 		float initialValue = _crystalSides[sideIndex];
 		float desiredValue = Mathf.Clamp01(initialValue - coolAmount);
 		while (true)

@@ -503,6 +503,7 @@ public class TrainConsoleChatPage : MonoBehaviour
     {
         GameObject messageBox = Instantiate(_controller.OfflineBox);
         messageBox.transform.SetParent(_messagesParent);
+        messageBox.transform.localScale = Vector3.one;
         TextMeshProUGUI messageBoxText = messageBox.GetComponentInChildren<TextMeshProUGUI>();
         // Shows only the first word of the contact's displayed name before the offline text.
         messageBoxText.text = _contactNameText.text.Split(' ')[0] + " " + ScriptLocalization.Main.IsOffline;

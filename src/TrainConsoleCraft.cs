@@ -67,6 +67,7 @@ public class TrainConsoleCraft : MonoBehaviour {
     /// </summary>
     private int _selectedItemIndex = -1;
     private Coroutine _buttonPressedCoroutine;
+    private Coroutine _whileNotMainPageCoroutine;
 
     private void Awake() {
         _console = GetComponentInParent<TrainConsolePanel>();
@@ -93,7 +94,7 @@ public class TrainConsoleCraft : MonoBehaviour {
         MyUI.SetCanvasState(_craftPage, true);
         // Keeps CloseLocked set while the detail page is open, so the close input returns to the
         // grid instead of closing the console.
-        StartCoroutine(WhileNotMainPage());
+        _whileNotMainPageCoroutine = StartCoroutine(WhileNotMainPage());
     }
 
     public void OnCraftButtonSubmit() {
@@ -227,8 +228,8 @@ public class TrainConsoleCraft : MonoBehaviour {
     }
 
     private void SetDefaultPage() {
-        // StopCoroutine with a new enumerator does not stop the running WhileNotMainPage instance.
-        StopCoroutine(WhileNotMainPage());
+        // Stops the running WhileNotMainPage, so no stale loop waits for a later close input.
+        if (_whileNotMainPageCoroutine != null) StopCoroutine(_whileNotMainPageCoroutine);
 
         _console.CloseLocked = false;
         MyUI.SetCanvasState(_itemSelectionPage, true);

@@ -83,9 +83,10 @@ public class TrainConsoleMap : MonoBehaviour
 	}
 
 	private Vector3[] GetRoadNodes(Image[] roads) {
-		// Takes the visible road whose name sorts last, compared as text, so "10-11" sorts before
-		// "2-3". Its child transforms, in order, are the path nodes. Throws if no road is visible.
-		Image currentRoad = roads.Where(r => r.gameObject.activeSelf).OrderBy(r => r.name).Last();
+		// Takes the visible road whose start station (the number before '-') is highest, so
+		// "10-11" comes after "2-3". Its child transforms, in order, are the path nodes. Throws if
+		// no road is visible.
+		Image currentRoad = roads.Where(r => r.gameObject.activeSelf).OrderBy(r => int.Parse(r.name.Split('-').First())).Last();
 		List<Vector3> nodes = new List<Vector3>();
 		foreach (Transform node in currentRoad.transform) {
 			nodes.Add(node.position);

@@ -130,8 +130,10 @@ public class TrainConsolePanel : MonoBehaviour
 			} else {
 				currentSelectedButton = _miscButton;
 			}
-			// _firstSelect is never cleared here, so _firstSelected is always the one chosen.
+			// _firstSelected on the first showing only; later showings select the current tab's
+			// button.
 			EventSystem.current.SetSelectedGameObject(_firstSelect ? _firstSelected : currentSelectedButton.gameObject);
+			_firstSelect = false;
 		}
         PanelShown = visible;
 	}

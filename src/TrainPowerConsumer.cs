@@ -73,8 +73,8 @@ public class TrainPowerConsumer : MonoBehaviour {
 
     var fromAlphaValue = on ? 0 : 1;
     var toAlphaValue = on ? 1 : 0;
-    DOTween.To(() => _displayOveruse.color.a, a => _displayOveruse.color = _displayOveruse.color.WithAlphaSetTo(a), fromAlphaValue, 1);
-    DOTween.To(() => _okImage.color.a, a => _okImage.color = _okImage.color.WithAlphaSetTo(a), toAlphaValue, 1);
+    DOTween.To(() => _displayOveruse.color.a, a => _displayOveruse.color = _displayOveruse.color.WithAlphaSetTo(a), fromAlphaValue, 1).SetTarget(_displayOveruse);
+    DOTween.To(() => _okImage.color.a, a => _okImage.color = _okImage.color.WithAlphaSetTo(a), toAlphaValue, 1).SetTarget(_okImage);
 
   }
 

@@ -57,7 +57,7 @@ public class UIPopup : MonoBehaviour, IInteractive
 			});
 		}
 
-		_childButtons = GetComponentsInChildren<Button>(true);
+		_childButtons = _popupPanel.GetComponentsInChildren<Button>(true);
 
 		for (var a = 0; a < _childButtons.Length; a++)
 		{

@@ -38,7 +38,7 @@ namespace Passangers
 			string term = ToTerm(scene, sequenceId, false, 0, caseId, messageId, passenger);
 			TermData termData = source.AddTerm(term);
 			if(entry != null)
-				termData.Languages = entry.Term.Languages;
+				termData.Languages = entry.Term.Languages.ToArray();
 		}
 
 		public string GetMessage()

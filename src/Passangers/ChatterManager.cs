@@ -126,7 +126,7 @@ namespace Passangers
 				ChattingPassanger currentPassanger = _passangers.SingleOrDefault(p => p.CurrentRole == currentEntry.Passanger);
 				// A missing or dead speaker ends the whole case, not just this line.
 				if(currentPassanger == null || currentPassanger.Passanger.IsDead)
-					yield break;
+					break;
 
 				while(currentPassanger.IsInEvent)
 					yield return null;
@@ -281,7 +281,7 @@ namespace Passangers
 
 			// Named roles are cast before Random ones so a random pick cannot take a required
 			// named passenger.
-			List<string> orderedKeys = new List<string>(passangersNames.OrderBy(n => !n.Contains("Random")));
+			List<string> orderedKeys = new List<string>(passangersNames.OrderBy(n => n.Contains("Random")));
 
 			List<ChattingPassanger> freePassangers = _passangers.Where(p => p.CanChat).ToList();
 			foreach(string key in orderedKeys)
@@ -358,9 +358,8 @@ namespace Passangers
 			LocalizationManager.UpdateSources();
 			LanguageSource source = LocalizationManager.Sources[0];
 
-			// Prefix match also picks up scenes whose id starts with this one, e.g. "1" matches
-			// "10".
-			ChatterEntry[] res = source.GetTermsList().Where(t => t.StartsWith("Chatter/" +sceneNumber))
+			// The scene id is matched up to its '/', so "1" does not pick up scene "10".
+			ChatterEntry[] res = source.GetTermsList().Where(t => t.StartsWith("Chatter/" +sceneNumber + "/"))
 				.Select(t => new ChatterEntry(source.GetTermData(t))).OrderBy(t => t.Term.Term).ToArray();
 
 			return res;

@@ -36,7 +36,7 @@ namespace Passangers
             // The passenger's own Interactive is added at runtime, so body search can later fade
             // it out.
             gameObject.AddComponent<Interactive>();
-            transform.position.SetZ(0);
+            transform.position = transform.position.SetZ(0);
 
             // Popup and dialog window are created in Awake so PassangerRequirementsSystem can
             // write to StatsPopup from its Start.

@@ -1,5 +1,5 @@
 // Stand-in for DOTween (a Unity plug-in, not available here): Tween and Tweener, their chained
-// settings (SetEase, SetDelay, SetUpdate, SetSpeedBased, SetLoops, OnComplete), the control
+// settings (SetEase, SetDelay, SetUpdate, SetSpeedBased, SetLoops, SetTarget, OnComplete), the control
 // methods (Play, Kill, IsActive, WaitForCompletion) and the CustomYieldInstruction that waits.
 using System;
 using DG.Tweening.Core;
@@ -217,6 +217,14 @@ namespace DG.Tweening
         {
             if (t == null || !t.Active || t.CreationLocked) return t;
             t.Loops = loops < -1 ? -1 : loops == 0 ? 1 : loops;
+            return t;
+        }
+
+        /// <summary>The object that DOKill and DOComplete find the tween by.</summary>
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            if (t == null || !t.Active) return t;
+            t.Target = target;
             return t;
         }
 

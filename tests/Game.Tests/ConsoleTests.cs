@@ -27,5 +27,22 @@ namespace Game.Tests
             Assert.Matches("\"Food\"\\s+\"2\"\\s+\"\\(0\\)\"\\s+\\[button\\] Craft \\(disabled\\)[\\s\\S]*?\"3\"", screens[4]);
             Assert.DoesNotContain("Exception", output);
         }
+
+        /// <summary>Issue 41: a recipe page left for another tab keeps no loop behind it: E then
+        /// closes the console and the selection stays on the tab, not on the recipe.</summary>
+        [Fact]
+        public void ARecipePageLeftForAnotherTabLeavesNoLoop()
+        {
+            var data = HostRun.NewDataFolder();
+            Save.Write(data, 2);
+
+            var (exit, output) = HostRun.Run(data, "wait 1400", "click Continue", "wait 120", "hold D 48", "press E", "wait 5",
+                "click Code", "click Medkit", "wait 5", "click Chat", "wait 5", "press E", "wait 10", "show", "quit");
+
+            Assert.Equal(0, exit);
+            Assert.Contains("selected: Chat", output);
+            Assert.DoesNotContain("[panel] Console Panel", output);
+            Assert.DoesNotContain("Exception", output);
+        }
     }
 }

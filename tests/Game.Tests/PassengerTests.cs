@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Passangers;
 using Xunit;
@@ -47,6 +48,34 @@ namespace Game.Tests
 
             Assert.Equal(0, exit);
             Assert.Matches("\\[panel\\] Doctor\\s+\\[panel\\] Dialog\\s+\\[panel\\] Message 0\\s+\"Did\\s+you\\s+sleep", output);
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        /// <summary>Issue 41: the road's second sequence casts the teacher and a random one; the
+        /// named role is cast first, so with the teacher and the nurse aboard the random pick
+        /// leaves the teacher to his line, which shows once the cabin is lit again (the vents
+        /// other than the hottest held, the brake lock drained).</summary>
+        [Fact]
+        public void TheRandomRoleLeavesTheNamedPassengerToHisLine()
+        {
+            var data = HostRun.NewDataFolder();
+            Save.Write(data, 2, new Dictionary<string, PassangerSaveState>
+            {
+                ["Teacher"] = new PassangerSaveState { Name = "Teacher", FirstRoadPassed = true, Health = 90, Hunger = 90 },
+                ["Nurse"] = new PassangerSaveState { Name = "Nurse", FirstRoadPassed = true, Health = 90, Hunger = 90 }
+            });
+            var (exit, output) = HostRun.Run(data, new[] { "wait 1400", "click Continue", "wait 850", "show" },
+                new Regex("Vent 1 (\\d+)%[\\s\\S]*Vent 2 (\\d+)%[\\s\\S]*Vent 3 (\\d+)%[\\s\\S]*Vent 4 (\\d+)%"),
+                vents =>
+                {
+                    var fills = Enumerable.Range(1, 4).Select(v => int.Parse(vents.Groups[v].Value)).ToList();
+                    return Enumerable.Range(1, 4).Where(v => v != fills.IndexOf(fills.Max()) + 1).Select(v => "hold Vent Button " + v + " 30")
+                        .Concat(new[] { "mouse 0 0", "hold Handle 60", "wait 180", "show", "quit" }).ToArray();
+                });
+
+            Assert.Equal(0, exit);
+            Assert.DoesNotContain("Teacher, Random1", output);
+            Assert.Matches("\\[panel\\] Teacher\\s+\\[panel\\] Dialog\\s+\\[panel\\] Message 0\\s+\"My\\s+pupils", output);
             Assert.DoesNotContain("Exception", output);
         }
     }

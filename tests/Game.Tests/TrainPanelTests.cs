@@ -32,5 +32,25 @@ namespace Game.Tests
             Assert.DoesNotContain("Lights Shadow", screens[2]);
             Assert.DoesNotContain("Exception", output);
         }
+
+        /// <summary>Issue 41 on road 25 (Type3's crystal): Cool pressed while Enter turns the
+        /// crystal on (no side in front) cools the side it showed; the crystal goes on heating,
+        /// so its draw rises.</summary>
+        [Fact]
+        public void CoolingTheTurningCrystalLetsItHeatOn()
+        {
+            var data = HostRun.NewDataFolder();
+            Save.Write(data, 16);
+
+            var (exit, output) = HostRun.Run(data, "wait 1400", "click Continue", "wait 300", "hold Crystal Handle 1",
+                "press Return", "wait 14", "show", "click Cool Crystal", "wait 120", "show", "wait 600", "show", "quit");
+
+            var screens = Regex.Split(output, "== scene ");
+            var draws = screens.Skip(1).Select(s => int.Parse(Regex.Match(s, "\"\\+(\\d+)v\"\\s+\"\\d+v\"\\s+(> )?\\[slider\\] Crystal").Groups[1].Value)).ToList();
+            Assert.Equal(0, exit);
+            Assert.Contains("[slider] Crystal Handle 15%", screens[1]);
+            Assert.True(draws[2] > draws[1]);
+            Assert.DoesNotContain("Exception", output);
+        }
     }
 }
