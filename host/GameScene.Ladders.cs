@@ -25,8 +25,7 @@ namespace Host
             topPoint.position = new Vector3(x, top, 0f);
             var ladder = go.AddComponent<global::Ladder>().Set("_ground", ground).Set("_top", topPoint);
             ladder.Orientation = orientation;
-            ladder.OnTheEdge = orientation != LadderOrientation.Central;
-            if (ladder.OnTheEdge)
+            if (orientation != LadderOrientation.Central)
             {
                 var restrictor = Make.Go("Enemy Restrictor", go.transform);
                 restrictor.SetActive(false);

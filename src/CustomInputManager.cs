@@ -259,8 +259,8 @@ public class CustomInputManager : MonoBehaviour {
     public Vector2 ControllerVector { get { return InputManager.ActiveDevice.RightStick.Vector; } }
 
     /// <summary>
-    /// Ignored with mouse and keyboard. Any non-zero force only raises a flag, and the strength is
-    /// not used here. Update must keep seeing the flag, otherwise vibration is stopped.
+    /// Ignored with mouse and keyboard. Any non-zero force vibrates the pad at that strength and
+    /// raises a flag. Update must keep seeing the flag, otherwise vibration is stopped.
     /// </summary>
     public void Vibrate(float force)
     {
@@ -271,6 +271,7 @@ public class CustomInputManager : MonoBehaviour {
             return;
         }
         _vibrate = true;
+        InputManager.ActiveDevice.Vibrate(force);
     }
 
     private bool _vibrate;

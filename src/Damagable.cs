@@ -84,7 +84,7 @@ public class Damagable : MonoBehaviour
    {
       // Reuses an existing Damagable, whose second Register logs an error and keeps the first
       // health.
-      var dam = go.GetComponent<Damagable>() ?? go.AddComponent<Damagable>();
+      var dam = go.GetOrAddComponent<Damagable>();
       dam.Register(health);
 
       return dam;

@@ -219,8 +219,9 @@ public class DestroyableObstackle : MonoBehaviour, IDamagable
          player.TakeDamage(new DamageIndo(amount, point, force, DamageType.Hit, collision.collider));
 
       var isGlass = collision.gameObject.name.Contains("Glass");
-      // _damagable is null in Listener mode, so a listener with a rigidbody would fail here.
-      _damagable.TakeDamage(new DamageIndo(amount, isGlass ? -point : point, force, DamageType.Hit, collision.collider));
+      // _damagable is null in Listener mode: a listener breaks only when notified.
+      if(_damagable != null)
+         _damagable.TakeDamage(new DamageIndo(amount, isGlass ? -point : point, force, DamageType.Hit, collision.collider));
 
       var caster = gameObject.GetOrAddComponent<SoundCaster>();
       caster.Range = 4;
@@ -273,7 +274,7 @@ public class DestroyableObstackle : MonoBehaviour, IDamagable
       if(OnlyMleeEffected && damage.Type != DamageType.Mlee)
          return 0;
 
-      if(OnlyBulletEffected && damage.Type != DamageType.Hit)
+      if(OnlyBulletEffected && damage.Type != DamageType.Bullet)
          return 0;
 
       if(DamagedSound.IsNotEmpty())

@@ -37,6 +37,8 @@ public class InteractiveAnimation : MonoBehaviour
     void OnDisable()
     {
         _listener.Notified -= Notified;
+        // Disabling stops a running WaitTillFinish, so its block is lifted here.
+        _waitTillFinish = false;
     }
 
     private void Notified (int key, bool loaded)

@@ -240,10 +240,10 @@ public class InteractiveTrigger : MonoBehaviour
       if(_selectiveList.IsNullOrEmpty() && _interactiveList.IsNullOrEmpty())
          return;
 
-      var coll = GetComponent<Collider2D>();
+      var coll = GetComponents<Collider2D>().OrderByDescending(c => c.isTrigger).FirstOrDefault();
       // A trigger-sized 1x1 box is added when there is no collider or only a solid one, unless
       // DisableColliderTrigger was called.
-      if(coll == null || coll.isTrigger == false && !_colliderTriggerDisabled)
+      if((coll == null || coll.isTrigger == false) && !_colliderTriggerDisabled)
       {
          var col = gameObject.AddComponent<BoxCollider2D>();
          col.isTrigger = true;

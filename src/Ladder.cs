@@ -37,12 +37,12 @@ public class Ladder : MonoBehaviour
     
     void Awake()
     {
-        ActivateRestrictorOnEdge();
         gameObject.GetOrAddComponent<EventTrigger>().Type = EventTriggerType.Ladder;
-        // A central ladder is never treated as an edge; this runs after the restrictor is
-        // activated, so a Central ladder with OnTheEdge ticked still switches the restrictor on.
+        // A central ladder is never treated as an edge; this runs before the restrictor is
+        // activated, so a Central ladder with OnTheEdge ticked switches no restrictor on.
         if (Orientation == LadderOrientation.Central)
             OnTheEdge = false;
+        ActivateRestrictorOnEdge();
         _trigger = gameObject.EnableInteractiveTrigger(InteractiveTriggerType.DisableOnInteract);
     }
 
@@ -97,9 +97,8 @@ public class Ladder : MonoBehaviour
         Gizmos.DrawIcon(transform.position.OffsetX(shiftX), iconName);
 			
         Gizmos.color = Color.green.WithAlphaSetTo(0.3f);
-        // This line reads _top and _ground without the null checks used below, so both must be
-        // assigned for the gizmo to draw.
-        Gizmos.DrawLine(_top.transform.position, _ground.transform.position);
+        if (_top != null && _ground != null)
+            Gizmos.DrawLine(_top.transform.position, _ground.transform.position);
 
         Gizmos.color = Color.cyan.WithAlphaSetTo(0.4f);
         if (_top != null) Gizmos.DrawLine(_top.position.OffsetX(-0.75f), _top.position.OffsetX(0.75f));

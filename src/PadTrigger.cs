@@ -41,7 +41,7 @@ public class PadTrigger : MonoBehaviour, IInteractive
 	public void OnInteracted()
 	{
 		// A second interaction while the pad is open, or after it has been solved, is ignored.
-		if (_padActive || Pinpad.Successed)
+		if (_padActive || Pinpad.IsSuccessed)
 		{
 			return;
 		}

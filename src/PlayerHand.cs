@@ -277,7 +277,9 @@ public class PlayerHand : MonoBehaviour {
             // Kept because DropItem clears AsThrowable before the throw.
             var destroyableObstackle = AsThrowable;
             DropItem();
-            destroyableObstackle.Throw();
+            // A refused drop (a hostile scene with no hidden weapon) keeps the item in hand.
+            if(AsThrowable == null)
+                destroyableObstackle.Throw();
         }
     }
 

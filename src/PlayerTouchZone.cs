@@ -44,6 +44,7 @@ public class PlayerTouchZone : MonoBehaviour
 
             RemoveFromSight(_latestInteractives);
             _latestInteractives = new InteractiveTrigger[0];
+            _selectedInteractive = null;
         }
     }
 

@@ -66,8 +66,9 @@ public class RequiredItem : MonoBehaviour
 	{
 		// The yellow line is drawn only when exactly one Container in the scene holds this item
 		// type once.
-		Container item = FindObjectsOfType<Container>()
-			.SingleOrDefault(c => c.Items.SingleOrDefault(i => i.Type == ItemType) != null);
+		Container[] items = FindObjectsOfType<Container>()
+			.Where(c => c.Items.Count(i => i.Type == ItemType) == 1).ToArray();
+		Container item = items.Length == 1 ? items[0] : null;
 		if (item != null)
 		{
 			Gizmos.color = Color.yellow;

@@ -113,9 +113,9 @@ public class Weapon : Item
 
     public bool IsFull
     {
-        // Full only when the clip holds exactly the upgraded size; a clip loaded above it by
-        // AddAmmos no longer counts as full, so Reload will start again.
-        get { return Ammos == ActualClipSize; }
+        // Full once the clip holds the upgraded size; a clip loaded above it (e.g. after its clip
+        // mod is gone) counts as full too, so Reload does not start.
+        get { return Ammos >= ActualClipSize; }
     }
 
     public bool IsReloading

@@ -61,20 +61,14 @@ public class WeaponMod : MonoBehaviour
     public bool ModificationActive { get; private set; }
     private Animator _animator;
     private GameObject _laserLine;
-    private float _defaultSpreadingOffset;
-    private float _defaultReloadSpeed;
-    private float _defaultPierceChance;
     private float _defaultPiercedDamageRate;
 
     private void Awake()
     {
         _weapon = GetComponentInParent<Weapon>();
-        // Keeps the base stats so DeactivateMod can restore them. Stats is modified in place and
-        // the mods' changes multiply each other, so any other object sharing the same Stats sees
-        // them too.
-        _defaultSpreadingOffset = _weapon.Stats.SpreadingOffset;
-        _defaultReloadSpeed = _weapon.Stats.ReloadAnimationSpeed;
-        _defaultPierceChance = _weapon.Stats.PierceChance;
+        // Keeps the base damage rate that a piercing mod replaces, for DeactivateMod to restore;
+        // its factors DeactivateMod divides back out. Stats is modified in place and the mods'
+        // changes multiply each other, so any other object sharing the same Stats sees them too.
         _defaultPiercedDamageRate = _weapon.Stats.PiercedDamageRate;
     }
 
@@ -143,10 +137,13 @@ public class WeaponMod : MonoBehaviour
         {
             Destroy(_laserLine);
         }
-        _weapon.Stats.SpreadingOffset = _defaultSpreadingOffset;
-        _weapon.Stats.ReloadAnimationSpeed = _defaultReloadSpeed;
-        _weapon.Stats.PierceChance = _defaultPierceChance;
-        _weapon.Stats.PiercedDamageRate = _defaultPiercedDamageRate;
+        _weapon.Stats.SpreadingOffset /= _spreadingFactor;
+        _weapon.Stats.ReloadAnimationSpeed /= _reloadSpeedFactor;
+        _weapon.Stats.PierceChance /= _pienceFactor;
+        if(_togglePiercing)
+        {
+            _weapon.Stats.PiercedDamageRate = _defaultPiercedDamageRate;
+        }
     }
 
     IEnumerator EnableLaserSight()
@@ -166,6 +163,7 @@ public class WeaponMod : MonoBehaviour
             if (!laser.enabled)
             {
                 yield return null;
+                continue;
             }
 
             // Make clamped direction relative to barrel point only

@@ -94,6 +94,11 @@ namespace InControl
         {
         }
 
+        /// <summary>No pad is attached, so there is no motor to run.</summary>
+        public void Vibrate(float intensity)
+        {
+        }
+
         /// <summary>Host side: sets a control's value (buttons and triggers 0..1, stick axes
         /// -1..1, Y up); it takes effect on the next frame. A stick direction sets its stick's
         /// axis (LeftStickLeft 1 is LeftStickX -1; 0 centres that side).</summary>
