@@ -61,14 +61,20 @@ public class WeaponMod : MonoBehaviour
     public bool ModificationActive { get; private set; }
     private Animator _animator;
     private GameObject _laserLine;
+    private float _defaultSpreadingOffset;
+    private float _defaultReloadSpeed;
+    private float _defaultPierceChance;
     private float _defaultPiercedDamageRate;
 
     private void Awake()
     {
         _weapon = GetComponentInParent<Weapon>();
-        // Keeps the base damage rate that a piercing mod replaces, for DeactivateMod to restore;
-        // its factors DeactivateMod divides back out. Stats is modified in place and the mods'
+        // Keeps the base stats; DeactivateMod divides its own factors back out and restores the
+        // base damage rate only for a piercing mod. Stats is modified in place and the mods'
         // changes multiply each other, so any other object sharing the same Stats sees them too.
+        _defaultSpreadingOffset = _weapon.Stats.SpreadingOffset;
+        _defaultReloadSpeed = _weapon.Stats.ReloadAnimationSpeed;
+        _defaultPierceChance = _weapon.Stats.PierceChance;
         _defaultPiercedDamageRate = _weapon.Stats.PiercedDamageRate;
     }
 
