@@ -6,11 +6,12 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>The item prefabs: the weapons (ItemsManager.InstantiateWeapon via
-    /// GlobalReferences), their shells and the hit splash.</summary>
+    /// GlobalReferences), their shells and the hit splashes (on walls, on enemies).</summary>
     public static partial class Assets
     {
         public static Dictionary<ItemType, GameObject> Weapons { get; } = new Dictionary<ItemType, GameObject>();
         public static GameObject Splash { get; private set; }
+        public static GameObject BloodSplash { get; private set; }
         public static GameObject Enemy { get; private set; }
         public static GameObject FastEnemy { get; private set; }
         public static GameObject ExplosiveEnemy { get; private set; }
@@ -59,6 +60,9 @@ namespace Host
             Splash = Make.Prefab("Splash");
             Make.Renderer(Splash, "Splash", "Foreground");
             Make.Animator(Splash, Make.Controller("Splash", "None", "Play"));
+            BloodSplash = Make.Prefab("Blood Splash");
+            Make.Renderer(BloodSplash, "Blood Splash", "Foreground");
+            Make.Animator(BloodSplash, Make.Controller("Blood Splash", "None", "Play"));
         }
 
         private static GameObject WeaponPrefab(ItemType type, ItemType ammo, int clip, int bullets, bool automatic)

@@ -153,7 +153,7 @@ namespace Host
             Make.Go("Dialogs", root.transform).AddComponent<DialogManager>();
             var effects = Make.Go("Effects", root.transform).AddComponent<EffectsManager>();
             effects.SplashWall = Assets.Splash;
-            effects.SplashEnemy = Assets.Splash;
+            effects.SplashEnemy = Assets.BloodSplash;
             var footsteps = Sound.Wrap(AudioClip.Create("Zombie Footstep", 0.3f)).Set("_type", "Footsteps/Zombie");
             Make.Go("Audio", root.transform).AddComponent<AudioManager>().Set("_library", new[] { footsteps });
             Make.Go("Savegame", root.transform).AddComponent<SavegameManager>();

@@ -102,7 +102,8 @@ namespace Host
 
         /// <summary>2, a road: the train travels (its speed drives the background); near the end
         /// of the road the arrival lever shows and loads the next scene. A signal at half way
-        /// blows the horn (a layer notifier enabling sequence 1).</summary>
+        /// blows the horn (a layer notifier enabling sequence 1). On the far layer trees run to
+        /// 10 % of the road and houses follow them.</summary>
         public static void Road()
         {
             Road(false);
@@ -122,7 +123,11 @@ namespace Host
             Scenery(scene);
             var trees = Make.Go("Trees", scene.Background.transform.GetChild(0), typeof(SpriteRenderer), typeof(BItem));
             trees.GetComponent<SpriteRenderer>().sprite = Sprite.Placeholder("Trees", 400, 300);
-            trees.GetComponent<BItem>().RepeatTo = 100f;
+            trees.GetComponent<BItem>().RepeatTo = 10f;
+            var houses = Make.Go("Houses", trees.transform.parent, typeof(SpriteRenderer), typeof(BItem));
+            houses.GetComponent<SpriteRenderer>().sprite = Sprite.Placeholder("Houses", 400, 300);
+            houses.GetComponent<BItem>().RepeatTo = 100f;
+            trees.GetComponent<BItem>().FollowedBy = houses;
             var signals = Make.Go("Signals", scene.Background.transform);
             signals.AddComponent<BLayer>();
             signals.AddComponent<InteractiveTrigger>().Listeners = new[] { scene.Scene.gameObject };

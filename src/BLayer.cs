@@ -84,6 +84,9 @@ public class BLayer : MonoBehaviour, ICHi
         {
             _backgroundItems[i].Initialize(this);
         }
+        // The items were placed at the distance passed by now, so the first update moves them
+        // only by what is passed after it.
+        _prevDistance = DistancePassed;
         InitYOffsetProperties();
     }
 

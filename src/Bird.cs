@@ -89,9 +89,9 @@ public class Bird : MonoBehaviour, IDamagable
 
 	    bool right = pos.x - transform.position.x > 0;
 
-		// Flips only when facing right toward the sound; the horizontal drift then follows the
-		// current facing.
-		if (_isFacingRight && right)
+		// Flips when facing toward the sound; the horizontal drift then follows the new facing,
+		// away from it.
+		if (_isFacingRight == right)
         {
             FlipDirection();
         }

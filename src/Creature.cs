@@ -381,7 +381,7 @@ public class Creature : MonoBehaviour, IDamagable
         
 		_collidersDisabled = !on;
 		var circleCollider = GetComponent<CircleCollider2D>();
-        var boxCollider = GetComponent<Collider2D>();
+        var boxCollider = GetComponent<BoxCollider2D>();
 
         if (circleCollider != null)
         	circleCollider.isTrigger = !on;
@@ -496,7 +496,7 @@ public class Creature : MonoBehaviour, IDamagable
 
 	private void CalculateAttackTime()
 	{
-		if (ReadyToAttack)
+		if (_readyToAttack)
 			return;
 
 		_attackTimeElapsed += Time.deltaTime;

@@ -110,7 +110,7 @@ public class EffectsManager : MonoBehaviour
     {
         GameObject go;
         
-        // Reuses a pooled splash when one is idle; otherwise instantiates from SplashWall.
+        // Reuses a pooled splash when one is idle; otherwise instantiates the type's prefab.
         if (_splashesPool[type].Count != 0)
         {
             go = _splashesPool[type].Pop();
@@ -120,7 +120,7 @@ public class EffectsManager : MonoBehaviour
         }
         else
         {
-            go = (GameObject) Instantiate(SplashWall, position, hitAngle);
+            go = (GameObject) Instantiate(type == SplashType.SplashEnemy ? SplashEnemy : SplashWall, position, hitAngle);
             go.transform.parent = ParentObject;
         }
 

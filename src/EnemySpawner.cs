@@ -9,11 +9,7 @@ using UnityEngine.Serialization;
 public class EnemySpawner : MonoBehaviour, IInteractive
 {
     [SerializeField] [FormerlySerializedAs ("_fastCount")] private int _fastZombie;
-    /// <summary>
-    /// Both fields name the same former key, so only one of them can pick up data serialized under
-    /// that name.
-    /// </summary>
-    [SerializeField] [FormerlySerializedAs ("_fastCount")] private int _slowZombie;
+    [SerializeField] [FormerlySerializedAs ("_slowCount")] private int _slowZombie;
 
     [Space]
     [SerializeField] private BController.Direction _enemyMoveDirection;

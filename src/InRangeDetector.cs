@@ -92,7 +92,7 @@ public class InRangeDetector : MonoBehaviour
             var enemy = _enemiesInSightRange[i];
             if (enemy.IsDead)
             {
-                _enemiesInSightRange.RemoveAt(i);
+                _enemiesInSightRange.RemoveAt(i--);
                 continue;
             }
 
@@ -105,7 +105,7 @@ public class InRangeDetector : MonoBehaviour
                     EnemiesInRange.Add(enemy);
                 }
 
-                _enemiesInSightRange.RemoveAt(i);
+                _enemiesInSightRange.RemoveAt(i--);
             }
         }
     }

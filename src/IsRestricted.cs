@@ -37,9 +37,9 @@ public class IsRestricted : Conditional
 
         var restrictionIsRight = restrictionZoneDistanceX > 0;
 
-        // Only the case of facing right with the zone to the right counts as restricted; facing
-        // left toward a zone on the left does not.
-        bool notGoRestrictionZonePredicatesIsFacingRight = _creature.IsFacingRight && restrictionIsRight;
+        // Restricted when facing the zone: right toward a zone on the right, or left toward a zone
+        // on the left.
+        bool notGoRestrictionZonePredicatesIsFacingRight = _creature.IsFacingRight == restrictionIsRight;
 
         return notGoRestrictionZonePredicatesIsFacingRight;
     }

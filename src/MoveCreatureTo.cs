@@ -24,6 +24,7 @@ public class MoveCreatureTo : Action
 
     public override void OnStart()
     {
+        _finished = false;
 
         // With MovePlayer set, CreatureGO is not used.
         _creature = MovePlayer ? GameManager.Player : CreatureGO.Value.GetComponentInChildren<Creature>();

@@ -10,11 +10,12 @@ public class PlaySound : Action
     public override void OnStart()
     {
         // The inspector clip wins; the shared object is used only when no clip is set and it holds
-        // an AudioClip.
-        if (SoundToPlay == null && AudioClipObject.Value != null)
-            SoundToPlay = AudioClipObject.Value as AudioClip;
+        // an AudioClip, read anew on each run.
+        var clip = SoundToPlay;
+        if (clip == null && AudioClipObject.Value != null)
+            clip = AudioClipObject.Value as AudioClip;
 
-        GameManager.Audio.Play(Sound.Wrap(SoundToPlay), 1, 1);
+        GameManager.Audio.Play(Sound.Wrap(clip), 1, 1);
     }
 
     public override TaskStatus OnUpdate()

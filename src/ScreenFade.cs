@@ -18,8 +18,8 @@ public class ScreenFade : Action
 
     public override void OnStart()
     {
-        // The fade starts once per task start, and _finished is never reset, so a second run of
-        // the same task returns Success at once.
+        // The fade starts once per task start, and each run waits for its own fade.
+        _finished = false;
         StartCoroutine(Fade());
     }
 

@@ -294,7 +294,7 @@ public class SequenceE51 : MonoBehaviour
 	{
 		yield return new WaitForSeconds(_hunterWalkDelay);
 		_door.Interact();
-		if (_onPlayerFall.IsNotEmpty())
+		if (_onHunterWalk.IsNotEmpty())
 		{
 			GameManager.Audio.Play(_onHunterWalk);
 		}
@@ -315,7 +315,7 @@ public class SequenceE51 : MonoBehaviour
 	{
 		_cigarett.SetActive(value: true);
 		GameManager.Player.Animator.Play("STurn");
-		if (_onPlayerFall.IsNotEmpty())
+		if (_onHunterReload.IsNotEmpty())
 		{
 			GameManager.Audio.Play(_onHunterReload);
 		}
@@ -327,14 +327,14 @@ public class SequenceE51 : MonoBehaviour
 	private IEnumerator OnShoot()
 	{
 		_hunterAnimator.Play("Shoot");
-		if (_playShootSoundOnAnimationStart && _onPlayerFall.IsNotEmpty())
+		if (_playShootSoundOnAnimationStart && _onShoot.IsNotEmpty())
 		{
 			GameManager.Audio.Play(_onShoot);
 		}
 		// Waits for the shoot clip minus _cutOffShootAnimation; a 1.0 s clip with the default 0.1
 		// gives 0.9 s before the late shot sound.
 		yield return new WaitForSeconds(_shootAnimationClip.length - _cutOffShootAnimation);
-		if (!_playShootSoundOnAnimationStart && _onPlayerFall.IsNotEmpty())
+		if (!_playShootSoundOnAnimationStart && _onShoot.IsNotEmpty())
 		{
 			GameManager.Audio.Play(_onShoot);
 		}

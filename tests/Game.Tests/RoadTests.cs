@@ -54,6 +54,24 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
+        /// <summary>Issue 39: the far layer's trees run to 10 % of the road, then the houses that
+        /// follow them come into view: not within 130 frames of the start, soon after.</summary>
+        [Fact]
+        public void TheHousesFollowTheTreesAtTheirRunsEnd()
+        {
+            var data = HostRun.NewDataFolder();
+            Save.Write(data, 2);
+
+            var (exit, output) = HostRun.Run(data, "wait 1400", "click Continue", "wait 130", "show", "wait 60", "show", "quit");
+
+            var screens = Regex.Split(output, "== scene ");
+            Assert.Equal(0, exit);
+            Assert.Contains("[sprite] Trees Copy at", screens[1]);
+            Assert.DoesNotContain("Houses Copy", screens[1]);
+            Assert.Contains("[sprite] Houses Copy at", screens[2]);
+            Assert.DoesNotContain("Exception", output);
+        }
+
         /// <summary>A pause on the road stops time (the camera then moves nothing in no time);
         /// the progress goes on after it from where it was: the lever does not show at once, and
         /// shows near the end.</summary>
