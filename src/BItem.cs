@@ -403,9 +403,8 @@ public class BItem : MonoBehaviour
         if (Repeated)
         {
             // Run length is one plus the number of whole sprite widths that fit between StartFrom
-            // and RepeatTo on this layer (a span: no border, camera or origin offset).
-            var span = GameManager.Background.LevelLength * ((RepeatTo - StartFrom) / 100f) * _layer.SpeedRaito;
-            _spawnLineLength += (int)(span / (_spriteExtent * 2));
+            // and RepeatTo on this layer (their offsets cancel out).
+            _spawnLineLength += (int)((PercentsToPosition(RepeatTo) - PercentsToPosition(StartFrom)) / (_spriteExtent * 2));
         }
 
         if (GameManager.CurrentScene.Type != SceneType.Road && !Repeated || _layer.GroupTransmitter)
