@@ -27,6 +27,19 @@ namespace Game.Tests
                 .Concat(Presses("R", 1, 90)).Concat(Presses("Mouse0", 4, 20));
         }
 
+        /// <summary>The road's four vents as the screen shows them, with their fills.</summary>
+        public static readonly Regex Vents = new Regex("Vent 1 (\\d+)%[\\s\\S]*Vent 2 (\\d+)%[\\s\\S]*Vent 3 (\\d+)%[\\s\\S]*Vent 4 (\\d+)%");
+
+        /// <summary>The cabin's power given back: the vents other than the hottest (read off the
+        /// screen by <see cref="Vents"/>) held and the brake lock drained (the pointer held on its
+        /// handle); then the given commands.</summary>
+        public static string[] RepairPanels(Match vents, params string[] then)
+        {
+            var fills = Enumerable.Range(1, 4).Select(v => int.Parse(vents.Groups[v].Value)).ToList();
+            return Enumerable.Range(1, 4).Where(v => v != fills.IndexOf(fills.Max()) + 1).Select(v => "hold Vent Button " + v + " 30")
+                .Concat(new[] { "mouse 0 0", "hold Handle 60" }).Concat(then).ToArray();
+        }
+
         public static string NewDataFolder()
         {
             var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));

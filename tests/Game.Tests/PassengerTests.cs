@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Passangers;
 using Xunit;
@@ -64,14 +63,8 @@ namespace Game.Tests
                 ["Teacher"] = new PassangerSaveState { Name = "Teacher", FirstRoadPassed = true, Health = 90, Hunger = 90 },
                 ["Nurse"] = new PassangerSaveState { Name = "Nurse", FirstRoadPassed = true, Health = 90, Hunger = 90 }
             });
-            var (exit, output) = HostRun.Run(data, new[] { "wait 1400", "click Continue", "wait 850", "show" },
-                new Regex("Vent 1 (\\d+)%[\\s\\S]*Vent 2 (\\d+)%[\\s\\S]*Vent 3 (\\d+)%[\\s\\S]*Vent 4 (\\d+)%"),
-                vents =>
-                {
-                    var fills = Enumerable.Range(1, 4).Select(v => int.Parse(vents.Groups[v].Value)).ToList();
-                    return Enumerable.Range(1, 4).Where(v => v != fills.IndexOf(fills.Max()) + 1).Select(v => "hold Vent Button " + v + " 30")
-                        .Concat(new[] { "mouse 0 0", "hold Handle 60", "wait 180", "show", "quit" }).ToArray();
-                });
+            var (exit, output) = HostRun.Run(data, new[] { "wait 1400", "click Continue", "wait 850", "show" }, HostRun.Vents,
+                vents => HostRun.RepairPanels(vents, "wait 180", "show", "quit"));
 
             Assert.Equal(0, exit);
             Assert.DoesNotContain("Teacher, Random1", output);

@@ -17,14 +17,8 @@ namespace Game.Tests
             Save.Write(data, 2);
 
             var (exit, output) = HostRun.Run(data,
-                new[] { "wait 1400", "click Continue", "wait 600", "show" },
-                new Regex("Vent 1 (\\d+)%[\\s\\S]*Vent 2 (\\d+)%[\\s\\S]*Vent 3 (\\d+)%[\\s\\S]*Vent 4 (\\d+)%"),
-                vents =>
-                {
-                    var fills = Enumerable.Range(1, 4).Select(v => int.Parse(vents.Groups[v].Value)).ToList();
-                    return Enumerable.Range(1, 4).Where(v => v != fills.IndexOf(fills.Max()) + 1).Select(v => "hold Vent Button " + v + " 30")
-                        .Concat(new[] { "mouse 0 0", "hold Handle 60", "wait 60", "show", "quit" }).ToArray();
-                });
+                new[] { "wait 1400", "click Continue", "wait 600", "show" }, HostRun.Vents,
+                vents => HostRun.RepairPanels(vents, "wait 60", "show", "quit"));
 
             var screens = Regex.Split(output, "== scene ");
             Assert.Equal(0, exit);
