@@ -60,7 +60,7 @@ namespace Host
             return items;
         }
 
-        /// <summary>The hero's states and layers that the scripts play and weigh (GAPS.md §8),
+        /// <summary>The hero's states and layers that the scripts play and weigh,
         /// with the animation events they wait for and the state behaviours that show or hide
         /// the legs and the weapon (entering a state that shows the weapon ends a reload).</summary>
         private static RuntimeAnimatorController CreateHeroController()

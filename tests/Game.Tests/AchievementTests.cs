@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class AchievementTests
     {
-        /// <summary>Issue 31 in the depot: a shot that hits the bird kills it and unlocks
+        /// <summary>In the depot: a shot that hits the bird kills it and unlocks
         /// AchShootBirds with the sign-in service.</summary>
         [Fact]
         public void ShootingTheBirdUnlocksItsAchievement()
@@ -24,7 +24,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 31 at act 2's last station (B19): the results deliver all six passengers
+        /// <summary>At act 2's last station (B19): the results deliver all six passengers
         /// alive, which unlocks AchAct2AllPassengers.</summary>
         [Fact]
         public void DeliveringSixSurvivorsAtActTwosEndUnlocksItsAchievement()
@@ -42,7 +42,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 35 in E49 (13): the explosive zombie shot through the closed gate takes
+        /// <summary>In E49 (13): the explosive zombie shot through the closed gate takes
         /// its three fast zombies with it (Ach3KillBoomZombie); with the gate opened by its two
         /// key panels the hero walks up behind the barrel's four zombies and one shot blows it
         /// with them, four kills of one barrel blast (Ach4KillBoomBarrel).</summary>

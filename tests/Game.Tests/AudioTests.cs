@@ -5,7 +5,7 @@ namespace Game.Tests
 {
     public class AudioTests
     {
-        /// <summary>Issue 6: the volume turned down to 5/10 in the main menu's settings scales
+        /// <summary>The volume turned down to 5/10 in the main menu's settings scales
         /// what plays (the menu music, then the level's ambience); walking into the depot
         /// building's indoor zone switches the ambient loop to the indoor one, and walking back
         /// out through the outdoor zone switches it back.</summary>

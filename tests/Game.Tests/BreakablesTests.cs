@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     public class BreakablesTests
     {
-        /// <summary>Issue 19: kicks break the kick-only crate, whose pieces fly off and lie on the
+        /// <summary>Kicks break the kick-only crate, whose pieces fly off and lie on the
         /// floor (here against the level's wall); past the zombie (kicked and shot down on the
         /// way, as the enemies' test does), shots set the barrel burning until it blows, popping
         /// the lamp over it.</summary>

@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     public class ConsoleTests
     {
-        /// <summary>Issue 25 at the train's console on the road (2): the dispatcher comes online,
+        /// <summary>At the train's console on the road (2): the dispatcher comes online,
         /// his message offers two answers and the first is sent; the code page's recipe turns two
         /// food into a medkit (3 carried) and then, without food, refuses.</summary>
         [Fact]
@@ -28,7 +28,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 41: a recipe page left for another tab keeps no loop behind it: E then
+        /// <summary>A recipe page left for another tab keeps no loop behind it: E then
         /// closes the console and the selection stays on the tab, not on the recipe.</summary>
         [Fact]
         public void ARecipePageLeftForAnotherTabLeavesNoLoop()

@@ -5,7 +5,7 @@ namespace Game.Tests
 {
     public class DialogTests
     {
-        /// <summary>Issue 27 from a Continue into the station: E out of reach says nothing; at the
+        /// <summary>From a Continue into the station: E out of reach says nothing; at the
         /// guard E shows his first message, E the second, E closes. The zone past the train door
         /// starts the briefing with input locked (the hero stops at it): the boss's line, E the
         /// aide's; E ends it in the cutscene: the hero is hidden while the porter walks and acts

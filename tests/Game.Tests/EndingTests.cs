@@ -5,7 +5,7 @@ namespace Game.Tests
 {
     public class EndingTests
     {
-        /// <summary>Issue 29 from a Continue into the ending (14): walking home the hero falls and
+        /// <summary>From a Continue into the ending (14): walking home the hero falls and
         /// the hunter comes in: his first line; E closes it, E before the second is ready does
         /// nothing, E closes the second; the shot, the credits pages 01 and 02, the quote, then
         /// the menu.</summary>

@@ -6,10 +6,10 @@ namespace Game.Tests
 {
     public class EnemyTests
     {
-        /// <summary>Issue 18 in scene 4: past Zombie 1 (kicked and shot), the spawner's zone lets
+        /// <summary>In scene 4: past Zombie 1 (kicked and shot), the spawner's zone lets
         /// two zombies out (named by Enemy.Spawn); the fast zombie that grabs the hero is kicked
         /// off; shots at the explosive zombie blow it up, with its sound and blast; the shots that
-        /// hit it leave the enemy's splash (issue 39), not the wall's.</summary>
+        /// hit it leave the enemy's splash, not the wall's.</summary>
         [Fact]
         public void ZombiesSpawnAndTheExplosiveOneBlowsUp()
         {
@@ -35,7 +35,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 39: the fast zombie that chases the hero back left, past the spawner,
+        /// <summary>The fast zombie that chases the hero back left, past the spawner,
         /// stops at the restrictor zone (x 46) on its left, as the spawned ones stop at it on
         /// their right.</summary>
         [Fact]

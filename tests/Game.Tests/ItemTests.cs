@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     public class ItemTests
     {
-        /// <summary>Issue 20 from a Continue into the depot: the yard gate stays locked without
+        /// <summary>From a Continue into the depot: the yard gate stays locked without
         /// its key; the key box gives key A (the keys counter shows it) and with it the gate
         /// opens (its sequence plays the gate's sound).</summary>
         [Fact]
@@ -28,7 +28,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 40: past the yard gate the bottle is picked up (E) and thrown (the left
+        /// <summary>Past the yard gate the bottle is picked up (E) and thrown (the left
         /// button): with the pistol hidden it flies off and breaks; with no weapon at all it may
         /// not leave the hand in this hostile scene, so it stays there, unthrown.</summary>
         [Fact]

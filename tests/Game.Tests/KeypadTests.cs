@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     public class KeypadTests
     {
-        /// <summary>Issue 21 in scene 1 (reached through the dream, past its tutorial): read and closed, the
+        /// <summary>In scene 1 (reached through the dream, past its tutorial): read and closed, the
         /// timetable puts its random code on the code patch; at the service door's keypad a
         /// wrong code (digits 1, which no code holds) leaves the pad open and the door shut;
         /// the code read off the screen closes the pad and opens the door, whose sign comes

@@ -5,10 +5,10 @@ namespace Game.Tests
 {
     public class LadderTests
     {
-        /// <summary>Issue 16: in scene 4 the hero climbs the central ladder (W) onto its loft,
+        /// <summary>In scene 4 the hero climbs the central ladder (W) onto its loft,
         /// walks off it to the depot door and uses it (E): behind the fade he is inside the depot
-        /// (x 25), and the camera holds on the building (the bird at 10.5 stays in view). Issue
-        /// 40: the central ladder keeps OnTheEdge's default, which it clears before its edge
+        /// (x 25), and the camera holds on the building (the bird at 10.5 stays in view).
+        /// The central ladder keeps OnTheEdge's default, which it clears before its edge
         /// logic runs.</summary>
         [Fact]
         public void ClimbsTheLadderAndGoesThroughTheDepotDoor()

@@ -23,7 +23,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 10: a save at scene 1 shows no Continue, and the menu's Quit ends the
+        /// <summary>A save at scene 1 shows no Continue, and the menu's Quit ends the
         /// program (nothing after it runs); a save at a later scene shows Continue, and New game
         /// then asks for confirmation: Cancel hides the question and leaves the menu, OK starts
         /// the new game (the home scene).</summary>

@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class PassengerTests
     {
-        /// <summary>Issue 22 from a Continue into the depot: E at the waiting survivor boards
+        /// <summary>From a Continue into the depot: E at the waiting survivor boards
         /// them; a second later the level's checkpoint holds them on the roster, and restarting
         /// from it (pause menu) leaves nobody standing there.</summary>
         [Fact]
@@ -31,7 +31,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 22: on the road the passengers chat (the A02 chatter terms): the first
+        /// <summary>On the road the passengers chat (the A02 chatter terms): the first
         /// line shows in the doctor's speech box (while the cabin is lit: the untended train's lights
         /// go off some 9 s in, and chatter with them).</summary>
         [Fact]
@@ -50,7 +50,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 41: the road's second sequence casts the teacher and a random one; the
+        /// <summary>The road's second sequence casts the teacher and a random one; the
         /// named role is cast first, so with the teacher and the nurse aboard the random pick
         /// leaves the teacher to his line, which shows once the cabin is lit again (the vents
         /// other than the hottest held, the brake lock drained).</summary>

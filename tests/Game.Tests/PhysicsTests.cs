@@ -6,10 +6,10 @@ namespace Game.Tests
 {
     public class PhysicsTests
     {
-        /// <summary>Issue 13: the wall at the level's start holds the hero; the zombie that sees
+        /// <summary>The wall at the level's start holds the hero; the zombie that sees
         /// him comes, is shot dead and lies on the floor (shots push it, gravity brings it back):
-        /// it stays where it fell while the hero backs away. (The wall is in the cough zone, issue
-        /// 30: the hero walks on once his cough is over.)</summary>
+        /// it stays where it fell while the hero backs away. (The wall is in the cough zone:
+        /// the hero walks on once his cough is over.)</summary>
         [Fact]
         public void ShotZombieLiesOnTheFloorAndTheWallHoldsTheHero()
         {

@@ -5,7 +5,7 @@ namespace Game.Tests
 {
     public class PopupTests
     {
-        /// <summary>Issue 15 from a Continue into the station: the level banner shows the
+        /// <summary>From a Continue into the station: the level banner shows the
         /// station's name and status in the first scene of the run and the depot's after the
         /// train door; walking into the hint zone before the locker shows its hint, and walking
         /// back through it once the hint has faded does not show it again.</summary>

@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class RoadTests
     {
-        /// <summary>Issue 7 from a Continue into the road: the train's speed moves the level's
+        /// <summary>From a Continue into the road: the train's speed moves the level's
         /// progress; the horn (a layer notifier at 50 %) is not heard before half way and is heard
         /// once after it; near the end the lever shows ("Arrived"), and pulling it takes the
         /// player to the station and writes the global save with the station's index. The
@@ -54,7 +54,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 39: the far layer's trees run to 10 % of the road, then the houses that
+        /// <summary>The far layer's trees run to 10 % of the road, then the houses that
         /// follow them come into view: not within 130 frames of the start, soon after.</summary>
         [Fact]
         public void TheHousesFollowTheTreesAtTheirRunsEnd()
@@ -92,7 +92,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 23: a train left running past the lever breaks down (a layer signal at
+        /// <summary>A train left running past the lever breaks down (a layer signal at
         /// 97 %): its sound plays, the screen goes black and the next scene loads.</summary>
         [Fact]
         public void ATrainLeftRunningBreaksDownAndRollsIntoTheStation()
@@ -110,7 +110,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 23: near the end of the demo's last road the demo ends: the end card
+        /// <summary>Near the end of the demo's last road the demo ends: the end card
         /// shows, then the menu; nothing lies behind the road.</summary>
         [Fact]
         public void TheDemosLastRoadEndsInTheEndCardAndTheMenu()

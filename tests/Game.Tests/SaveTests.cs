@@ -5,7 +5,7 @@ namespace Game.Tests
 {
     public class SaveTests
     {
-        /// <summary>Issue 9: pulling the arrival lever on the road (2) loads the station (3) and
+        /// <summary>Pulling the arrival lever on the road (2) loads the station (3) and
         /// writes the global save; the next launch shows Continue, which resumes at the
         /// station.</summary>
         [Fact]
@@ -27,7 +27,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 9: restarting the level from the pause menu reloads it from its start
+        /// <summary>Restarting the level from the pause menu reloads it from its start
         /// without saving, so after quitting to the menu Continue still loads the same
         /// level.</summary>
         [Fact]
@@ -49,7 +49,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 9: a shot over the bird (one that hits it kills it) sends it flying; the
+        /// <summary>A shot over the bird (one that hits it kills it) sends it flying; the
         /// checkpoint reached just after saves it, still in view, as notified; restarting from
         /// that checkpoint (pause menu) restores the checkpoint and the notification removes the
         /// bird.</summary>

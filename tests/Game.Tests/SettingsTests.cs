@@ -5,7 +5,7 @@ namespace Game.Tests
 {
     public class SettingsTests
     {
-        /// <summary>Issue 14: on the settings page Right on Language shows the labels in the second
+        /// <summary>On the settings page Right on Language shows the labels in the second
         /// language and Left brings English back; three Lefts on Resolution reach 1024X768 and
         /// show Apply; once applied, the next launch views 1024X768.</summary>
         [Fact]

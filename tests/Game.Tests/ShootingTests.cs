@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     public class ShootingTests
     {
-        /// <summary>Issue 17: after Continue the save is loaded once, so of the 16 rounds saved 8
+        /// <summary>After Continue the save is loaded once, so of the 16 rounds saved 8
         /// sit in the pistol's clip and 8 are carried; eight shots (sound, trail, shell) empty the
         /// clip, the next trigger reloads the last 8, and when those are shot "Empty"
         /// shows.</summary>

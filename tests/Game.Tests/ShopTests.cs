@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     public class ShopTests
     {
-        /// <summary>Issue 32, with the keyboard only: Enter closes the results; in the shop Up
+        /// <summary>With the keyboard only: Enter closes the results; in the shop Up
         /// leaves the last row for the shotgun ammo's row, Enter buys one (50 - 15); Down, Right
         /// to the pistol ammo's Sell, Enter sells one (+ 5); Right goes back to its Buy, Enter
         /// buys one (- 5).</summary>

@@ -5,7 +5,7 @@ namespace Game.Tests
 {
     public class SoundTests
     {
-        /// <summary>Issue 30: a menu button clicks (ButtonSoundCaster); in the depot, walking back
+        /// <summary>A menu button clicks (ButtonSoundCaster); in the depot, walking back
         /// behind the start into the cough zone (PlayerCoughTrigger) blurs the screen and, once
         /// the hero has slowed down, makes him cough.</summary>
         [Fact]

@@ -7,7 +7,7 @@ namespace Game.Tests
 {
     public class StationTests
     {
-        /// <summary>Issue 8 from a Continue into the station with the train's roster: the results
+        /// <summary>From a Continue into the station with the train's roster: the results
         /// panel shows the station, one row per passenger (the survivor alive, the dead one dead),
         /// one survivor and the money paid; the survivor's reward (money 30, medkits 2) is in the
         /// inventory, as the shop shows, and the dead one's (money 20, food 3) is not.</summary>

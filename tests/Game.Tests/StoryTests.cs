@@ -5,7 +5,7 @@ namespace Game.Tests
 {
     public class StoryTests
     {
-        /// <summary>Issue 28 from a Continue into station 7 (A07), past the passengers' results:
+        /// <summary>From a Continue into station 7 (A07), past the passengers' results:
         /// the zone starts the briefing (the boss's line, the cargo there, no code); E ends it
         /// and, behind a fade, the cargo, the delivered passengers and the boss are gone, the
         /// code and the new passengers show and the boss waits at the train.</summary>

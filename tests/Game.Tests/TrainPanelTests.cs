@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     public class TrainPanelTests
     {
-        /// <summary>Issue 24 on the road (2): left alone, the brake lock and the vents wear and
+        /// <summary>On the road (2): left alone, the brake lock and the vents wear and
         /// their draw turns the cabin's lights off; holding the vents other than the hottest (read
         /// off the screen) and draining the brake lock (the pointer held on its handle at the
         /// bottom) turn them back on.</summary>
@@ -27,7 +27,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        /// <summary>Issue 41 on road 25 (Type3's crystal): Cool pressed while Enter turns the
+        /// <summary>On road 25 (Type3's crystal): Cool pressed while Enter turns the
         /// crystal on (no side in front) cools the side it showed; the crystal goes on heating,
         /// so its draw rises.</summary>
         [Fact]

@@ -5,7 +5,7 @@ namespace Game.Tests
 {
     public class TutorialTests
     {
-        /// <summary>Issue 26 from a new game: the home opens with the tutorial's first page and
+        /// <summary>From a new game: the home opens with the tutorial's first page and
         /// time stopped (the hero does not walk); a second Next too soon after the first is
         /// ignored; Next on the last page closes the tutorial and time runs again.</summary>
         [Fact]
