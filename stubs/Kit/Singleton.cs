@@ -18,7 +18,7 @@ public static class Singleton<T> where T : Object
     {
         get
         {
-            if ((Object)_instance == null) _instance = Object.FindObjectOfType<T>();
+            if (_instance == null) _instance = Object.FindObjectOfType<T>();
             return _instance;
         }
     }

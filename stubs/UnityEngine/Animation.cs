@@ -374,7 +374,7 @@ namespace UnityEngine
                     if (Messages.Find(mb.GetType(), evt.functionName, 1) is var withArg && withArg != null)
                     {
                         var p = withArg.GetParameters()[0].ParameterType;
-                        object arg = p == typeof(int) ? evt.intParameter : p == typeof(float) ? evt.floatParameter : p == typeof(string) ? (object)evt.stringParameter
+                        object arg = p == typeof(int) ? evt.intParameter : p == typeof(float) ? evt.floatParameter : p == typeof(string) ? evt.stringParameter
                             : p.IsEnum ? Enum.ToObject(p, evt.intParameter) : typeof(Object).IsAssignableFrom(p) ? evt.objectReferenceParameter : evt;
                         Messages.Send(mb, evt.functionName, arg);
                     }
