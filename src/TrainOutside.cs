@@ -41,23 +41,21 @@ public class TrainOutside : MonoBehaviour
 
 	private void UpdateWheelSpeed()
 	{
-		float x = base.transform.position.x;
+		float x = transform.position.x;
 		// A stopped train sets the wheel speed to 0 at once.
 		if (Mathf.Approximately(x, _latestPosition))
 		{
 			_wheels.Speed = 0f;
 			return;
 		}
-		float num = x - _latestPosition;
-		float num2 = num / Time.smoothDeltaTime;
+		float speed = (x - _latestPosition) / Time.smoothDeltaTime;
 		_latestPosition = x;
 		// A jump of more than 100 units per second is ignored and keeps the last wheel speed, so
 		// teleports do not spin the wheels.
-		if (!(num2 > 100f))
+		if (!(speed > 100f))
 		{
 			// Speed is normalised to 0..1 against _maxTrainSpeed; leftward motion is clamped to 0.
-			float value = Mathf.Clamp01(num2 / _maxTrainSpeed);
-			_wheels.Speed = value;
+			_wheels.Speed = Mathf.Clamp01(speed / _maxTrainSpeed);
 		}
 	}
 }
