@@ -127,8 +127,8 @@ public class TrainController : MonoBehaviour {
   {
     // Scene 2 maps to bit 0, scene 4 to bit 1, and so on; odd scenes share the bit of the scene
     // below.
-    var val = sceneNumber / 2 - 1;
-    return (systemMask & 1<<val) != 0;
+    var bit = sceneNumber / 2 - 1;
+    return (systemMask & 1<<bit) != 0;
   }
 
   public void DisplayEnergyTo(int toDisplay, TextMeshProUGUI uiText, bool withPlus = false)
