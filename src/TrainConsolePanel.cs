@@ -94,10 +94,10 @@ public class TrainConsolePanel : MonoBehaviour
 	/// A power change sends the console back to page 0. The misc tab button stays usable without
 	/// power.
 	/// </summary>
-	private void ElectricityToggle(bool b) {
-		_mapButton.interactable = b;
-		_chatButton.interactable = b;
-		_codeButton.interactable = b;
+	private void ElectricityToggle(bool powered) {
+		_mapButton.interactable = powered;
+		_chatButton.interactable = powered;
+		_codeButton.interactable = powered;
 		SetPage(0);
 	}
 
