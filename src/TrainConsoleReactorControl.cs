@@ -62,8 +62,8 @@ public class TrainConsoleReactorControl : MonoBehaviour
 
     private void SetSystemImage(Image system, bool state) {
         // Any sprite other than _smallGreen counts as red.
-        bool alreadySet = system.sprite == _smallGreen;
-        if(state == alreadySet) {
+        bool isGreen = system.sprite == _smallGreen;
+        if(state == isGreen) {
             return;
         }
 
