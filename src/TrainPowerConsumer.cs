@@ -71,10 +71,10 @@ public class TrainPowerConsumer : MonoBehaviour {
     _displayOveruse.DOComplete();
     _okImage.DOComplete();
 
-    var fromAlphaValue = on ? 0 : 1;
-    var toAlphaValue = on ? 1 : 0;
-    DOTween.To(() => _displayOveruse.color.a, a => _displayOveruse.color = _displayOveruse.color.WithAlphaSetTo(a), fromAlphaValue, 1).SetTarget(_displayOveruse);
-    DOTween.To(() => _okImage.color.a, a => _okImage.color = _okImage.color.WithAlphaSetTo(a), toAlphaValue, 1).SetTarget(_okImage);
+    var overuseAlpha = on ? 0 : 1;
+    var okAlpha = on ? 1 : 0;
+    DOTween.To(() => _displayOveruse.color.a, a => _displayOveruse.color = _displayOveruse.color.WithAlphaSetTo(a), overuseAlpha, 1).SetTarget(_displayOveruse);
+    DOTween.To(() => _okImage.color.a, a => _okImage.color = _okImage.color.WithAlphaSetTo(a), okAlpha, 1).SetTarget(_okImage);
 
   }
 
