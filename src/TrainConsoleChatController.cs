@@ -104,17 +104,14 @@ public class TrainConsoleChat : MonoBehaviour
     public static TrainConsoleDialogTerm[] LoadAllTerms()
     {
         LocalizationManager.UpdateSources();
-        LanguageSource a = LocalizationManager.Sources[0];
-        return a.GetTermsList().Where(s => s.StartsWith("ConsoleDialog")).Select(t => new TrainConsoleDialogTerm(t)).ToArray();
+        return LocalizationManager.Sources[0].GetTermsList().Where(s => s.StartsWith("ConsoleDialog")).Select(t => new TrainConsoleDialogTerm(t)).ToArray();
     }
 
     private void SetDialogsToChatContacts()
     {
         // Sorting by group and message id before grouping by dialog keeps messages in authored
         // order inside each group, and makes the lowest group id the first one of the dialog.
-        IEnumerable<IGrouping<int, TrainConsoleDialogTerm>> g = Terms.Where(t => t.IsAvailable(SceneControlManager.CurrentSceneNumber)).OrderBy(d => d.MessageGroupId).ThenBy(d => d.MessageId).GroupBy(d => d.DialogId);
-
-        foreach (IGrouping<int, TrainConsoleDialogTerm> group in g)
+        foreach (IGrouping<int, TrainConsoleDialogTerm> group in Terms.Where(t => t.IsAvailable(SceneControlManager.CurrentSceneNumber)).OrderBy(d => d.MessageGroupId).ThenBy(d => d.MessageId).GroupBy(d => d.DialogId))
         {
             Dictionary<int, TrainConsoleDialogTerm[]> messageGroups = group.GroupBy(d => d.MessageGroupId).ToDictionary(d => d.Key, v => v.ToArray());
             // The first (lowest id) message group is the entry point; the other groups are reached
@@ -595,11 +592,10 @@ public class TrainConsoleDialogEntry
             }
             else
             {
-                int mgId = message.MessageId;
                 // For a reply option the message id names the message group it leads to; a missing
                 // group throws KeyNotFoundException, and a group that links back to itself would
                 // recurse without end.
-                TrainConsoleDialogEntry next = new TrainConsoleDialogEntry(messageGroups, messageGroups[mgId]);
+                TrainConsoleDialogEntry next = new TrainConsoleDialogEntry(messageGroups, messageGroups[message.MessageId]);
 
                 if (message.MessageType == DialogTermType.FirstVariant)
                 {
