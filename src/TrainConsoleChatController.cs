@@ -464,7 +464,7 @@ public class TrainConsoleChatPage : MonoBehaviour
         _scrollpeRect.verticalNormalizedPosition = 0;
     }
     
-    public IEnumerator AddMessage(bool from, string message)
+    public IEnumerator AddMessage(bool fromPlayer, string message)
     {
         NotEmpty = true;
         // A message counts as short when its longest line has at most 15 characters, and then uses
@@ -473,15 +473,14 @@ public class TrainConsoleChatPage : MonoBehaviour
         
         // Typing delay grows with length: a 50-character message waits 1 second.
         yield return new WaitForSeconds(message.Length * 0.02f);
-        // from is true for player messages, which use the outgoing bubbles; others use incoming
-        // ones.
-        GameObject messageBox = Instantiate(!from ? (isShort ? _controller.InShort : _controller.InLong) : (isShort ? _controller.OutShort : _controller.OutLong));
+        // Player messages use the outgoing bubbles; others use incoming ones.
+        GameObject messageBox = Instantiate(!fromPlayer ? (isShort ? _controller.InShort : _controller.InLong) : (isShort ? _controller.OutShort : _controller.OutLong));
         messageBox.transform.SetParent(_messagesParent);
         messageBox.transform.localScale = Vector3.one;
         TextMeshProUGUI messageBoxText = messageBox.GetComponentInChildren<TextMeshProUGUI>();
         messageBoxText.text = message;
 
-        if (!from)
+        if (!fromPlayer)
         {
             GameManager.Audio.Play(_controller.NewMessageSound, 1f, 1f, false);
         }
