@@ -41,8 +41,7 @@ public class TrainBakedState
 			// Only direct children are recorded; grandchildren are not.
 			foreach (Transform child in parentTransform)
 			{
-				var objState = new TrainBakedObjectState(child);
-				all.Add(objState);
+				all.Add(new TrainBakedObjectState(child));
 			}
 		}
 

@@ -69,9 +69,7 @@ public class TrainCargoThreePanel : MonoBehaviour
             if (_currentHeating >= 0 && _dotsHeat[_currentHeating] < 1)
                 return _currentHeating;
             
-            var source = _random;
-            
-            foreach (var index in Enumerable.Range(0, _dotsHeat.Length).OrderBy(x => source.Next()))
+            foreach (var index in Enumerable.Range(0, _dotsHeat.Length).OrderBy(x => _random.Next()))
                 if (_dotsHeat[index] < 1)
                 {
                     _currentHeating = index;

@@ -92,8 +92,7 @@ public class TrainDepreciationPanel : MonoBehaviour {
       // Mouse y is clamped between the marks, so the result stays in 0..1 even when the pointer
       // leaves the lever.
       var delta = Mathf.Clamp(Input.mousePosition.y, _bottomMark.position.y, _topMark.position.y) - _bottomMark.position.y;
-      var value = delta / total;
-      return value;
+      return delta / total;
     }
   }
 
