@@ -22,7 +22,7 @@ public class TrainSystemVents : MonoBehaviour, ITrainSystem
 
 	private IEnumerator VentsSystem()
 	{
-		var currentRotate = (float) 300;
+		var currentRotate = 300f;
 
 		while (gameObject != null)
 		{
