@@ -104,17 +104,14 @@ public class TrainConsoleChat : MonoBehaviour
     public static TrainConsoleDialogTerm[] LoadAllTerms()
     {
         LocalizationManager.UpdateSources();
-        LanguageSource a = LocalizationManager.Sources[0];
-        return a.GetTermsList().Where(s => s.StartsWith("ConsoleDialog")).Select(t => new TrainConsoleDialogTerm(t)).ToArray();
+        return LocalizationManager.Sources[0].GetTermsList().Where(s => s.StartsWith("ConsoleDialog")).Select(t => new TrainConsoleDialogTerm(t)).ToArray();
     }
 
     private void SetDialogsToChatContacts()
     {
         // Sorting by group and message id before grouping by dialog keeps messages in authored
         // order inside each group, and makes the lowest group id the first one of the dialog.
-        IEnumerable<IGrouping<int, TrainConsoleDialogTerm>> g = Terms.Where(t => t.IsAvailable(SceneControlManager.CurrentSceneNumber)).OrderBy(d => d.MessageGroupId).ThenBy(d => d.MessageId).GroupBy(d => d.DialogId);
-
-        foreach (IGrouping<int, TrainConsoleDialogTerm> group in g)
+        foreach (IGrouping<int, TrainConsoleDialogTerm> group in Terms.Where(t => t.IsAvailable(SceneControlManager.CurrentSceneNumber)).OrderBy(d => d.MessageGroupId).ThenBy(d => d.MessageId).GroupBy(d => d.DialogId))
         {
             Dictionary<int, TrainConsoleDialogTerm[]> messageGroups = group.GroupBy(d => d.MessageGroupId).ToDictionary(d => d.Key, v => v.ToArray());
             // The first (lowest id) message group is the entry point; the other groups are reached
@@ -467,7 +464,7 @@ public class TrainConsoleChatPage : MonoBehaviour
         _scrollpeRect.verticalNormalizedPosition = 0;
     }
     
-    public IEnumerator AddMessage(bool from, string message)
+    public IEnumerator AddMessage(bool fromPlayer, string message)
     {
         NotEmpty = true;
         // A message counts as short when its longest line has at most 15 characters, and then uses
@@ -476,15 +473,14 @@ public class TrainConsoleChatPage : MonoBehaviour
         
         // Typing delay grows with length: a 50-character message waits 1 second.
         yield return new WaitForSeconds(message.Length * 0.02f);
-        // from is true for player messages, which use the outgoing bubbles; others use incoming
-        // ones.
-        GameObject messageBox = Instantiate(!from ? (isShort ? _controller.InShort : _controller.InLong) : (isShort ? _controller.OutShort : _controller.OutLong));
+        // Player messages use the outgoing bubbles; others use incoming ones.
+        GameObject messageBox = Instantiate(!fromPlayer ? (isShort ? _controller.InShort : _controller.InLong) : (isShort ? _controller.OutShort : _controller.OutLong));
         messageBox.transform.SetParent(_messagesParent);
         messageBox.transform.localScale = Vector3.one;
         TextMeshProUGUI messageBoxText = messageBox.GetComponentInChildren<TextMeshProUGUI>();
         messageBoxText.text = message;
 
-        if (!from)
+        if (!fromPlayer)
         {
             GameManager.Audio.Play(_controller.NewMessageSound, 1f, 1f, false);
         }
@@ -595,11 +591,10 @@ public class TrainConsoleDialogEntry
             }
             else
             {
-                int mgId = message.MessageId;
                 // For a reply option the message id names the message group it leads to; a missing
                 // group throws KeyNotFoundException, and a group that links back to itself would
                 // recurse without end.
-                TrainConsoleDialogEntry next = new TrainConsoleDialogEntry(messageGroups, messageGroups[mgId]);
+                TrainConsoleDialogEntry next = new TrainConsoleDialogEntry(messageGroups, messageGroups[message.MessageId]);
 
                 if (message.MessageType == DialogTermType.FirstVariant)
                 {
