@@ -7,28 +7,28 @@ public class ButtonSoundCaster : MonoBehaviour
 
 	private void Start()
 	{
-		Button component = GetComponent<Button>();
-		if (component != null)
+		Button button = GetComponent<Button>();
+		if (button != null)
 		{
-			component.onClick.AddListener(delegate
+			button.onClick.AddListener(delegate
 			{
 				GameManager.Audio.Play(OnClick);
 			});
 			return;
 		}
-		Toggle component2 = GetComponent<Toggle>();
-		if (component2 != null)
+		Toggle toggle = GetComponent<Toggle>();
+		if (toggle != null)
 		{
 			// Tracks the last value so the sound plays only when the toggle turns on, never when
 			// it turns off or is set to its current value.
-			bool val = component2.isOn;
-			component2.onValueChanged.AddListener(delegate(bool v)
+			bool wasOn = toggle.isOn;
+			toggle.onValueChanged.AddListener(delegate(bool isOn)
 			{
-				if (val != v && v)
+				if (wasOn != isOn && isOn)
 				{
 					GameManager.Audio.Play(OnClick);
 				}
-				val = v;
+				wasOn = isOn;
 			});
 			return;
 		}
