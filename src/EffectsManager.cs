@@ -73,17 +73,17 @@ public class EffectsManager : MonoBehaviour
         var shell = SpawnShell(itemType);
         shell.transform.position = position;
 
-        const float f1 = 5f;
+        const float verticalForce = 5f;
         // Horizontal push of 100 is twenty times the vertical 5, so shells fly mostly sideways.
-        var f2 = (GameManager.Player.IsFacingRight ? 100 : -100);
+        var horizontalForce = (GameManager.Player.IsFacingRight ? 100 : -100);
 
-        shell.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(f2, f1), shell.transform.position);
+        shell.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(horizontalForce, verticalForce), shell.transform.position);
     }
 
     public GameObject SpawnShell(ItemType weaponType)
     {
         var weapon = GameManager.Items.GetWeaponPrefab(weaponType);
-        var go = (GameObject) Instantiate(weapon.Shell);
+        var go = Instantiate(weapon.Shell);
         go.transform.parent = ParentObject;
         // Add throws on a duplicate key; each new instance has its own transform, so keys stay
         // unique.
@@ -120,7 +120,7 @@ public class EffectsManager : MonoBehaviour
         }
         else
         {
-            go = (GameObject) Instantiate(type == SplashType.SplashEnemy ? SplashEnemy : SplashWall, position, hitAngle);
+            go = Instantiate(type == SplashType.SplashEnemy ? SplashEnemy : SplashWall, position, hitAngle);
             go.transform.parent = ParentObject;
         }
 
