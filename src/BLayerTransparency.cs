@@ -67,9 +67,7 @@ public class BLayerTransparency : MonoBehaviour
 
         // Renderers are collected only when the fade starts, so copies spawned by then are
         // included.
-        var _renderers = GetComponentsInChildren<SpriteRenderer>();
-
-        Array.ForEach(_renderers, r =>
+        Array.ForEach(GetComponentsInChildren<SpriteRenderer>(), r =>
         {
             r.DOKill();
             r.DOFade(To, duration).SetEase(Curve).Play();            
@@ -83,8 +81,7 @@ public class BLayerTransparency : MonoBehaviour
             return;
         }
 
-        var rs = GetComponentsInChildren<SpriteRenderer>();
-        Array.ForEach(rs, r => r.SetAlpha(0f));
+        Array.ForEach(GetComponentsInChildren<SpriteRenderer>(), r => r.SetAlpha(0f));
     }
 
     /// <summary>

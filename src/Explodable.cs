@@ -53,8 +53,7 @@ public class Explodable : MonoBehaviour
         // The optional animation starts at once and plays through the fuse delay.
         if (!UnityQuery.Collections.IsNullOrEmpty(_withAnimation))
         {
-            Animator an = GetComponentInChildren<Animator>();
-            an.Play(_withAnimation);
+            GetComponentInChildren<Animator>().Play(_withAnimation);
         }
 
         yield return new WaitForSeconds(_secondsToBlow);

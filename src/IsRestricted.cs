@@ -39,8 +39,6 @@ public class IsRestricted : Conditional
 
         // Restricted when facing the zone: right toward a zone on the right, or left toward a zone
         // on the left.
-        bool notGoRestrictionZonePredicatesIsFacingRight = _creature.IsFacingRight == restrictionIsRight;
-
-        return notGoRestrictionZonePredicatesIsFacingRight;
+        return _creature.IsFacingRight == restrictionIsRight;
     }
 }

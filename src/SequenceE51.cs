@@ -374,8 +374,7 @@ public class SequenceE51 : MonoBehaviour
 	private void PlayCreditsAudio()
 	{
 		// Silences every AudioSource in the scene so only the credits music remains audible.
-		AudioSource[] array = UnityEngine.Object.FindObjectsOfType<AudioSource>();
-		foreach (AudioSource audioSource in array)
+		foreach (AudioSource audioSource in UnityEngine.Object.FindObjectsOfType<AudioSource>())
 		{
 			audioSource.volume = 0f;
 		}
