@@ -9,7 +9,7 @@ public class PlayAnimation : Action
     public SharedGameObject GOWithAnimator;
     public string AnimationName;
 
-    private AnimationListener _animator;
+    private AnimationListener _animationListener;
 
     public override void OnAwake()
     {       
@@ -20,8 +20,8 @@ public class PlayAnimation : Action
     {
         // Looked up on every update, so the target may change between runs; a missing listener
         // throws here.
-        _animator = GOWithAnimator.Value.GetComponentInChildren<AnimationListener>();
-        _animator.PlayAnimation(AnimationName);
+        _animationListener = GOWithAnimator.Value.GetComponentInChildren<AnimationListener>();
+        _animationListener.PlayAnimation(AnimationName);
         return TaskStatus.Success;
     }
 }

@@ -12,8 +12,8 @@ public class SetHomeClothes : Action
       
 
         // Weight 1 shows the home clothes layer and 0 hides it; a missing layer gives index -1.
-        var animator = GameManager.Player.Animator.GetLayerIndex("HomeClothes");
-        GameManager.Player.Animator.SetLayerWeight(animator, ClothesOn ? 1 : 0);
+        var layerIndex = GameManager.Player.Animator.GetLayerIndex("HomeClothes");
+        GameManager.Player.Animator.SetLayerWeight(layerIndex, ClothesOn ? 1 : 0);
         return TaskStatus.Success;
     }
 }
