@@ -48,8 +48,8 @@ public class AnimationListener : MonoBehaviour
     }
 
 
-    private void ListenerOnNotified(int i, bool n)
+    private void ListenerOnNotified(int key, bool loaded)
     {
-        _animator.Play(Animations[i]);
+        _animator.Play(Animations[key]);
     }
 }

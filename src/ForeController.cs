@@ -32,7 +32,7 @@ public class ForeController : MonoBehaviour
         _triggerListener.Notified -= ForeController_Notified;
     }
 
-    void ForeController_Notified (int obj, bool loaded) 
+    void ForeController_Notified (int key, bool loaded) 
     {
         if (_isClear)
         {
