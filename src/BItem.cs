@@ -166,16 +166,16 @@ public class BItem : MonoBehaviour
                 }
 
 
-                float overloaded = PercentsToPosition(StartFrom);
+                float startPoint = PercentsToPosition(StartFrom);
                 if (SpawnOriginPosition == SpawnOriginPosition.Left)
                 {
-                    overloaded += _spriteExtent;
+                    startPoint += _spriteExtent;
                 }
                 else if (SpawnOriginPosition == SpawnOriginPosition.Right)
                 {
-                    overloaded -= _spriteExtent;
+                    startPoint -= _spriteExtent;
                 }
-                return overloaded;
+                return startPoint;
             }
 
             // Slight overlap so adjacent copies leave no visible seam.

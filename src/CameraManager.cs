@@ -140,8 +140,8 @@ public partial class CameraManager:MonoBehaviour
         transform.SetXY(v.x, v.y);
 
         // calc the speed of the movement for the background
-        var speedColl = transform.position.x - _lastPosition.x;
-        GameManager.Background.SetBackgroundSpeedOffset(speedColl/Time.deltaTime);
+        var deltaX = transform.position.x - _lastPosition.x;
+        GameManager.Background.SetBackgroundSpeedOffset(deltaX/Time.deltaTime);
 
         _lastPosition = transform.position;
 

@@ -64,10 +64,10 @@ public class LightingManager : MonoBehaviour
 				renderer.transform.SetZ(-3);
 			}
 		}
-		ColliderToMesh[] meshRenderers = FindObjectsOfType<ColliderToMesh>();
-		for (int i = 0; i < meshRenderers.Length; i++)
+		ColliderToMesh[] colliderMeshes = FindObjectsOfType<ColliderToMesh>();
+		for (int i = 0; i < colliderMeshes.Length; i++)
 		{
-			if(meshRenderers[i].name.Contains("Fore")) meshRenderers[i].GetComponent<MeshRenderer>().material = GameManager.References.ShadowDiffuse;
+			if(colliderMeshes[i].name.Contains("Fore")) colliderMeshes[i].GetComponent<MeshRenderer>().material = GameManager.References.ShadowDiffuse;
 		}
 	}
 
