@@ -187,17 +187,17 @@ public partial class CameraManager:MonoBehaviour
         if (_shakeAmt > 0) {
             GameManager.Input.Vibrate(0.8f);
 
-            var quakeAmt = UnityEngine.Random.value * _shakeAmt * 2 - _shakeAmt;
-            var quakeAmt2 = UnityEngine.Random.value * _shakeAmt * 2 - _shakeAmt;
+            var quakeX = UnityEngine.Random.value * _shakeAmt * 2 - _shakeAmt;
+            var quakeY = UnityEngine.Random.value * _shakeAmt * 2 - _shakeAmt;
 
-            var pp = transform.position;
-            pp.x += quakeAmt;
-            pp.y += quakeAmt2;
+            var shakePosition = transform.position;
+            shakePosition.x += quakeX;
+            shakePosition.y += quakeY;
 
-            pp.x = Mathf.Clamp(pp.x, _beforeShakePosition.x - _shakeBounds, _beforeShakePosition.x + _shakeBounds);
-            pp.y = Mathf.Clamp(pp.y, _beforeShakePosition.y - _shakeBounds, _beforeShakePosition.y + _shakeBounds);
+            shakePosition.x = Mathf.Clamp(shakePosition.x, _beforeShakePosition.x - _shakeBounds, _beforeShakePosition.x + _shakeBounds);
+            shakePosition.y = Mathf.Clamp(shakePosition.y, _beforeShakePosition.y - _shakeBounds, _beforeShakePosition.y + _shakeBounds);
 
-            ShakeToPosition(pp);
+            ShakeToPosition(shakePosition);
         }
     }
 
