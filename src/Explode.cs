@@ -3,21 +3,21 @@ using UnityEngine;
 
 public class Explode : Action
 {
-    private EnemyExplodable _creature;
+    private EnemyExplodable _explodable;
 
     public override void OnAwake()
     {
-        _creature = Owner.GetComponent<EnemyExplodable>();
+        _explodable = Owner.GetComponent<EnemyExplodable>();
     }
 
     public override TaskStatus OnUpdate()
     {
-        if (!_creature.Enemy.PlayerDetected) return TaskStatus.Failure;
-        if (!_creature.Enemy.IsPlayerInAttackRange) return TaskStatus.Failure;
+        if (!_explodable.Enemy.PlayerDetected) return TaskStatus.Failure;
+        if (!_explodable.Enemy.IsPlayerInAttackRange) return TaskStatus.Failure;
 
         // Detonation goes through OnDead with false; this task fails unless the player is detected
         // and in attack range.
-        _creature.OnDead(false);
+        _explodable.OnDead(false);
 
         return TaskStatus.Success;
     }
