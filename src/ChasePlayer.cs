@@ -26,8 +26,7 @@ public class ChasePlayer : Action
         float playerDistanceX = _creature.DetectedPlayer.transform.position.x - transform.position.x;
         if (Mathf.Abs(playerDistanceX) > AttackRange.Value)
         {
-            float direction = playerDistanceX > 0 ? _creature.RunSpeed : _creature.RunSpeed * -1;
-            _creature.CurrentSpeed = direction;
+            _creature.CurrentSpeed = playerDistanceX > 0 ? _creature.RunSpeed : _creature.RunSpeed * -1;
         }
 
         return TaskStatus.Success;
