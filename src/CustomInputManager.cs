@@ -62,12 +62,12 @@ public class CustomInputManager : MonoBehaviour {
             if (onlyOnDown && AnyKeyDown(KeyCode.W, KeyCode.UpArrow)) return true;
             if (!onlyOnDown && AnyKey(KeyCode.W, KeyCode.UpArrow)) return true;
 
-            var device = InputManager.ActiveDevice.GetControl(controlType);
+            var control = InputManager.ActiveDevice.GetControl(controlType);
 
-            if (onlyOnDown && device.WasPressed) return true;
+            if (onlyOnDown && control.WasPressed) return true;
             // A held vertical stick must pass 0.4, so a mostly sideways push does not also read as
             // up or down.
-            if (!onlyOnDown && device.IsPressed && device.Value > 0.4f) return true;
+            if (!onlyOnDown && control.IsPressed && control.Value > 0.4f) return true;
             return false;
         }
         public bool MoveDown(bool onlyOnDown = false)
@@ -77,10 +77,10 @@ public class CustomInputManager : MonoBehaviour {
             if (onlyOnDown && AnyKeyDown(KeyCode.S, KeyCode.DownArrow)) return true;
             if (!onlyOnDown && AnyKey(KeyCode.S, KeyCode.DownArrow)) return true;
 
-            var device = InputManager.ActiveDevice.GetControl(controlType);
+            var control = InputManager.ActiveDevice.GetControl(controlType);
 
-            if (onlyOnDown && device.WasPressed) return true;
-            if (!onlyOnDown && device.IsPressed && device.Value > 0.4f) return true;
+            if (onlyOnDown && control.WasPressed) return true;
+            if (!onlyOnDown && control.IsPressed && control.Value > 0.4f) return true;
             return false;
         }
         /// <summary>
@@ -313,17 +313,17 @@ public class CustomInputManager : MonoBehaviour {
         _mouseDelta = mousePosition.ToVector2() - _previousMousePosition;
         _previousMousePosition = mousePosition;
 
-        var anyNrm = InputManager.ActiveDevice.LeftStick.State ||
+        var anyPadInput = InputManager.ActiveDevice.LeftStick.State ||
                      InputManager.ActiveDevice.RightStick.State ||
                      InputManager.ActiveDevice.AnyButton.State;
         // Any pad stick or button switches to pad at once. Switching back needs the mouse to move
         // more than 0.2 pixels on a frame with no pad input.
-        if (_useMouseControl && anyNrm)
+        if (_useMouseControl && anyPadInput)
         {
             if (OnMouseInputToggle != null) OnMouseInputToggle(false);
             _useMouseControl = false;
         }
-        else if (!_useMouseControl && MouseMovement && !anyNrm)
+        else if (!_useMouseControl && MouseMovement && !anyPadInput)
         {
             if (OnMouseInputToggle != null) OnMouseInputToggle(true);
             _useMouseControl = true;
