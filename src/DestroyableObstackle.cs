@@ -137,8 +137,7 @@ public class DestroyableObstackle : MonoBehaviour, IDamagable
          var coll = particle.gameObject.AddComponent<PartialCollision>();
          coll.FallChance = 0.7f;
          var body = particle.gameObject.AddComponent<Rigidbody2D>();
-         var up = force;
-         body.AddForce(up, ForceMode2D.Impulse);
+         body.AddForce(force, ForceMode2D.Impulse);
          if(RigidBody != null)
             body.AddTorque(-Mathf.Clamp(RigidBody.angularVelocity, -50, 50));
 
@@ -167,8 +166,7 @@ public class DestroyableObstackle : MonoBehaviour, IDamagable
       if(spriteRenderer != null)
          Destroy(spriteRenderer);
 
-      var colls = GetComponents<Collider2D>();
-      Array.ForEach(colls, Destroy);
+      Array.ForEach(GetComponents<Collider2D>(), Destroy);
 
       // Pieces were unparented above, so this removes only the remaining children.
       foreach(Transform tr in transform)
@@ -214,9 +212,9 @@ public class DestroyableObstackle : MonoBehaviour, IDamagable
 
       var point = collision.collider.bounds.ClosestPoint(transform.position);
       var force = RigidBody.velocity / RigidBody.mass;
-      var player = collision.transform.GetComponent<Damagable>();
-      if(player != null)
-         player.TakeDamage(new DamageIndo(amount, point, force, DamageType.Hit, collision.collider));
+      var hitDamagable = collision.transform.GetComponent<Damagable>();
+      if(hitDamagable != null)
+         hitDamagable.TakeDamage(new DamageIndo(amount, point, force, DamageType.Hit, collision.collider));
 
       var isGlass = collision.gameObject.name.Contains("Glass");
       // _damagable is null in Listener mode: a listener breaks only when notified.
@@ -242,12 +240,12 @@ public class DestroyableObstackle : MonoBehaviour, IDamagable
    {
       OnlyBulletEffected = false;
       // Impulse 25 sideways and 7 up in the facing direction, with opposite spin of 30.
-      var w = GameManager.Player.IsFacingRight ? 25 : -25;
-      var xx = GameManager.Player.IsFacingRight ? 0.3f : -0.3f;
-      var rw = GameManager.Player.IsFacingRight ? -30 : 30;
+      var impulseX = GameManager.Player.IsFacingRight ? 25 : -25;
+      var offsetX = GameManager.Player.IsFacingRight ? 0.3f : -0.3f;
+      var torque = GameManager.Player.IsFacingRight ? -30 : 30;
       
       DisableItem();
-      transform.position = transform.position.OffsetX(xx);
+      transform.position = transform.position.OffsetX(offsetX);
       _throwed = true;
       // Moves the obstacle and its active colliders onto the layer that hits characters.
       gameObject.layer = LayerMask.NameToLayer("CharsCollision");
@@ -260,8 +258,8 @@ public class DestroyableObstackle : MonoBehaviour, IDamagable
 
       ResetPosition();
 
-      RigidBody.AddForce(new Vector2(w, 7), ForceMode2D.Impulse);
-      RigidBody.AddTorque(rw);
+      RigidBody.AddForce(new Vector2(impulseX, 7), ForceMode2D.Impulse);
+      RigidBody.AddTorque(torque);
    }
 
    public float OnDamaged(DamageIndo damage)
