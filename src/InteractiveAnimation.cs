@@ -18,14 +18,14 @@ public class InteractiveAnimation : MonoBehaviour
 
     public InteractiveAnimationCase[] Cases;
 
-    private Animator[] _animator;
+    private Animator[] _animators;
     private InteractiveTriggerListener _listener;
-    private int _defCount;
+    private int _caseCounter;
     private bool _waitTillFinish;
     
     void Awake()
     {
-        _animator = GetComponentsInChildren <Animator>();
+        _animators = GetComponentsInChildren <Animator>();
         _listener = gameObject.InteractiveTriggerListener (true);
     }
 
@@ -46,7 +46,7 @@ public class InteractiveAnimation : MonoBehaviour
         if (_waitTillFinish)
             return;
         
-        // The cases are filtered again on each call, so _defCount is one counter shared by all
+        // The cases are filtered again on each call, so _caseCounter is one counter shared by all
         // keys.
         var cases = Cases.Where (c => c.ListenKey == key).ToArray();
         if (cases.Length == 0)
@@ -54,14 +54,14 @@ public class InteractiveAnimation : MonoBehaviour
             return;
         }
 
-        _defCount ++;
+        _caseCounter ++;
         // The counter wraps, so with three matching cases the calls go 1, 2, 3, 1.
-        if (_defCount > cases.Length)
+        if (_caseCounter > cases.Length)
         {
-            _defCount = 1;
+            _caseCounter = 1;
         }
 
-        var animCase = cases[_defCount-1];
+        var animCase = cases[_caseCounter-1];
         
         if (animCase == null)
         {
@@ -69,7 +69,7 @@ public class InteractiveAnimation : MonoBehaviour
             return;
         }
 
-        Array.ForEach (_animator, a =>
+        Array.ForEach (_animators, a =>
             {
                 a.Play (animCase.Animation);
             });
