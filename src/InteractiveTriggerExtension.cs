@@ -8,10 +8,10 @@ public static class InteractiveTriggerExtension
    /// </summary>
    public static InteractiveTriggerListener InteractiveTriggerListener(this UnityEngine.GameObject gameObject, bool saveNotifiedStateOnCP = true)
    {
-      var comp = gameObject.GetOrAddComponent<InteractiveTriggerListener>();
-      comp.SaveNotificationState = saveNotifiedStateOnCP;
+      var listener = gameObject.GetOrAddComponent<InteractiveTriggerListener>();
+      listener.SaveNotificationState = saveNotifiedStateOnCP;
       
-      return comp;
+      return listener;
    }
 
    /// <summary>
