@@ -163,12 +163,10 @@ public class ItemsManager : MonoBehaviour
         var entries = new List<PopupTextEntry>();
         // Entries are grouped by type so each type produces one popup line and one grant; entries
         // whose name does not parse fall into the None group and are skipped.
-        var grouped = items.GroupBy(i => i.Type);
-
-        foreach (var group in grouped)
+        foreach (var group in items.GroupBy(i => i.Type))
         {
-            ItemType key = group.Key;
-            if (key == ItemType.None) { continue; }
+            ItemType type = group.Key;
+            if (type == ItemType.None) { continue; }
 
             ItemEntry[] groupItems = group.ToArray();
             if (groupItems.IsNullOrEmpty()) { continue; }
@@ -176,7 +174,6 @@ public class ItemsManager : MonoBehaviour
             int amount = _containerConditions.AmountFromPriority(groupItems);
             if (amount == 0) { continue; }
 
-            var type = key;
             var baseType = Item.GetBaseType(type);
 
             // Garbage is paid out as amount times one random cost roll, e.g. 3 items at a cost of
@@ -306,18 +303,17 @@ public class ItemsManager : MonoBehaviour
     public Weapon GetWeaponPrefab(ItemType weapon)
     {
         // Any type other than Shotgun or Rifle falls back to the pistol prefab.
-        GameObject usedType = GameManager.References.Pistol;
+        GameObject prefab = GameManager.References.Pistol;
 
-        if (weapon == ItemType.Shotgun)         { usedType = GameManager.References.Shotgun; }
-        else if (weapon == ItemType.Rifle)      { usedType = GameManager.References.Rifle; }
+        if (weapon == ItemType.Shotgun)         { prefab = GameManager.References.Shotgun; }
+        else if (weapon == ItemType.Rifle)      { prefab = GameManager.References.Rifle; }
 
-        return usedType.GetComponent<Weapon>();
+        return prefab.GetComponent<Weapon>();
     }
 
     public ItemType GetAmmoTypeByWeaponType(ItemType weapon)
     {
-        var weaponPrefab = GetWeaponPrefab(weapon);
-        return weaponPrefab.Stats.AmmoType;
+        return GetWeaponPrefab(weapon).Stats.AmmoType;
     }
 
     public void AddPassanger(string passangerName)
