@@ -125,9 +125,8 @@ public class Note : MonoBehaviour, IInteractive
     {
         var code = GetComponent<CodeSource>();
         const string delimiter = " ";
-        var example = code.Code;
         // Digits are separated by spaces, e.g. "472" becomes "4 7 2".
-        var replace = string.Join(delimiter, example.Select(c => c.ToString()).ToArray());
+        var replace = string.Join(delimiter, code.Code.Select(c => c.ToString()).ToArray());
         _noteText = _noteText.Replace("<code>", replace);
     }
 
