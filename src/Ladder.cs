@@ -52,9 +52,9 @@ public class Ladder : MonoBehaviour
         
         // Single throws unless exactly one EnemyHardRestrictor child exists, inactive ones
         // included, so an edge ladder needs exactly one.
-        var rest = GetComponentsInChildren<EventTrigger>(true)
+        var restrictor = GetComponentsInChildren<EventTrigger>(true)
             .Single(t => t.Type == EventTriggerType.EnemyHardRestrictor);
-        rest.gameObject.SetActive(true);
+        restrictor.gameObject.SetActive(true);
     }
     
 
