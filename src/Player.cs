@@ -116,7 +116,7 @@ public class Player : Creature {
 
         // Scene index 52 reloads the first scene through WakeUp instead of playing the death sound
         // and reloading the same scene.
-        var isTutorial = SceneControlManager.CurrentSceneIndex == 52;
+        var isTutorial = SceneControlManager.CurrentSceneIndex == GameManager.FirstSceneIndex;
         if(isTutorial)
             StartCoroutine(SolteTo.MyCoroutine.DelayedAction(1f, WakeUp));
         else {
@@ -132,8 +132,7 @@ public class Player : Creature {
 
     private void WakeUp() {
         // Null entries are skipped before player detection is turned back on.
-        var enemies =  GameManager.CurrentScene.EnemiesHolder.GetComponentsInChildren<Enemy>();
-        System.Array.ForEach(enemies, e => {
+        System.Array.ForEach(GameManager.CurrentScene.EnemiesHolder.GetComponentsInChildren<Enemy>(), e => {
             if(e == null)
                 return;
             e.DisablePlayerDetection(false);
