@@ -173,18 +173,18 @@ public class Player : Creature {
             // carried item subtracts 1.
             if(GameManager.CurrentScene.IsRoad)
                 return Hand.CarriedItem == null ? _emptyHandsRunSpeedup : -1;
-            var so = 0f;
+            var offset = 0f;
             // Checks return early, so penalties never stack; the first match wins, e.g. reloading
             // while healing gives -1, not -2.
             if(Hand.AsWeapon != null && Hand.AsWeapon.IsReloading)
-                return so - 1;
+                return offset - 1;
             if(Hand.AsWeapon != null && Hand.AsWeapon.IsInMelee)
-                return so - 1;
+                return offset - 1;
             if(Hand.CarriedItem != null && Hand.AsWeapon == null)
-                return so - 1.5f;
+                return offset - 1.5f;
             if(IsHealing)
-                return so - 1;
-            return so;
+                return offset - 1;
+            return offset;
         }
     }
 
@@ -205,10 +205,10 @@ public class Player : Creature {
             TouchZone.SelectedInteractive.Interact();
         else if(allowHandsMove) {
             // Key 1 switches when the current required ammo is not pistol ammo, key 2 when it is.
-            var hasAmmo = Hand.RequiredAmmo != ItemType.PistolAmmo && GameManager.Input.IsNum(1);
-            var hasValidAmmo = Hand.RequiredAmmo == ItemType.PistolAmmo && GameManager.Input.IsNum(2);
+            var switchOnKey1 = Hand.RequiredAmmo != ItemType.PistolAmmo && GameManager.Input.IsNum(1);
+            var switchOnKey2 = Hand.RequiredAmmo == ItemType.PistolAmmo && GameManager.Input.IsNum(2);
             if(fightingState) {
-                if(GameManager.Input.Player.SwitchWeapon || hasAmmo || hasValidAmmo)
+                if(GameManager.Input.Player.SwitchWeapon || switchOnKey1 || switchOnKey2)
                     Hand.SwitchWeapons();
             }
             // Resets so an automatic gun does not fire from a held button until a fresh press is
@@ -235,12 +235,12 @@ public class Player : Creature {
                 if(GameManager.Input.Player.Reload)
                     Hand.AsWeapon.Reload();
             } else if(Hand.CarriedItem != null) {
-                var handsWasFree = GameManager.Input.Player.Attack || GameManager.Input.Player.Drop ||
+                var releaseItem = GameManager.Input.Player.Attack || GameManager.Input.Player.Drop ||
                                    GameManager.Input.Interact;
                 // Melee while carrying drops the item and restores any hidden weapon.
                 if(GameManager.Input.Player.Melee)
                     Hand.DropItem(true);
-                else if(handsWasFree) {
+                else if(releaseItem) {
                     if(Hand.AsThrowable != null)
                         Hand.ThrowItem();
                     else
@@ -339,7 +339,7 @@ public class Player : Creature {
     [HideInInspector] public int CurrentKillStreak;
     [HideInInspector] public MultiKillType LatestKillType;
     private int _prevKillStreak;
-    private float _timerTime;
+    private float _streakEndTime;
 
     private void CheckForMultiKill() {
         if(LatestKillType == MultiKillType.None)
@@ -349,10 +349,10 @@ public class Player : Creature {
             // kills.
             if(_prevKillStreak == 0) { //And this kill is first
                 _prevKillStreak = CurrentKillStreak;
-                _timerTime = Time.time + MultiKillThreshold;
+                _streakEndTime = Time.time + MultiKillThreshold;
             }
 
-            if(Time.time >= _timerTime)
+            if(Time.time >= _streakEndTime)
                 ResetMultiKill();
 
             // A zombie streak needs 3 kills and a barrel streak 4 within the window; the streak
