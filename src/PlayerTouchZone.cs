@@ -123,10 +123,10 @@ public class PlayerTouchZone : MonoBehaviour
         Vector2 pointA = new Vector2(transform.position.x, transform.position.y) + _pointA;
         Vector2 pointB = new Vector2(transform.position.x, transform.position.y) + _pointB;
 
-        var kolls = Physics2D.OverlapAreaNonAlloc(pointA, pointB, _collCache);
+        var overlapCount = Physics2D.OverlapAreaNonAlloc(pointA, pointB, _collCache);
         var currentInRange = new System.Collections.Generic.List<InteractiveTrigger>();
 
-        for (int i = 0; i < kolls; i++)
+        for (int i = 0; i < overlapCount; i++)
         {
             Collider2D coll = _collCache[i];
             if (coll.CompareTag("Interactive"))
@@ -209,9 +209,9 @@ public class PlayerTouchZone : MonoBehaviour
         var pos = transform.parent.position;
         var dest = interactive.transform.position;
         Debug.DrawRay(pos, dest - pos, Color.magenta, 1f);
-        var raycast = Physics2D.RaycastNonAlloc(pos, dest - pos, _hitCache, Vector3.Distance(pos, dest));
+        var hitCount = Physics2D.RaycastNonAlloc(pos, dest - pos, _hitCache, Vector3.Distance(pos, dest));
         var obstacleLayer = LayerMask.NameToLayer("Obstacle");
-        for (int i = 0; i < raycast; i++)
+        for (int i = 0; i < hitCount; i++)
         {
             var hit = _hitCache[i];
             // Hits are checked in order along the ray; reaching the target before any
