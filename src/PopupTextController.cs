@@ -146,14 +146,14 @@ public class PopupTextController : MonoBehaviour, IInteractiveSelection
 		// Set the flag first so the Show or Hide call at the end of this method passes the
 		// initialization check.
 		_initialized = true;
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(global::GameManager.Interface.References.RegularText);
-		gameObject.name = this.name + " Popup Text";
-		_textPanel = (gameObject.transform.GetChild(0) as RectTransform);
+		GameObject popupObject = UnityEngine.Object.Instantiate<GameObject>(global::GameManager.Interface.References.RegularText);
+		popupObject.name = this.name + " Popup Text";
+		_textPanel = (popupObject.transform.GetChild(0) as RectTransform);
 		// The anchor is taken once, 2.125 units above the object, so later moves of the object are
 		// not followed.
 		_desiredPosition = base.transform.position.OffsetY(2.125f);
-		_text = gameObject.GetComponentInChildren<TextMeshProUGUI>();
-		_canvas = gameObject.GetComponent<CanvasGroup>();
+		_text = popupObject.GetComponentInChildren<TextMeshProUGUI>();
+		_canvas = popupObject.GetComponent<CanvasGroup>();
 		UpdatePosition();
 		if (ShowType == PopupTextController.PopupShowType.OnPlayerNear)
 		{
