@@ -66,13 +66,13 @@ public class RequiredItem : MonoBehaviour
 	{
 		// The yellow line is drawn only when exactly one Container in the scene holds this item
 		// type once.
-		Container[] items = FindObjectsOfType<Container>()
+		Container[] containers = FindObjectsOfType<Container>()
 			.Where(c => c.Items.Count(i => i.Type == ItemType) == 1).ToArray();
-		Container item = items.Length == 1 ? items[0] : null;
-		if (item != null)
+		Container container = containers.Length == 1 ? containers[0] : null;
+		if (container != null)
 		{
 			Gizmos.color = Color.yellow;
-			Gizmos.DrawLine(transform.position, item.transform.position);
+			Gizmos.DrawLine(transform.position, container.transform.position);
 		}
 	}
 }
