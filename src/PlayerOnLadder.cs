@@ -489,8 +489,8 @@ public class PlayerOnLadder : MonoBehaviour
 
         // Example: foot-to-top when facing right puts the player 0.565 right of the ladder top x;
         // the y stays unchanged unless translating hand to top.
-        var distModified = GameManager.Player.IsFacingRight ? 0.565f : -0.565f;
-        float translateX = translateTo == TranslateTo.FootToTop ? ladderTopPosition.x + distModified : ladderTopPosition.x + handToPlayerDistance.x;
+        var footOffsetX = GameManager.Player.IsFacingRight ? 0.565f : -0.565f;
+        float translateX = translateTo == TranslateTo.FootToTop ? ladderTopPosition.x + footOffsetX : ladderTopPosition.x + handToPlayerDistance.x;
         float translateY = translateTo == TranslateTo.HandToTop ? ladderTopPosition.y + handToPlayerDistance.y : playerPosition.y;
         GameManager.Player.transform.position = new Vector3(translateX, translateY, playerPosition.z);
     }
