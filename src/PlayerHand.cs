@@ -129,8 +129,8 @@ public class PlayerHand : MonoBehaviour {
     private void FakeCursor(float angle) {
         if(GameManager.Input.UseMouse)
             return;
-        var opposite = GameManager.Player.IsFacingRight ? Mathf.Cos(angle/Mathf.Rad2Deg) : Mathf.Cos(angle/Mathf.Rad2Deg)*-1;
-        var newPos = new Vector3(opposite, Mathf.Sin(angle/Mathf.Rad2Deg))*7;
+        var x = GameManager.Player.IsFacingRight ? Mathf.Cos(angle/Mathf.Rad2Deg) : Mathf.Cos(angle/Mathf.Rad2Deg)*-1;
+        var newPos = new Vector3(x, Mathf.Sin(angle/Mathf.Rad2Deg))*7;
         GameManager.Interface.FakeCursorAt = GameManager.Player.Hand.transform.position + newPos;
     }
 
