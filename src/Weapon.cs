@@ -695,8 +695,7 @@ public class Weapon : Item
             force /= 3.0f;
         }
 
-        var toApply = dir * force;
-        body.AddForce(toApply, ForceMode2D.Impulse);
+        body.AddForce(dir * force, ForceMode2D.Impulse);
     }
 
     public void SetTurn(int turn)
@@ -738,8 +737,7 @@ public class Weapon : Item
 
     private float DamageRateFromDistance(float distance)
     {
-        float percent = 1f - distance / Stats.AttackRange;
-        return percent;
+        return 1f - distance / Stats.AttackRange;
     }
 
     private Vector3 CalculateAimTarget()
