@@ -161,9 +161,9 @@ public class Weapon : Item
         {
             // Pistol and shotgun clip upgrades each add 2 rounds, e.g. a clip of 6 becomes 8 while
             // the matching mod item is carried.
-            var productSize = ItemType == ItemType.Pistol && GameManager.Items.Have(ItemType.ModPistolClip) > 0 ||
+            var clipUpgraded = ItemType == ItemType.Pistol && GameManager.Items.Have(ItemType.ModPistolClip) > 0 ||
                 ItemType == ItemType.Shotgun && GameManager.Items.Have(ItemType.ModShotgunClip) > 0;
-            return productSize ? Stats.ClipSize + 2 : Stats.ClipSize;
+            return clipUpgraded ? Stats.ClipSize + 2 : Stats.ClipSize;
         }
     }
 
@@ -326,9 +326,9 @@ public class Weapon : Item
     public int UnloadClip()
     {
         // Returns the rounds removed so the caller can give them back to the inventory.
-        int needed = Ammos;
+        int unloaded = Ammos;
         Ammos = 0;
-        return needed;
+        return unloaded;
     }
 
     public void MeleeAttack()
@@ -428,7 +428,7 @@ public class Weapon : Item
             return;
         }
 
-        bool effectivePart = false;
+        bool hitLanded = false;
 
         for (int i = 0; i < colliders.Length; i++)
         {
@@ -458,7 +458,7 @@ public class Weapon : Item
                 // the hit sound.
                 if (rateFromDist > 0.5f)
                 {
-                    effectivePart = true;
+                    hitLanded = true;
                 }
                 collider.attachedRigidbody.AddForce(force, ForceMode2D.Impulse);
             }
@@ -471,7 +471,7 @@ public class Weapon : Item
             var damagable = collider.gameObject.GetComponent<Damagable>();
             if (damagable != null)
             {
-                effectivePart = true;
+                hitLanded = true;
                 float damage = UnityEngine.Random.Range(Stats.MinMleeDamage, Stats.MaxMleeDamage);
                 if (_superhitCharged)
                 {
@@ -483,7 +483,7 @@ public class Weapon : Item
         }
         // The kick sound plays only if something was hit hard enough; otherwise the miss or heavy
         // swoosh plays.
-        GameManager.Audio.Play(effectivePart ? MleeKickSounds : sound, 1, 1, false);
+        GameManager.Audio.Play(hitLanded ? MleeKickSounds : sound, 1, 1, false);
     }
 
     /// <summary>
@@ -543,9 +543,8 @@ public class Weapon : Item
 
         List<Rigidbody2D> appliedBodies = new List<Rigidbody2D>();
         _shootsCount++;
-        // Each pellet of a spread shot gets its own ray and spread angle. The loop counts pellets,
-        // not pierces.
-        for (int piercedTimes = 1; piercedTimes <= Stats.BulletsPerShoot; piercedTimes++)
+        // Each pellet of a spread shot gets its own ray and spread angle.
+        for (int pellet = 1; pellet <= Stats.BulletsPerShoot; pellet++)
         {
             Vector3 direction = CalculateAimTarget();
 
@@ -649,11 +648,11 @@ public class Weapon : Item
             ? start.OffsetX(Stats.WaveForveWidth)
             : start.OffsetX(-Stats.WaveForveWidth);
         end = end.OffsetY(Stats.WaveForceHeight);
-        var attachedBodies = Physics2D.OverlapAreaAll(start,
+        var colliders = Physics2D.OverlapAreaAll(start,
             end, 
             GameManager.References.LayerShootingMask).OneHitPerInstance();
 
-        foreach (var collider in attachedBodies)
+        foreach (var collider in colliders)
         {
             if (except != null && except.Contains(collider.attachedRigidbody))
             {
