@@ -173,19 +173,19 @@ public class WeaponMod : MonoBehaviour
             }
 
             // Make clamped direction relative to barrel point only
-            float clampedY = GameManager.Player.IsFacingRight
+            float clampedX = GameManager.Player.IsFacingRight
                 ? Mathf.Cos(_weapon.PixelatedRotationAngle / 180f * Mathf.PI)
                 : Mathf.Cos(_weapon.PixelatedRotationAngle / 180f * Mathf.PI) * -1;
             // Starts the line along the snapped sprite angle so it leaves the drawn barrel.
-            Vector3 clampedDir = new Vector3(clampedY, Mathf.Sin(_weapon.PixelatedRotationAngle / 180f * Mathf.PI));
+            Vector3 clampedDir = new Vector3(clampedX, Mathf.Sin(_weapon.PixelatedRotationAngle / 180f * Mathf.PI));
 
             float angle = GameManager.Player.Hand.AimAngle;
-            float y = GameManager.Player.IsFacingRight
+            float x = GameManager.Player.IsFacingRight
                 ? Mathf.Cos(angle / 180 * Mathf.PI)
                 : Mathf.Cos(angle / 180 * Mathf.PI) * -1;
 
             // The hit point uses the exact aim angle, so the laser ends where bullets go.
-            Vector3 dir = new Vector3(y, Mathf.Sin(angle / 180 * Mathf.PI));
+            Vector3 dir = new Vector3(x, Mathf.Sin(angle / 180 * Mathf.PI));
 
             // Starts at barrel height so the ray lines up with the sprite; 0.0625 is one step
             // higher.
