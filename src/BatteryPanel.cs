@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine; using UnityEngine.UI;
-using SolteTo; using UnityEngine;
+using SolteTo;
 using UnityQuery;
 
 /// <summary>

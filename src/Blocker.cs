@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using SolteTo; using UnityEngine;
+using SolteTo;
 
 /// <summary>
 /// Raises stacking events and plays the stack sound; the private raisers have no callers in this

@@ -1,5 +1,5 @@
 using UnityEngine; using UnityEngine.UI;
-using SolteTo; using UnityEngine;
+using SolteTo;
 
 /// <summary>
 /// Reads its code from a CodeSource; when none is assigned, it takes the first one found in the

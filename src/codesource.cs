@@ -1,6 +1,6 @@
 using System.Text;
 using UnityEngine; using UnityEngine.UI;
-using SolteTo; using UnityEngine;
+using SolteTo;
 
 [RequireComponent(typeof(UniqueName))]
 public class CodeSource : MonoBehaviour
