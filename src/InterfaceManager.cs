@@ -414,7 +414,7 @@ public class InterfaceManager : MonoBehaviour
         }
         else
         {
-            var go = (GameObject) Instantiate(References.Liine);
+            var go = Instantiate(References.Liine);
             line = go.GetComponent<SpriteRenderer>();
         }
 

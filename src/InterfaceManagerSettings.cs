@@ -67,7 +67,7 @@ public class InterfaceManagerSettings : ScriptableObject
     /// </summary>
     public DialogCanvas CreateDialogPopup(Transform parent)
     {
-        var canvas = (GameObject)Instantiate(_dialogPopupCanvas);
+        var canvas = Instantiate(_dialogPopupCanvas);
         canvas.name = parent.name;
 
         // The popup follows parent, one unit above it, and is placed at once so it does not show
@@ -160,8 +160,8 @@ public class InterfaceManagerSettings : ScriptableObject
     /// </summary>
     private T GetComponentGeneric<T>(GameObject gameObject, Transform parent) where T : Component
     {
-        // The cast fails if the prefab field is empty.
-        GameObject go = (GameObject)Instantiate(gameObject);
+        // Instantiate fails if the prefab field is empty.
+        GameObject go = Instantiate(gameObject);
         go.transform.SetParent(parent, false);
         go.SetActive(true);
 
