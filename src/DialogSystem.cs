@@ -159,8 +159,7 @@ public class DialogSystem : MonoBehaviour, IInteractive
     {
         // The editor path never runs in play mode, so the shared dialogs keep their runtime state.
         if(Application.isPlaying && forEditor) return;
-        string dName = name;
-        Dialogs = GameManager.Dialog.GetDialogs(SceneControlManager.CurrentSceneId, dName, forEditor);
+        Dialogs = GameManager.Dialog.GetDialogs(SceneControlManager.CurrentSceneId, name, forEditor);
         Array.ForEach(Dialogs, d => d.Messages = d.Messages.OrderBy(m => m.MessageNumber).ToArray());
     }
     

@@ -18,13 +18,11 @@ public class GamepadUIScroll : MonoBehaviour
 			InputControl rightStickY = InputManager.ActiveDevice.RightStickY;
 			if (rightStickY.IsPressed)
 			{
-				ScrollRect scroll = _scroll;
-				float value = scroll.verticalNormalizedPosition;
-				float value2 = rightStickY.Value;
+				float position = _scroll.verticalNormalizedPosition;
 				// Full stick deflection scrolls twice the content height per second; ScrollRect
 				// clamps the normalized position.
-				value += value2 * Time.deltaTime * 2f;
-				scroll.verticalNormalizedPosition = value;
+				position += rightStickY.Value * Time.deltaTime * 2f;
+				_scroll.verticalNormalizedPosition = position;
 			}
 		}
 	}

@@ -79,8 +79,7 @@ public class InterfaceManagerSettings : ScriptableObject
 
         GameManager.Interface.HandleScale(canvas);
 
-        var comp = canvas.GetComponentInChildren<DialogCanvas>();
-        return comp;
+        return canvas.GetComponentInChildren<DialogCanvas>();
     }
 
     /// <summary>
@@ -167,8 +166,6 @@ public class InterfaceManagerSettings : ScriptableObject
 
         GameManager.Interface.HandleScale(go);
 
-        T component = go.GetComponent<T>();
-
-        return component;
+        return go.GetComponent<T>();
     }
 }

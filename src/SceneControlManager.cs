@@ -38,8 +38,7 @@ public class SceneControlManager : MonoBehaviour
     {
         get
         {
-            int sceneIndex = SceneManager.GetActiveScene().buildIndex;
-            return sceneIndex;
+            return SceneManager.GetActiveScene().buildIndex;
         }
     }
 

@@ -67,8 +67,7 @@ public class ShopController : MonoBehaviour
 
         // The header comes from the first entry even when that entry is None, so Items must not be
         // empty.
-        string infoText = shop.Items[0].HeaderTextTerm;
-        UpdateInfoText(infoText);
+        UpdateInfoText(shop.Items[0].HeaderTextTerm);
 
         _shopTitle.text = ScriptLocalization.Get(shop.ShopName).ToUpper();
         gameObject.SetActive(true);

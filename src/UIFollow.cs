@@ -33,16 +33,10 @@ public class UIFollow : MonoBehaviour
 		}
 		if (!(_rectTransform == null))
 		{
-			Vector3 position = ToFollow.position;
-			float x = position.x;
-			Vector3 position2 = ToFollow.position;
-			float y = position2.y;
-			Vector3 position3 = ToFollow.position;
-			Vector3 vector = new Vector3(x, y, position3.z);
-			vector = vector.OffsetXY(OffsetX, OffsetY);
+			Vector3 position = ToFollow.position.OffsetXY(OffsetX, OffsetY);
 			// Screen pixels are divided by SmartScale.Scale to give anchored units, so this
 			// matches only with the bottom-left anchors set at init.
-			_rectTransform.anchoredPosition = CameraManager.Camera.WorldToScreenPoint(vector) / SmartScale.Scale;
+			_rectTransform.anchoredPosition = CameraManager.Camera.WorldToScreenPoint(position) / SmartScale.Scale;
 		}
 	}
 

@@ -286,11 +286,10 @@ namespace Passangers
 			List<ChattingPassanger> freePassangers = _passangers.Where(p => p.CanChat).ToList();
 			foreach(string key in orderedKeys)
 			{
-				string check = key;
 				ChattingPassanger passanger = 
 					key.Contains("Random") ? 
 						(freePassangers.IsNullOrEmpty() ? null : freePassangers[UnityEngine.Random.Range(0, freePassangers.Count)])
-						: freePassangers.SingleOrDefault(p => p.Passanger.name == check);
+						: freePassangers.SingleOrDefault(p => p.Passanger.name == key);
 				
 				// Any role that can't be filled clears all roles, leaving nobody half-cast.
 				if(passanger == null)
@@ -302,7 +301,7 @@ namespace Passangers
 					return false;
 				}
 
-				passanger.CurrentRole = check;
+				passanger.CurrentRole = key;
 				freePassangers.Remove(passanger);
 			}
 				
@@ -359,10 +358,8 @@ namespace Passangers
 			LanguageSource source = LocalizationManager.Sources[0];
 
 			// The scene id is matched up to its '/', so "1" does not pick up scene "10".
-			ChatterEntry[] res = source.GetTermsList().Where(t => t.StartsWith("Chatter/" +sceneNumber + "/"))
+			return source.GetTermsList().Where(t => t.StartsWith("Chatter/" +sceneNumber + "/"))
 				.Select(t => new ChatterEntry(source.GetTermData(t))).OrderBy(t => t.Term.Term).ToArray();
-
-			return res;
 		}
 
 		public static ChatterEventEntry[] GetAllEventEntries()
@@ -370,10 +367,8 @@ namespace Passangers
 			LocalizationManager.UpdateSources();
 			LanguageSource source = LocalizationManager.Sources[0];
 
-			ChatterEventEntry[] res = source.GetTermsList().Where(t => t.StartsWith("Chatter/" + "Events/"))
+			return source.GetTermsList().Where(t => t.StartsWith("Chatter/" + "Events/"))
 				.Select(t => new ChatterEventEntry(source.GetTermData(t))).ToArray();
-
-			return res;
 		}
 	}
 }
