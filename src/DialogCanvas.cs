@@ -46,7 +46,7 @@ public class DialogCanvas : MonoBehaviour
 	private bool _toggledOn;
 	
 	private Coroutine _showDialogCoroutine;
-	private Tween _showChunkCoroutine;
+	private Tween _showChunkTween;
 
 	private void Start()
 	{
@@ -205,11 +205,11 @@ public class DialogCanvas : MonoBehaviour
 				}
 				else
 				{
-					if(_showChunkCoroutine != null) _showChunkCoroutine.Kill(true);
+					if(_showChunkTween != null) _showChunkTween.Kill(true);
 					// SetSpeedBased treats TextFadeTime as alpha per second. For example, 0.5
 					// means a full fade from 0 takes about 2 seconds.
-					_showChunkCoroutine = _messages[textIndex++].DOFade(1f, TextFadeTime).SetSpeedBased();
-					yield return _showChunkCoroutine.WaitForCompletion();
+					_showChunkTween = _messages[textIndex++].DOFade(1f, TextFadeTime).SetSpeedBased();
+					yield return _showChunkTween.WaitForCompletion();
 				}
 			}
 		}
@@ -281,10 +281,10 @@ public class DialogCanvas : MonoBehaviour
 
 	private void StopDialogShow()
 	{
-		if(_showChunkCoroutine != null)
+		if(_showChunkTween != null)
 		{
-			_showChunkCoroutine.Kill(true);
-			_showChunkCoroutine = null;
+			_showChunkTween.Kill(true);
+			_showChunkTween = null;
 		}
 
 		if(_showDialogCoroutine != null)
