@@ -80,20 +80,20 @@ public class DialogManager : MonoBehaviour
 		// Only terms under the "Dialog/" prefix are read. A name without '_' would make
 		// Split('_')[1] throw.
 		var terms = source.GetTermsList().Where(t => t.StartsWith("Dialog/"));
-		var terms1 = terms.GroupBy(t => t.Split('/')[1]);
+		var termsByScene = terms.GroupBy(t => t.Split('/')[1]);
 
 		List<Dialog> result = new List<Dialog>();
 
 		
-		foreach (var level1 in terms1)
+		foreach (var sceneTerms in termsByScene)
 		{
-			var terms2 = level1.GroupBy(t => t.Split('_')[0].Split('/').Last());
-			foreach (var level2 in terms2)
+			var termsByObject = sceneTerms.GroupBy(t => t.Split('_')[0].Split('/').Last());
+			foreach (var objectTerms in termsByObject)
 			{
-				var terms3 = level2.GroupBy(t => t.Split('_')[1]);
-				foreach (var level3 in terms3)
+				var termsByDialog = objectTerms.GroupBy(t => t.Split('_')[1]);
+				foreach (var dialogTerms in termsByDialog)
 				{
-					var dialogMessageDatas = level3.Select(message => source.GetTermData(message)).ToList();
+					var dialogMessageDatas = dialogTerms.Select(message => source.GetTermData(message)).ToList();
 					result.Add(new Dialog(dialogMessageDatas.ToArray()));
 				}
 			}
