@@ -155,7 +155,7 @@ public class DialogSequence : MonoBehaviour
 	private void OnDrawGizmos()
 	{
 		float yOffs = 1.5f;
-		int num = 0;
+		int stepNumber = 0;
 		Vector3 lastPoint = Vector3.zero;
 		foreach(Transform child in transform)
 		{
@@ -164,7 +164,7 @@ public class DialogSequence : MonoBehaviour
 			
 			yOffs += .2f;
 			Vector3 newPoint = child.position.OffsetY(yOffs);
-			if(num > 0)
+			if(stepNumber > 0)
 			{
 				Gizmos.color = Color.green.WithAlphaSetTo(.3f);
 				Gizmos.DrawLine(lastPoint, newPoint);
@@ -172,9 +172,9 @@ public class DialogSequence : MonoBehaviour
 
 			Gizmos.color = Color.green;
             lastPoint = child.position.OffsetY(yOffs);
-			num++;
+			stepNumber++;
 			
-			DeadcowBox.MyGizmo.DrawString(num.ToString(), newPoint, Color.green);
+			DeadcowBox.MyGizmo.DrawString(stepNumber.ToString(), newPoint, Color.green);
 		}
 		
 		Gizmos.color = Color.yellow.WithAlphaSetTo(.4f);

@@ -36,8 +36,8 @@ public class GlobalFader : MonoBehaviour
 		// Duration is proportional to the distance: from 0 to 1 takes 2.5 s, or 0.3 s with
 		// fastFade.
 		fadeTo = Mathf.Clamp(fadeTo, 0f, 1f);
-		float num = Mathf.Abs(fadeTo - Value);
-		return (fastFade ? 0.3f : 2.5f) * num;
+		float distance = Mathf.Abs(fadeTo - Value);
+		return (fastFade ? 0.3f : 2.5f) * distance;
 	}
 
 	public IEnumerator ScreenFade(float fadeTo, float fadeDelay = 0f, bool fastFade = false, bool forced = false)

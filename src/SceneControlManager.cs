@@ -124,11 +124,11 @@ public class SceneControlManager : MonoBehaviour
         if (currentSceneIndex == nextSceneIndex) return;
 
         StringBuilder passangers_builder = new StringBuilder();
-        var passs = GameManager.Items.GetPassangers(false);
-        for (int i = 0; i < passs.Length; i++)
+        var passangers = GameManager.Items.GetPassangers(false);
+        for (int i = 0; i < passangers.Length; i++)
         {
-            passangers_builder.Append(passs[i].Name);
-            if (i != passs.Length - 1) passangers_builder.Append(", ");
+            passangers_builder.Append(passangers[i].Name);
+            if (i != passangers.Length - 1) passangers_builder.Append(", ");
         }
         TeldaliaBox.MyLogger.LogIt(string.Format("Money: {0}, \nMedkits: {1}, \nFood: {2}, \nAmmo: {3},{4} \nPassangers: {5}",
         GameManager.Items.Have(ItemType.Money),

@@ -161,8 +161,8 @@ public class Statusbar : MonoBehaviour
     {
         _pistolAmmosBg.gameObject.SetActive(false);
 
-        bool value = GameManager.CurrentScene.Type == SceneType.Hostile && !Singleton<GameManager>.Instance.Settings.DisableInterface;
-        _canvas.alpha = value ? 1 : 0;
+        bool visible = GameManager.CurrentScene.Type == SceneType.Hostile && !Singleton<GameManager>.Instance.Settings.DisableInterface;
+        _canvas.alpha = visible ? 1 : 0;
     }
 
     private void Update()

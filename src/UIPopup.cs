@@ -24,9 +24,9 @@ public class UIPopup : MonoBehaviour, IInteractive
 	{
 		private get
 		{
-			var a = _toClose;
+			var toClose = _toClose;
 			_toClose = false;
-			return a;
+			return toClose;
 		}
 		set { _toClose = value; }
 	}
