@@ -157,10 +157,10 @@ public class InterfaceManagerSettings : ScriptableObject
     /// Any prefab goes through here: it is cloned under parent in local space, activated, given
     /// SmartScale, and T is read from its root only.
     /// </summary>
-    private T GetComponentGeneric<T>(GameObject gameObject, Transform parent) where T : Component
+    private T GetComponentGeneric<T>(GameObject prefab, Transform parent) where T : Component
     {
         // Instantiate fails if the prefab field is empty.
-        GameObject go = Instantiate(gameObject);
+        GameObject go = Instantiate(prefab);
         go.transform.SetParent(parent, false);
         go.SetActive(true);
 

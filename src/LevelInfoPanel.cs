@@ -26,13 +26,13 @@ public class LevelInfoPanel : MonoBehaviour
     public void Show()
     {
         var status = GameManager.CurrentScene.StationStatus;
-        var name = GameManager.CurrentScene.StationName;
+        var stationName = GameManager.CurrentScene.StationName;
         
         // Nothing is shown unless the scene has both a status and a name.
-        if (string.IsNullOrEmpty(status) || string.IsNullOrEmpty(name)) return;
+        if (string.IsNullOrEmpty(status) || string.IsNullOrEmpty(stationName)) return;
         
         _text.text = status;
-        _station.text = name;
+        _station.text = stationName;
         
         StartCoroutine(FadeInOut());
     }

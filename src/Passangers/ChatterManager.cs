@@ -20,7 +20,7 @@ namespace Passangers
 		ChatterSequence[] _sequences;
 		HashSet<ChattingPassanger> _passangers;
 		Coroutine _currentCaseCoroutine;
-		InteractiveTriggerListener _trigger;
+		InteractiveTriggerListener _listener;
 		Dictionary<ChatterEventType, ChatterEventEntry[]> _eventEntries;
 
 		int _currentEventIndex = -1;
@@ -44,7 +44,7 @@ namespace Passangers
 			Instance = this;
 
 			_sequences = GetAllSequences(SceneControlManager.CurrentSceneId);
-			_trigger = gameObject.InteractiveTriggerListener();
+			_listener = gameObject.InteractiveTriggerListener();
 		}
 
 		IEnumerator Start()
@@ -190,12 +190,12 @@ namespace Passangers
 
 		void OnEnable()
 		{
-			_trigger.Notified += OnEventNotification;
+			_listener.Notified += OnEventNotification;
 		}
 
 		void OnDisable()
 		{
-			_trigger.Notified -= OnEventNotification;
+			_listener.Notified -= OnEventNotification;
 		}
 
 		void OnEventNotification(int key, bool loaded)
