@@ -37,7 +37,7 @@ public class GlobalFader : MonoBehaviour
 		// fastFade.
 		fadeTo = Mathf.Clamp(fadeTo, 0f, 1f);
 		float distance = Mathf.Abs(fadeTo - Value);
-		return (fastFade ? 0.3f : 2.5f) * distance;
+		return (fastFade ? FastFadeSpeed : FadeSpeed) * distance;
 	}
 
 	public IEnumerator ScreenFade(float fadeTo, float fadeDelay = 0f, bool fastFade = false, bool forced = false)
