@@ -49,7 +49,7 @@ public class GameIntro : MonoBehaviour
 
 	private static IEnumerator OnStartGameCoroutine()
 	{
-		yield return SceneManager.LoadSceneAsync(52);
+		yield return SceneManager.LoadSceneAsync(GameManager.FirstSceneIndex);
 	}
 
 	public static void StopMainMenuSound(int sceneIndex)
@@ -63,7 +63,7 @@ public class GameIntro : MonoBehaviour
 			_instance._mainMenuMusic.DOFade(0f, _instance._menuSoundfadeOutTime);
 			// Scenes 52 and 1 keep the intro object alive; other scenes destroy it 2 seconds after
 			// the fade ends.
-			if (sceneIndex != 52 && sceneIndex != 1)
+			if (sceneIndex != GameManager.FirstSceneIndex && sceneIndex != 1)
 			{
 				Object.Destroy(_instance.gameObject, _instance._menuSoundfadeOutTime + 2f);
 			}

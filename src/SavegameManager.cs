@@ -26,7 +26,7 @@ public class SavegameManager : MonoBehaviour
 
 
         // Dont save home scene
-        if (SceneControlManager.CurrentSceneIndex == 52)
+        if (SceneControlManager.CurrentSceneIndex == GameManager.FirstSceneIndex)
             return;
 
         // Checkpoint saves go to a per-scene file and global saves to data.fss, so each can be
@@ -70,7 +70,7 @@ public class SavegameManager : MonoBehaviour
         if (!tryLoadCP) ES2.Delete(SceneCPDataFile);
 
         // Cant load game on home scene, no data available
-        if (SceneControlManager.CurrentSceneIndex == 52)
+        if (SceneControlManager.CurrentSceneIndex == GameManager.FirstSceneIndex)
             return false;
 
         // Cant load game on menu scene, no data available
