@@ -12,9 +12,9 @@ namespace Passangers
         [DisplayInspector(true)] public PassangerInfo Info;
 
         /// <summary>
-        /// Same threshold as PassangerRequirementsSystem.CriticalHealthLevel; keep the two in step.
+        /// Health under the requirements system's critical level, or dead.
         /// </summary>
-        public bool CriticallyInjured => _requirements.Health < 20 || IsDead;
+        public bool CriticallyInjured => _requirements.Health < PassangerRequirementsSystem.CriticalHealthLevel || IsDead;
         public DialogCanvas DialogWindow { get; private set; }
         public PassangerStatsPopup StatsPopup { get; private set; }
         public Animator Animator { get; private set; }

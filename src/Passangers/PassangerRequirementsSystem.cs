@@ -148,7 +148,7 @@ namespace Passangers
                 else if (Health > 0 && Mathf.Approximately(oldHunger, 0) && Hunger > 0)
                     OnHunger?.Invoke(false);
 
-                if (oldHealth > 20 && Health < 20)
+                if (oldHealth > CriticalHealthLevel && Health < CriticalHealthLevel)
                     OnNearDeath?.Invoke();
 
                 // Death is detected after the clamp drives health to 0; the loop then ends and
