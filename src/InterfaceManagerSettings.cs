@@ -67,7 +67,7 @@ public class InterfaceManagerSettings : ScriptableObject
     /// </summary>
     public DialogCanvas CreateDialogPopup(Transform parent)
     {
-        var canvas = (GameObject)Instantiate(_dialogPopupCanvas);
+        var canvas = Instantiate(_dialogPopupCanvas);
         canvas.name = parent.name;
 
         // The popup follows parent, one unit above it, and is placed at once so it does not show
@@ -79,8 +79,7 @@ public class InterfaceManagerSettings : ScriptableObject
 
         GameManager.Interface.HandleScale(canvas);
 
-        var comp = canvas.GetComponentInChildren<DialogCanvas>();
-        return comp;
+        return canvas.GetComponentInChildren<DialogCanvas>();
     }
 
     /// <summary>
@@ -158,17 +157,15 @@ public class InterfaceManagerSettings : ScriptableObject
     /// Any prefab goes through here: it is cloned under parent in local space, activated, given
     /// SmartScale, and T is read from its root only.
     /// </summary>
-    private T GetComponentGeneric<T>(GameObject gameObject, Transform parent) where T : Component
+    private T GetComponentGeneric<T>(GameObject prefab, Transform parent) where T : Component
     {
-        // The cast fails if the prefab field is empty.
-        GameObject go = (GameObject)Instantiate(gameObject);
+        // Instantiate fails if the prefab field is empty.
+        GameObject go = Instantiate(prefab);
         go.transform.SetParent(parent, false);
         go.SetActive(true);
 
         GameManager.Interface.HandleScale(go);
 
-        T component = go.GetComponent<T>();
-
-        return component;
+        return go.GetComponent<T>();
     }
 }
